@@ -1,0 +1,36 @@
+using ni.leveleditor;
+using ni.core;
+using ni.ee;
+using ni.ee.components;
+using ni.game.based;
+using ni.utils.str;
+using ni.tween;
+using ni.@async;
+using ni.math;
+using UnityEngine;
+
+namespace ni.ui {
+	public class BaseGUIWindow : MonoBehaviour {
+		
+		/// <summary>
+		/// MaxWidth is the text's measured width in this style, so the layout cannot stretch the
+		/// control wider than its content.
+		/// </summary>
+		public bool buttonClamped(string text, GUIStyle style) {
+			return GUILayout.Button(text, style, GUILayout.MaxWidth(style.CalcSize(new GUIContent(text)).x));
+		}
+		
+		public bool toggleClamped(bool state, string text, GUIStyle style) {
+			return GUILayout.Toggle(state, text, style, GUILayout.MaxWidth(style.CalcSize(new GUIContent(text)).x));
+		}
+		
+		public bool toggleClamped(bool state, GUIContent content, GUIStyle style, params GUILayoutOption[] par) {
+			return GUILayout.Toggle(state, content, style, GUILayout.MaxWidth(style.CalcSize(content).x));
+		}
+		
+		public void labelClamped(string text, GUIStyle style) {
+			GUILayout.Label(text, style, GUILayout.MaxWidth(style.CalcSize(new GUIContent(text)).x));
+		}
+
+	}
+}
