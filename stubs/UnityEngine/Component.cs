@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine's Component: belongs to a GameObject and forwards its lookups.
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		private GameObject myGameObject;
+
+		internal Component attach(GameObject go)
+		{
+			myGameObject = go;
+			return this;
+		}
+
+		public GameObject gameObject
+		{
+			get { return myGameObject; }
+		}
+
+		public Transform transform
+		{
+			get { return myGameObject?.transform; }
+		}
+
+		public override string name
+		{
+			get { return myGameObject?.name; }
+			set { if (myGameObject != null) myGameObject.name = value; }
+		}
+
+		public string tag
+		{
+			get { return myGameObject.tag; }
+			set { myGameObject.tag = value; }
+		}
+
+		public bool CompareTag(string value)
+		{
+			return myGameObject.CompareTag(value);
+		}
+
+		public T GetComponent<T>()
+		{
+			return myGameObject.GetComponent<T>();
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return myGameObject.GetComponent(type);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return myGameObject.GetComponents<T>();
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive = false)
+		{
+			return myGameObject.GetComponentInChildren<T>(includeInactive);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return myGameObject.GetComponentsInChildren<T>(includeInactive);
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			return myGameObject.GetComponentInParent<T>();
+		}
+
+		internal override void destroyNow()
+		{
+			if (myIsDestroyed)
+			{
+				return;
+			}
+			if (this is Transform)
+			{
+				myGameObject.destroyNow();
+				return;
+			}
+			if (this is MonoBehaviour b && myGameObject.activeInHierarchy && !myGameObject.myIsDestroyed)
+			{
+				b.deactivate();
+			}
+			if (this is MonoBehaviour behaviour)
+			{
+				behaviour.sendDestroy();
+			}
+			base.destroyNow();
+			myGameObject.removeComponent(this);
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		private bool myEnabled = true;
+
+		public bool enabled
+		{
+			get { return myEnabled; }
+			set
+			{
+				if (myEnabled == value)
+				{
+					return;
+				}
+				myEnabled = value;
+				if (this is MonoBehaviour b && gameObject.activeInHierarchy)
+				{
+					if (value)
+					{
+						b.activate();
+					}
+					else
+					{
+						b.deactivate();
+					}
+				}
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return myEnabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
+	}
+}

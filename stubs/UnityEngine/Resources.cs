@@ -1,0 +1,83 @@
+// Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
+// other asset types come back as blank placeholders of their type where a file of that name exists, and
+// null where none does, as in Unity.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		private static readonly string[] ourTextExtensions = { ".txt", ".json", ".bytes" };
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string basePath = Path.Combine(Application.dataPath, "Resources", path);
+			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset))
+			{
+				foreach (string ext in ourTextExtensions)
+				{
+					if (File.Exists(basePath + ext))
+					{
+						TextAsset asset = new TextAsset(File.ReadAllBytes(basePath + ext));
+						asset.name = Path.GetFileName(path);
+						return asset;
+					}
+				}
+				if (systemTypeInstance == typeof(TextAsset))
+				{
+					return null;
+				}
+			}
+			string dir = Path.GetDirectoryName(basePath);
+			if (!Directory.Exists(dir) || Directory.GetFiles(dir, Path.GetFileName(basePath) + ".*").Length == 0)
+			{
+				return null;
+			}
+			Type type = systemTypeInstance == typeof(Object) ? typeof(Texture2D) : systemTypeInstance;
+			Object placeholder = (Object)Activator.CreateInstance(type, true);
+			placeholder.name = Path.GetFileName(path);
+			return placeholder;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			List<T> result = new List<T>();
+			string dir = Path.Combine(Application.dataPath, "Resources", path);
+			if (Directory.Exists(dir))
+			{
+				foreach (string file in Directory.GetFiles(dir))
+				{
+					T asset = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(file)));
+					if (asset != null)
+					{
+						result.Add(asset);
+					}
+				}
+			}
+			return result.ToArray();
+		}
+
+		public static Object GetBuiltinResource(Type type, string path)
+		{
+			Object asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = path;
+			return asset;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+	}
+}

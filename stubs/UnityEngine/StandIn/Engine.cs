@@ -1,0 +1,106 @@
+// Part of the Unity engine stand-in, with no Unity counterpart: the frame loop that Unity's player runs.
+// One call to step() runs one frame of 1/60 s: Start for new behaviours, FixedUpdate (0.02 s steps of
+// game time), Update, LateUpdate, OnGUI, then the destroys asked for during the frame.
+using System.Collections.Generic;
+
+namespace UnityEngine.StandIn
+{
+	public static class Engine
+	{
+		private static readonly List<MonoBehaviour> ourBehaviours = new List<MonoBehaviour>();
+		private static readonly List<KeyValuePair<Object, float>> ourDestroys = new List<KeyValuePair<Object, float>>();
+		private static bool ourQuit;
+
+		public static bool isQuitting
+		{
+			get { return ourQuit; }
+		}
+
+		internal static void register(MonoBehaviour behaviour)
+		{
+			ourBehaviours.Add(behaviour);
+		}
+
+		internal static void scheduleDestroy(Object obj, float delay)
+		{
+			ourDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+		}
+
+		private static List<MonoBehaviour> alive()
+		{
+			ourBehaviours.RemoveAll(b => b.myIsDestroyed);
+			return new List<MonoBehaviour>(ourBehaviours);
+		}
+
+		/// <summary>Runs one frame.</summary>
+		public static void step()
+		{
+			Time.frameCount++;
+			Time.unscaledDeltaTime = Time.FRAME;
+			Time.deltaTime = Time.FRAME * Time.timeScale;
+			Time.unscaledTime += Time.FRAME;
+			Time.realtimeSinceStartup += Time.FRAME;
+			Time.time += Time.deltaTime;
+
+			foreach (MonoBehaviour b in alive())
+			{
+				if (!b.myStarted && !b.myIsDestroyed && b.isActiveAndEnabled)
+				{
+					b.myStarted = true;
+					b.send("Start");
+				}
+			}
+			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+			{
+				Time.fixedTime += Time.fixedDeltaTime;
+				sendAll("FixedUpdate");
+			}
+			sendAll("Update");
+			sendAll("LateUpdate");
+			sendAll("OnGUI");
+			processDestroys();
+			Input.endFrame();
+		}
+
+		private static void sendAll(string message, params object[] args)
+		{
+			foreach (MonoBehaviour b in alive())
+			{
+				if (b.myStarted && !b.myIsDestroyed && b.isActiveAndEnabled)
+				{
+					b.send(message, args);
+				}
+			}
+		}
+
+		private static void processDestroys()
+		{
+			List<KeyValuePair<Object, float>> due = ourDestroys.FindAll(d => d.Value <= Time.time);
+			ourDestroys.RemoveAll(d => d.Value <= Time.time);
+			foreach (KeyValuePair<Object, float> d in due)
+			{
+				if (d.Key)
+				{
+					d.Key.destroyNow();
+				}
+			}
+		}
+
+		/// <summary>Tells every behaviour that the application gained or lost the focus.</summary>
+		public static void focus(bool hasFocus)
+		{
+			Application.isFocused = hasFocus;
+			sendAll("OnApplicationFocus", hasFocus);
+		}
+
+		/// <summary>Ends the run: OnApplicationQuit to every behaviour.</summary>
+		public static void quit()
+		{
+			if (!ourQuit)
+			{
+				ourQuit = true;
+				sendAll("OnApplicationQuit");
+			}
+		}
+	}
+}

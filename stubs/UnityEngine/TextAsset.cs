@@ -1,0 +1,42 @@
+// Stand-in for the Unity engine's TextAsset: the text and bytes of a file under Assets/Resources.
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		private readonly byte[] myBytes;
+
+		public TextAsset(string text)
+		{
+			myBytes = Encoding.UTF8.GetBytes(text ?? "");
+		}
+
+		internal TextAsset(byte[] bytes)
+		{
+			myBytes = bytes;
+		}
+
+		public byte[] bytes
+		{
+			get { return myBytes; }
+		}
+
+		/// <summary>The file's text, decoded as Unity does: UTF-8 unless a byte-order mark says otherwise.</summary>
+		public string text
+		{
+			get
+			{
+				using (System.IO.StreamReader reader = new System.IO.StreamReader(new System.IO.MemoryStream(myBytes), Encoding.UTF8, true))
+				{
+					return reader.ReadToEnd();
+				}
+			}
+		}
+
+		public override string ToString()
+		{
+			return text;
+		}
+	}
+}

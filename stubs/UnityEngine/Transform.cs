@@ -1,0 +1,273 @@
+// Stand-in for the Unity engine's Transform: the hierarchy and local/world position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal readonly List<Transform> childrenList = new List<Transform>();
+		private Transform myParent;
+		private Vector3 myLocalPosition = Vector3.zero;
+		private Quaternion myLocalRotation = Quaternion.identity;
+		private Vector3 myLocalScale = Vector3.one;
+
+		public Transform parent
+		{
+			get { return myParent; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root
+		{
+			get { return myParent == null ? this : myParent.root; }
+		}
+
+		public int childCount
+		{
+			get { return childrenList.Count; }
+		}
+
+		public Transform GetChild(int index)
+		{
+			return childrenList[index];
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return childrenList.ToArray().GetEnumerator();
+		}
+
+		public Transform Find(string path)
+		{
+			Transform current = this;
+			foreach (string part in path.Split('/'))
+			{
+				Transform found = null;
+				foreach (Transform child in current.childrenList)
+				{
+					if (child.name == part)
+					{
+						found = child;
+						break;
+					}
+				}
+				if (found == null)
+				{
+					return null;
+				}
+				current = found;
+			}
+			return current;
+		}
+
+		public bool IsChildOf(Transform other)
+		{
+			for (Transform t = this; t != null; t = t.myParent)
+			{
+				if (t == other)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public int GetSiblingIndex()
+		{
+			return myParent == null ? 0 : myParent.childrenList.IndexOf(this);
+		}
+
+		public void SetSiblingIndex(int index)
+		{
+			if (myParent != null)
+			{
+				myParent.childrenList.Remove(this);
+				myParent.childrenList.Insert(Mathf.Clamp(index, 0, myParent.childrenList.Count), this);
+			}
+		}
+
+		public void SetAsFirstSibling()
+		{
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (Transform child in childrenList.ToArray())
+			{
+				child.SetParent(null, true);
+			}
+		}
+
+		public void SetParent(Transform p)
+		{
+			SetParent(p, true);
+		}
+
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == myParent)
+			{
+				return;
+			}
+			Vector3 worldPos = position;
+			Quaternion worldRot = rotation;
+			Vector3 worldScale = lossyScale;
+			List<MonoBehaviour> before = gameObject.behavioursActiveInHierarchy();
+			setParentRaw(p);
+			if (worldPositionStays)
+			{
+				position = worldPos;
+				rotation = worldRot;
+				Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
+				myLocalScale = new Vector3(div(worldScale.x, parentScale.x), div(worldScale.y, parentScale.y), div(worldScale.z, parentScale.z));
+			}
+			List<MonoBehaviour> after = gameObject.behavioursActiveInHierarchy();
+			foreach (MonoBehaviour b in before)
+			{
+				if (!after.Contains(b))
+				{
+					b.deactivate();
+				}
+			}
+			foreach (MonoBehaviour b in after)
+			{
+				if (!before.Contains(b))
+				{
+					b.activate();
+				}
+			}
+		}
+
+		private static float div(float a, float b)
+		{
+			return b == 0f ? a : a / b;
+		}
+
+		internal void setParentRaw(Transform p)
+		{
+			if (myParent != null)
+			{
+				gameObject.myScene = root.gameObject.myScene;
+				myParent.childrenList.Remove(this);
+			}
+			myParent = p;
+			if (p != null)
+			{
+				p.childrenList.Add(this);
+			}
+		}
+
+		public Vector3 localPosition
+		{
+			get { return myLocalPosition; }
+			set { myLocalPosition = value; }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return myLocalRotation; }
+			set { myLocalRotation = value; }
+		}
+
+		public Vector3 localScale
+		{
+			get { return myLocalScale; }
+			set { myLocalScale = value; }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return myLocalRotation.eulerAngles; }
+			set { myLocalRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 position
+		{
+			get { return myParent == null ? myLocalPosition : myParent.localToWorldMatrix.MultiplyPoint3x4(myLocalPosition); }
+			set { myLocalPosition = myParent == null ? value : myParent.worldToLocalMatrix.MultiplyPoint3x4(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return myParent == null ? myLocalRotation : myParent.rotation * myLocalRotation; }
+			set { myLocalRotation = myParent == null ? value : Quaternion.Inverse(myParent.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return myParent == null ? myLocalScale : Vector3.Scale(myParent.lossyScale, myLocalScale); }
+		}
+
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 local = Matrix4x4.TRS(myLocalPosition, myLocalRotation, myLocalScale);
+				return myParent == null ? local : myParent.localToWorldMatrix * local;
+			}
+		}
+
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get { return localToWorldMatrix.inverse; }
+		}
+
+		public Vector3 right
+		{
+			get { return rotation * Vector3.right; }
+		}
+
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+		}
+
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			return localToWorldMatrix.MultiplyPoint3x4(p);
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			return worldToLocalMatrix.MultiplyPoint3x4(p);
+		}
+
+		public Vector3 TransformDirection(Vector3 d)
+		{
+			return rotation * d;
+		}
+
+		public Vector3 InverseTransformDirection(Vector3 d)
+		{
+			return Quaternion.Inverse(rotation) * d;
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			position += TransformDirection(translation);
+		}
+
+		public void Rotate(Vector3 eulers)
+		{
+			localRotation = localRotation * Quaternion.Euler(eulers);
+		}
+	}
+}

@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's Vector4: the members that src calls, with Unity's documented semantics.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector4 : IEquatable<Vector4>
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		/// <summary>Unity's approximate equality: the squared distance is below 1e-10.</summary>
+		public static bool operator ==(Vector4 lhs, Vector4 rhs)
+		{
+			float dx = lhs.x - rhs.x;
+			float dy = lhs.y - rhs.y;
+			float dz = lhs.z - rhs.z;
+			float dw = lhs.w - rhs.w;
+			return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f;
+		}
+
+		public static bool operator !=(Vector4 lhs, Vector4 rhs) { return !(lhs == rhs); }
+
+		public bool Equals(Vector4 other)
+		{
+			return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
+		}
+
+		public override bool Equals(object other) { return other is Vector4 v && Equals(v); }
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
+		}
+	}
+}
