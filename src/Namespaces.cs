@@ -158,7 +158,6 @@ namespace ni.problems.feedback { }
 namespace ni.rect2d { }
 namespace ni.reflect { }
 namespace ni.render { }
-namespace ni.resources { }
 namespace ni.screen { }
 namespace ni.sdk { }
 namespace ni.sdk.achievement { }
@@ -190,8 +189,6 @@ namespace ni.utils.content { }
 namespace ni.utils.ds { }
 namespace ni.utils.file { }
 namespace ni.utils.generators { }
-namespace ni.utils.json { }
-namespace ni.utils.log { }
 namespace ni.utils.number { }
 namespace ni.utils.pair { }
 namespace ni.utils.reflection { }

@@ -1,0 +1,9 @@
+namespace ni.utils.log
+{
+	public enum LogSeverity
+	{
+		Message,
+		Warning,
+		Error
+	}
+}
