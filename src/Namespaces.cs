@@ -13,13 +13,10 @@ namespace ni.ai.b3.component { }
 namespace ni.ai.pathfinding.recast.editors { }
 namespace ni.ai.steering { }
 namespace ni.algo { }
-namespace ni.algo.cache { }
-namespace ni.algo.collection { }
 namespace ni.algo.data { }
 namespace ni.algo.graph { }
 namespace ni.algo.map2d { }
 namespace ni.algo.misc { }
-namespace ni.algo.tree { }
 namespace ni.algo.types { }
 namespace ni.animation.data { }
 namespace ni.animation.entity { }
@@ -36,7 +33,6 @@ namespace ni.assets { }
 namespace ni.assets.lua { }
 namespace ni.assets.lua.pool { }
 namespace ni.assets.utils { }
-namespace ni.async { }
 namespace ni.async.queue { }
 namespace ni.audio { }
 namespace ni.audio.musiclayers { }
@@ -126,8 +122,6 @@ namespace ni.game.tutorial.movetutor { }
 namespace ni.game.ui.commands { }
 namespace ni.game.units { }
 namespace ni.game.units.events { }
-namespace ni.game.utils { }
-namespace ni.game.utils.timer { }
 namespace ni.game.widgets { }
 namespace ni.game.widgets.components.textfield { }
 namespace ni.game.widgets.components.textfield.events { }
@@ -183,7 +177,6 @@ namespace ni.user { }
 namespace ni.utils { }
 namespace ni.utils.access { }
 namespace ni.utils.array { }
-namespace ni.utils.bits { }
 namespace ni.utils.calc { }
 namespace ni.utils.color { }
 namespace ni.utils.content { }

@@ -48,7 +48,6 @@ namespace dracula
     using ni.game.map.hexogen;
     using ni.game.model;
     using ni.game.spots;
-    using ni.game.utils.timer;
     using ni.game.widgets;
     using ni.game.widgets.components.textfield;
     using ni.game.widgets.components.textfield.events;

@@ -121,7 +121,7 @@ namespace ni.leveleditor
         {
             JSONNode jSONNode = getSerializer().getJSONNode(key);
             // Unlike getBool, text that cannot be parsed falls back to defaultValue.
-            if (jSONNode == null || !NIMathUtils.TryParse<int>(jSONNode.Value, out int result))
+            if (jSONNode == null || !NIMathUtils.TryParse(jSONNode.Value, out int result))
             {
                 return defaultValue;
             }
@@ -140,7 +140,7 @@ namespace ni.leveleditor
         public static float getFloat(string key, float defaultValue = 0f)
         {
             JSONNode jSONNode = getSerializer().getJSONNode(key);
-            if (jSONNode == null || !NIMathUtils.TryParse<float>(jSONNode.Value, out float result))
+            if (jSONNode == null || !NIMathUtils.TryParse(jSONNode.Value, out float result))
             {
                 return defaultValue;
             }

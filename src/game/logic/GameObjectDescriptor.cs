@@ -9,7 +9,6 @@ using ni.ee.components;
 using ni.game.based;
 using ni.game.logic.craft;
 using ni.game.logic.features;
-using ni.game.utils;
 using ni.utils.math;
 
 #region

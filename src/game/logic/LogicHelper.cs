@@ -1,7 +1,6 @@
 using ni.ee.components;
 using ni.game.logic.features;
 using ni.game.states;
-using ni.game.utils;
 using ni.worldmap;
 using UnityEngine;
 using ni.serialization;

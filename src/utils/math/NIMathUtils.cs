@@ -21,11 +21,11 @@ namespace ni.utils.math {
 			return double.Parse ( value, _cultureInfo );
 		}
 
-		public static float ParseToFloat ( string value ) {
+		public static float ParseToFloat ( this string value ) {
 			return ( float )double.Parse ( value, _cultureInfo );
 		}
 
-		public static int ParseToInt ( string value ) {
+		public static int ParseToInt ( this string value ) {
 			// Goes through double and casts, so "2.9" gives 2 and "-2.9" gives -2, truncating
 			// toward zero.
 			return ( int )double.Parse ( value, _cultureInfo );
@@ -148,7 +148,7 @@ namespace ni.utils.math {
 		/// The multiplier is 10^digits, so digits 2 turns 3.14159 into round(314.159)/100 = 3.14.
 		/// Negative digits reach the default branch and leave the multiplier at 1.
 		/// </summary>
-		public static float roundXdigits ( float value, int digits ) {
+		public static float roundXdigits ( this float value, int digits ) {
 
 			//almost 0
 			value += 0.0000001f;

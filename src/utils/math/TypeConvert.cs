@@ -7,7 +7,7 @@ namespace ni.utils.math {
 		/// must be exactly a boxed int; anything else throws InvalidCastException, which is logged
 		/// with the type and rethrown.
 		/// </summary>
-		public static int asInt ( object value ) {
+		public static int asInt ( this object value ) {
 			try {
 				if ( value.GetType ( ) == typeof ( float ) ) {
 					return ( int )( float )value;
@@ -29,7 +29,7 @@ namespace ni.utils.math {
 		/// Boxed int and double are converted. Any other type must be exactly a boxed float, or the
 		/// unboxing throws.
 		/// </summary>
-		public static float asFloat ( object value ) {
+		public static float asFloat ( this object value ) {
 			if ( value.GetType ( ) == typeof ( int ) ) {
 				return ( int )value;
 			}

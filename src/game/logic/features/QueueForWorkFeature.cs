@@ -6,7 +6,6 @@ using ni.ee;
 using ni.ee.components;
 using ni.game.based;
 using ni.game.logic.actions;
-using ni.game.utils;
 using UnityEngine;
 using ni.utils.math;
 using System.Collections.Generic;

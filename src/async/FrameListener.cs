@@ -1,0 +1,7 @@
+namespace ni.@async
+{
+	/// <summary>
+	/// Called once a frame with the time elapsed.
+	/// </summary>
+	public delegate void FrameListener(float elapsed);
+}

@@ -1,0 +1,7 @@
+namespace ni.@async
+{
+	/// <summary>
+	/// The body of a queued job.
+	/// </summary>
+	public delegate void JobDelegate();
+}

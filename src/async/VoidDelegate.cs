@@ -1,0 +1,4 @@
+namespace ni.@async
+{
+	public delegate void VoidDelegate();
+}

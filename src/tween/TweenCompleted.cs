@@ -1,0 +1,4 @@
+namespace ni.tween
+{
+	public delegate void TweenCompleted();
+}

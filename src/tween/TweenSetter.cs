@@ -1,0 +1,7 @@
+namespace ni.tween
+{
+	/// <summary>
+	/// Receives each tweened value, boxed.
+	/// </summary>
+	public delegate void TweenSetter(object value);
+}

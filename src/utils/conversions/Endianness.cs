@@ -1,0 +1,7 @@
+namespace ni.utils.conversions
+{
+	public enum Endianness
+	{
+		LittleEndian,
+	}
+}
