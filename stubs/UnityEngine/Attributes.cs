@@ -17,4 +17,16 @@ namespace UnityEngine
 	public sealed class HideInInspector : Attribute
 	{
 	}
+
+	/// <summary>AddComponent adds the required component first when the object lacks it.</summary>
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public readonly Type type;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			type = requiredComponent;
+		}
+	}
 }

@@ -18,6 +18,11 @@ namespace UnityEngine
 			get { return myGameObject; }
 		}
 
+		/// <summary>Called once the component is on its GameObject, before Awake: the engine's own set-up.</summary>
+		internal virtual void onAttached()
+		{
+		}
+
 		public Transform transform
 		{
 			get { return myGameObject?.transform; }

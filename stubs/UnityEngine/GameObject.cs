@@ -40,6 +40,13 @@ namespace UnityEngine
 			return new List<GameObject>(ourObjects);
 		}
 
+		/// <summary>Makes this a loaded asset (a prefab): in no scene, found by no search, copied by Instantiate.</summary>
+		internal void makeAsset()
+		{
+			myScene = default(Scene);
+			ourObjects.Remove(this);
+		}
+
 		public Transform transform
 		{
 			get { return (Transform)componentsList[0]; }
@@ -141,15 +148,29 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
+		/// <summary>Adds the components that the type requires ([RequireComponent]) first, as Unity does;
+		/// a RectTransform replaces the Transform.</summary>
 		public Component AddComponent(Type componentType)
 		{
+			if (componentType == typeof(RectTransform))
+			{
+				return transform.toRect();
+			}
 			if (componentType == typeof(Transform))
 			{
 				return transform;
 			}
+			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				if (GetComponent(require.type) == null)
+				{
+					AddComponent(require.type);
+				}
+			}
 			Component component = (Component)Activator.CreateInstance(componentType, true);
 			component.attach(this);
 			componentsList.Add(component);
+			component.onAttached();
 			if (component is MonoBehaviour behaviour)
 			{
 				behaviour.onAdded();
@@ -278,11 +299,17 @@ namespace UnityEngine
 
 		internal GameObject cloneDeep(Transform parent)
 		{
-			GameObject clone = new GameObject(name);
+			GameObject clone = new GameObject(parent == null ? name + "(Clone)" : name);
 			clone.layer = layer;
 			clone.tag = tag;
 			clone.myActiveSelf = myActiveSelf;
 			Transform t = transform;
+			if (t is RectTransform rect)
+			{
+				RectTransform cloneRect = clone.transform.toRect();
+				cloneRect.sizeDelta = rect.sizeDelta;
+				cloneRect.pivot = rect.pivot;
+			}
 			clone.transform.SetParent(parent, false);
 			clone.transform.localPosition = t.localPosition;
 			clone.transform.localRotation = t.localRotation;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
-// other asset types come back as blank placeholders of their type where a file of that name exists, and
-// null where none does, as in Unity.
+// other asset types come back as blank placeholders of their type where a file of that name exists (a
+// texture or sprite with the size of its PNG, a prefab as an empty GameObject in no scene), and null where
+// none does, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,13 +42,29 @@ namespace UnityEngine
 				}
 			}
 			string dir = Path.GetDirectoryName(basePath);
-			if (!Directory.Exists(dir) || Directory.GetFiles(dir, Path.GetFileName(basePath) + ".*").Length == 0)
+			string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(basePath) + ".*") : new string[0];
+			if (files.Length == 0)
 			{
 				return null;
 			}
 			Type type = systemTypeInstance == typeof(Object) ? typeof(Texture2D) : systemTypeInstance;
-			Object placeholder = (Object)Activator.CreateInstance(type, true);
+			if (type == typeof(GameObject))
+			{
+				GameObject prefab = new GameObject(Path.GetFileName(path));
+				prefab.makeAsset();
+				return prefab;
+			}
+			Object placeholder = type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
 			placeholder.name = Path.GetFileName(path);
+			if (placeholder is Texture texture)
+			{
+				texture.readSize(files[0]);
+			}
+			else if (placeholder is Sprite sprite)
+			{
+				sprite.myTexture = new Texture2D();
+				sprite.myTexture.readSize(files[0]);
+			}
 			return placeholder;
 		}
 

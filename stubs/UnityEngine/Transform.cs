@@ -145,6 +145,33 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Puts a RectTransform with this transform's place, parent and children in its stead.</summary>
+		internal RectTransform toRect()
+		{
+			if (this is RectTransform self)
+			{
+				return self;
+			}
+			RectTransform rect = new RectTransform();
+			rect.attach(gameObject);
+			rect.myParent = myParent;
+			rect.myLocalPosition = myLocalPosition;
+			rect.myLocalRotation = myLocalRotation;
+			rect.myLocalScale = myLocalScale;
+			rect.childrenList.AddRange(childrenList);
+			foreach (Transform child in childrenList)
+			{
+				child.myParent = rect;
+			}
+			if (myParent != null)
+			{
+				myParent.childrenList[myParent.childrenList.IndexOf(this)] = rect;
+			}
+			gameObject.componentsList[0] = rect;
+			myIsDestroyed = true;
+			return rect;
+		}
+
 		private static float div(float a, float b)
 		{
 			return b == 0f ? a : a / b;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's scenes: a scene is a name and the root objects in it; objects given to
-// DontDestroyOnLoad live in their own scene that is never unloaded.
+// DontDestroyOnLoad live in their own scene that is never unloaded. There are no scene files: LoadScene
+// makes an empty scene of that name.
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -68,12 +69,19 @@ namespace UnityEngine.SceneManagement
 		public bool loaded = true;
 	}
 
+	public enum LoadSceneMode
+	{
+		Single = 0,
+		Additive = 1
+	}
+
 	public static class SceneManager
 	{
 		private static readonly List<Scene> ourScenes = new List<Scene>();
 		private static Scene ourActive;
 		internal static readonly Scene dontDestroyOnLoadScene = new Scene { data = new SceneData { name = "DontDestroyOnLoad" } };
 
+		/// <summary>The number of loaded scenes.</summary>
 		public static int sceneCount
 		{
 			get { return ourScenes.Count; }
@@ -82,6 +90,12 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneAt(int index)
 		{
 			return ourScenes[index];
+		}
+
+		/// <summary>A loaded scene of that name, or an invalid scene.</summary>
+		public static Scene GetSceneByName(string name)
+		{
+			return ourScenes.Find(s => s.name == name);
 		}
 
 		public static Scene GetActiveScene()
@@ -109,5 +123,67 @@ namespace UnityEngine.SceneManagement
 			ourScenes.Add(scene);
 			return scene;
 		}
+
+		/// <summary>Single mode unloads every loaded scene; then an empty scene of that name is loaded and made
+		/// active.</summary>
+		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+		{
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (Scene scene in ourScenes.ToArray())
+				{
+					unload(scene);
+				}
+			}
+			ourActive = CreateScene(sceneName);
+		}
+
+		/// <summary>The scene's objects are destroyed at the end of the frame; those given to DontDestroyOnLoad
+		/// are not in it. As in Unity, the last loaded scene is not unloaded (null is returned).</summary>
+		public static AsyncOperation UnloadSceneAsync(Scene scene)
+		{
+			if (!scene.isLoaded || !ourScenes.Contains(scene))
+			{
+				return null;
+			}
+			if (ourScenes.Count == 1)
+			{
+				Debug.LogWarning("Unloading the last loaded scene " + scene.name + " is not supported");
+				return null;
+			}
+			unload(scene);
+			return new AsyncOperation();
+		}
+
+		private static void unload(Scene scene)
+		{
+			foreach (GameObject root in scene.GetRootGameObjects())
+			{
+				Object.Destroy(root);
+			}
+			scene.data.loaded = false;
+			ourScenes.Remove(scene);
+			if (ourActive == scene)
+			{
+				ourActive = ourScenes.Count > 0 ? ourScenes[0] : default(Scene);
+			}
+		}
+
+		/// <summary>Moves a root object into the scene.</summary>
+		public static void MoveGameObjectToScene(GameObject go, Scene scene)
+		{
+			if (go.transform.parent == null && scene.isLoaded)
+			{
+				go.myScene = scene;
+			}
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>What UnloadSceneAsync returns; src does not read it.</summary>
+	public class AsyncOperation
+	{
 	}
 }

@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in, with no Unity counterpart: the frame loop that Unity's player runs.
-// One call to step() runs one frame of 1/60 s: Start for new behaviours, FixedUpdate (0.02 s steps of
-// game time), Update, LateUpdate, OnGUI, then the destroys asked for during the frame.
+// One call to step() runs one frame of 1/60 s: the input fed since the last frame (InputFeed), Start for
+// new behaviours, FixedUpdate (0.02 s steps of game time), Update, LateUpdate, OnGUI, then the destroys
+// asked for during the frame.
 using System.Collections.Generic;
 
 namespace UnityEngine.StandIn
@@ -41,6 +42,7 @@ namespace UnityEngine.StandIn
 			Time.unscaledTime += Time.FRAME;
 			Time.realtimeSinceStartup += Time.FRAME;
 			Time.time += Time.deltaTime;
+			Input.beginFrame();
 
 			foreach (MonoBehaviour b in alive())
 			{

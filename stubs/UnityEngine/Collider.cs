@@ -1,0 +1,144 @@
+// Stand-in for the Unity engine's colliders: the shapes that Physics' rays meet, in world space. A box is
+// tested in its object's local space (so it turns and scales with it); a MeshCollider is the box of its
+// shared mesh's bounds; a sphere grows with the largest scale axis.
+using System;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+
+		/// <summary>The box in world space that holds the collider.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Bounds local;
+				return localBox(out local) ? worldBounds(transform, local) : new Bounds(transform.position, Vector3.zero);
+			}
+		}
+
+		/// <summary>The collider's box in its object's local space, false when it has none.</summary>
+		internal virtual bool localBox(out Bounds box)
+		{
+			box = default(Bounds);
+			return false;
+		}
+
+		/// <summary>Where the ray first meets the collider, as a distance along it (0 when it starts inside).</summary>
+		internal virtual bool intersect(Ray ray, out float distance)
+		{
+			distance = 0f;
+			if (!localBox(out Bounds box))
+			{
+				return false;
+			}
+			Matrix4x4 toLocal = transform.worldToLocalMatrix;
+			Vector3 origin = toLocal.MultiplyPoint3x4(ray.origin);
+			Vector3 direction = toLocal.MultiplyVector(ray.direction);
+			float near = float.NegativeInfinity;
+			float far = float.PositiveInfinity;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float o = get(origin, axis);
+				float d = get(direction, axis);
+				float lo = get(box.min, axis);
+				float hi = get(box.max, axis);
+				if (Math.Abs(d) < 1e-9f)
+				{
+					if (o < lo || o > hi)
+					{
+						return false;
+					}
+					continue;
+				}
+				float t1 = (lo - o) / d;
+				float t2 = (hi - o) / d;
+				near = Math.Max(near, Math.Min(t1, t2));
+				far = Math.Min(far, Math.Max(t1, t2));
+			}
+			if (near > far || far < 0f)
+			{
+				return false;
+			}
+			distance = Math.Max(near, 0f);
+			return true;
+		}
+
+		private static float get(Vector3 v, int axis)
+		{
+			return axis == 0 ? v.x : axis == 1 ? v.y : v.z;
+		}
+
+		/// <summary>The world box around a local box's eight corners.</summary>
+		internal static Bounds worldBounds(Transform transform, Bounds local)
+		{
+			Matrix4x4 toWorld = transform.localToWorldMatrix;
+			Vector3 lo = local.min;
+			Vector3 hi = local.max;
+			Bounds result = new Bounds(toWorld.MultiplyPoint3x4(lo), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+			{
+				result.Encapsulate(toWorld.MultiplyPoint3x4(new Vector3((i & 1) != 0 ? hi.x : lo.x, (i & 2) != 0 ? hi.y : lo.y, (i & 4) != 0 ? hi.z : lo.z)));
+			}
+			return result;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override bool localBox(out Bounds box)
+		{
+			box = new Bounds(center, size);
+			return true;
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+
+		internal override bool localBox(out Bounds box)
+		{
+			box = sharedMesh != null ? sharedMesh.bounds : default(Bounds);
+			return sharedMesh != null;
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+
+		internal override bool localBox(out Bounds box)
+		{
+			box = new Bounds(center, Vector3.one * radius * 2f);
+			return true;
+		}
+
+		internal override bool intersect(Ray ray, out float distance)
+		{
+			distance = 0f;
+			Vector3 scale = transform.lossyScale;
+			float r = radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+			Vector3 toCenter = transform.TransformPoint(center) - ray.origin;
+			float along = Vector3.Dot(toCenter, ray.direction);
+			float apart = toCenter.sqrMagnitude - along * along;
+			if (apart > r * r)
+			{
+				return false;
+			}
+			float half = (float)Math.Sqrt(r * r - apart);
+			if (along + half < 0f)
+			{
+				return false;
+			}
+			distance = Math.Max(along - half, 0f);
+			return true;
+		}
+	}
+}

@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine's smaller types that src names: ScriptableObject, JsonUtility (through
+// System.Text.Json, fields included), AnimationCurve (named in a using alias only) and
+// MissingReferenceException.
+using System;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)Activator.CreateInstance(typeof(T), true);
+		}
+	}
+
+	public static class JsonUtility
+	{
+		private static readonly JsonSerializerOptions ourOptions = new JsonSerializerOptions { IncludeFields = true };
+		private static readonly JsonSerializerOptions ourPrettyOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
+		public static T FromJson<T>(string json)
+		{
+			return JsonSerializer.Deserialize<T>(json, ourOptions);
+		}
+
+		public static string ToJson(object obj, bool prettyPrint)
+		{
+			return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? ourPrettyOptions : ourOptions);
+		}
+	}
+
+	public class AnimationCurve
+	{
+	}
+
+	/// <summary>Thrown by Unity when a destroyed object is used.</summary>
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,107 @@
+// Stand-in for TextMeshPro's input field: it keeps its text and shows it in its text component; it takes
+// the focus when selected, clicked (OnPointerClick, or the left mouse button going down inside its screen
+// rectangle) and gives it up at a click outside or at Return. While focused, each frame's typed characters
+// (Input.inputString, "\b" removing the last one) change the text, up to characterLimit (0: no limit).
+// onValueChanged is raised at every change of the text, onEndEdit when the focus is given up.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+	public class TMP_InputField : Selectable, ISelectHandler
+	{
+		private string myText = "";
+		private bool myFocused;
+
+		public UnityEvent<string> onValueChanged { get; } = new UnityEvent<string>();
+		public UnityEvent<string> onEndEdit { get; } = new UnityEvent<string>();
+		public int characterLimit { get; set; }
+		public TMP_Text textComponent { get; set; }
+		public RectTransform textViewport { get; set; }
+		public TMP_FontAsset fontAsset { get; set; }
+		public float pointSize { get; set; }
+
+		public string text
+		{
+			get { return myText; }
+			set
+			{
+				string newText = value ?? "";
+				if (characterLimit > 0 && newText.Length > characterLimit)
+				{
+					newText = newText.Substring(0, characterLimit);
+				}
+				if (newText == myText)
+				{
+					return;
+				}
+				myText = newText;
+				if (textComponent != null)
+				{
+					textComponent.text = myText;
+				}
+				onValueChanged.Invoke(myText);
+			}
+		}
+
+		public bool isFocused
+		{
+			get { return myFocused; }
+		}
+
+		public void OnSelect(BaseEventData eventData)
+		{
+			myFocused = true;
+		}
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			myFocused = true;
+		}
+
+		private void endEdit()
+		{
+			myFocused = false;
+			onEndEdit.Invoke(myText);
+		}
+
+		private void Update()
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				bool inside = screenRect().Contains(Input.mousePosition);
+				if (inside)
+				{
+					myFocused = true;
+				}
+				else if (myFocused)
+				{
+					endEdit();
+				}
+			}
+			if (!myFocused)
+			{
+				return;
+			}
+			foreach (char c in Input.inputString)
+			{
+				if (c == '\n' || c == '\r')
+				{
+					endEdit();
+					return;
+				}
+				text = c == '\b' ? (myText.Length > 0 ? myText.Substring(0, myText.Length - 1) : myText) : myText + c;
+			}
+		}
+
+		/// <summary>Its rectangle in screen pixels, as laid out on an overlay canvas.</summary>
+		private Rect screenRect()
+		{
+			RectTransform rect = (RectTransform)transform;
+			Vector3 position = rect.position;
+			return new Rect(position.x - rect.pivot.x * rect.sizeDelta.x, position.y - rect.pivot.y * rect.sizeDelta.y, rect.sizeDelta.x, rect.sizeDelta.y);
+		}
+	}
+}
