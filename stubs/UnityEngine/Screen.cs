@@ -11,10 +11,7 @@ namespace UnityEngine
 		{
 			Screen.width = width;
 			Screen.height = height;
-			foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
-			{
-				canvas.fitScreen();
-			}
+			Canvas.fitScreens();
 		}
 	}
 }

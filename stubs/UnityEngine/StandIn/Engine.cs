@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in, with no Unity counterpart: the frame loop that Unity's player runs.
 // One call to step() runs one frame of 1/60 s: the input fed since the last frame (InputFeed), Start for
-// new behaviours, FixedUpdate (0.02 s steps of game time), Update, LateUpdate, OnGUI, then the destroys
-// asked for during the frame.
+// new behaviours, FixedUpdate (0.02 s steps of game time), Update, LateUpdate, the overlay canvases fitted
+// to the screen, OnGUI, then the destroys asked for during the frame.
 using System.Collections.Generic;
 
 namespace UnityEngine.StandIn
@@ -59,6 +59,7 @@ namespace UnityEngine.StandIn
 			}
 			sendAll("Update");
 			sendAll("LateUpdate");
+			Canvas.fitScreens();
 			sendAll("OnGUI");
 			processDestroys();
 			Input.endFrame();
