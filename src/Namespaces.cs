@@ -14,7 +14,6 @@ namespace ni.ai.pathfinding.recast.editors { }
 namespace ni.ai.steering { }
 namespace ni.algo { }
 namespace ni.algo.data { }
-namespace ni.algo.graph { }
 namespace ni.algo.map2d { }
 namespace ni.algo.misc { }
 namespace ni.algo.types { }
@@ -120,7 +119,6 @@ namespace ni.game.triggers.conditions { }
 namespace ni.game.triggers.events { }
 namespace ni.game.tutorial.movetutor { }
 namespace ni.game.ui.commands { }
-namespace ni.game.units { }
 namespace ni.game.units.events { }
 namespace ni.game.widgets { }
 namespace ni.game.widgets.components.textfield { }
@@ -176,7 +174,6 @@ namespace ni.user { }
 namespace ni.utils { }
 namespace ni.utils.access { }
 namespace ni.utils.array { }
-namespace ni.utils.calc { }
 namespace ni.utils.color { }
 namespace ni.utils.content { }
 namespace ni.utils.ds { }

@@ -648,7 +648,7 @@ namespace dracula.ui
 		{
 			if (valueText != null)
 			{
-				IValue currentResourceAmount = Core.logicManager.getVariable(resName).getValue();
+				IComparable currentResourceAmount = Core.logicManager.getVariable(resName).getValue();
 				// Red when the player holds less than the cost, green when they hold the cost
 				// exactly or more.
 				if (TypeConvert.asFloat(currentResourceAmount) < resValue)

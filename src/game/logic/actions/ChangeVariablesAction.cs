@@ -62,7 +62,7 @@ namespace ni.game.logic.actions
                     return num;
                 }
                 vary = new CalcVarFloat(Str.create(strArray[0]), TypeConvert.asFloat(vary2.getValue()), 0f, string.Empty);
-                CalcRule rule = logicManager.addRule(ChangeVariablesAction.strRule, vary2, vary);
+                CalcRule rule = logicManager.addRule(ChangeVariablesAction.strRule, new CalcVarBase[] { vary2 }, vary);
                 rule.delegateCalcFunction = aim;
                 operand = vary2;
             }

@@ -103,7 +103,7 @@ namespace ni.game.logic.craft
                     // Each feature spends its own cost right before its actions. Every feature was
                     // checked beforehand by canBeCompletedCraft.
                     f.canDoActionsAndSpend();
-                    f.doActions();
+                    f.doActions(null);
                 }
 
                 // The event fires only after all features have spent and acted.

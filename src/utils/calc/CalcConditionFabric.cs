@@ -1,0 +1,31 @@
+using ni.exceptions;
+using ni.game.logic;
+
+namespace ni.utils.calc
+{
+	/// <summary>
+	/// Makes the condition that a trigger's "op" names:
+	/// ">=", ">", "&lt;=", "&lt;", "==", "!=" compare a variable with a number
+	/// ({"op": ">=", "var": "wood", "value": 10});
+	/// "and" holds when all of its "conditions" (an array of conditions) hold.
+	/// </summary>
+	public static class CalcConditionFabric
+	{
+		public static ICalcCondition create(LogicManager logicManager, string op)
+		{
+			switch (op)
+			{
+				case ">=":
+				case ">":
+				case "<=":
+				case "<":
+				case "==":
+				case "!=":
+					return new CompareCondition(logicManager, op);
+				case "and":
+					return new AndCondition(logicManager);
+			}
+			throw new IllegalArgumentException("Unknown condition op: " + op);
+		}
+	}
+}
