@@ -136,10 +136,5 @@ namespace ni.utils.calc
 				listeners[i].Value(this, oldValue, newValue);
 			}
 		}
-
-		public override string ToString()
-		{
-			return myName + "=" + getValue();
-		}
 	}
 }
