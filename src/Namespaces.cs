@@ -136,7 +136,6 @@ namespace ni.io { }
 namespace ni.io.socket { }
 namespace ni.io.socket.example { }
 namespace ni.llc { }
-namespace ni.manuscript { }
 namespace ni.math { }
 namespace ni.multiplayer { }
 namespace ni.multiplayer.events { }
@@ -181,7 +180,6 @@ namespace ni.utils.color { }
 namespace ni.utils.content { }
 namespace ni.utils.ds { }
 namespace ni.utils.file { }
-namespace ni.utils.generators { }
 namespace ni.utils.number { }
 namespace ni.utils.pair { }
 namespace ni.utils.reflection { }

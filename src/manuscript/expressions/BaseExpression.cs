@@ -6,7 +6,7 @@ namespace ni.manuscript.expressions
 	/// Root of the script commands: a "cmd" name and an optional label; executing it finishes right
 	/// away.
 	/// </summary>
-	public class BaseExpression : IManuscriptExpression, ISerializable
+	public class BaseExpression : ExpressionKeys, IManuscriptExpression, ISerializable
 	{
 		private string myCommand;
 		private string myLabel;
