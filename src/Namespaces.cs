@@ -11,7 +11,6 @@ namespace ni.Windows { }
 namespace ni.ai { }
 namespace ni.ai.b3.component { }
 namespace ni.ai.pathfinding.recast.editors { }
-namespace ni.ai.steering { }
 namespace ni.algo { }
 namespace ni.algo.data { }
 namespace ni.algo.graph { }
@@ -135,7 +134,6 @@ namespace ni.input { }
 namespace ni.io { }
 namespace ni.io.socket { }
 namespace ni.io.socket.example { }
-namespace ni.llc { }
 namespace ni.manuscript { }
 namespace ni.math { }
 namespace ni.multiplayer { }

@@ -593,7 +593,7 @@ namespace dracula
                         if (tw != null) tw.update(int.MaxValue);
                         else
                         {
-                            tw = TweenEffects.createEntityTween(evt.myEntity, 0.8f, 1f);
+                            tw = TweenEffects.createEntityTween(evt.myEntity, 0.8f, 1f, false, true);
                             tc.addTween(str_click, tw);
                         }
                         tw.rewind();

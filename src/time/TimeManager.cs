@@ -76,7 +76,7 @@ namespace ni.time
             get { return myPaused; }
         }
 
-        public static float getDeltaTime(bool isGameplay)
+        public static float getDeltaTime(bool isGameplay = false)
         {
             if (isGameplay)
             {
@@ -86,7 +86,7 @@ namespace ni.time
             return deltaTime;
         }
 
-        public static float getRealtimeSinceStartup(bool isGameplay)
+        public static float getRealtimeSinceStartup(bool isGameplay = false)
         {
             if (isGameplay)
             {

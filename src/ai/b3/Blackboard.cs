@@ -56,7 +56,7 @@ namespace ni.ai.b3 {
 
 		private bool myRootTaskValid = true;
 
-		public Blackboard(Entity entity, IEnvironment environment) {
+		public Blackboard(Entity entity, IEnvironment environment = null) {
 			myEntity = entity;
 			myEnvironment = environment;
 			

@@ -69,7 +69,7 @@ namespace ni.game.logic.actions
 
             if (myAnimation == "destroyTween")
             {
-                ITween tween = TweenEffects.removeEntityEffect(entity);
+                ITween tween = TweenEffects.removeEntityEffect(entity, true);
                 if (tween != null)
                 {
                     tween.setTweenCompletedDelegate(delegate ()

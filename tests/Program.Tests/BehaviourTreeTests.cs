@@ -1,0 +1,39 @@
+using dracula.ai;
+using ni.ai.b3;
+using ni.ee;
+using ni.ee.components;
+using ni.ee.systems;
+using ni.utils.str;
+using Xunit;
+
+namespace Program.Tests
+{
+	[Collection("Core")]
+	public class BehaviourTreeTests
+	{
+		[Fact]
+		public void RunToWorkTreeSendsACancelledWorkerBackToBase()
+		{
+			if (AIEngine.getBTree(Str.create("runToWork")) == null)
+			{
+				DraculaAI.initAI();
+			}
+			PooledEntityEngine engine = new PooledEntityEngine(4, 4);
+			engine.addSystem(new BrainSystem());
+
+			Entity worker = engine.createEntity();
+			UnitWorkComponent work = worker.addComponentAndReturn<UnitWorkComponent>(engine.createComponent<UnitWorkComponent>());
+			Blackboard brain = new Blackboard(worker);
+			brain.setRootTask(AIEngine.getBTree(Str.create("runToWork")));
+			worker.addComponentAndReturn<BrainComponent>(engine.createComponent<BrainComponent>()).myBrain = brain;
+			engine.addEntity(worker);
+
+			// Not cancelled and not running to work: both branches of the selector fail.
+			Assert.Equal(NodeResult.Failure, brain.think());
+
+			work.myIsCancelled = true;
+			engine.update(0f);
+			Assert.Same(AIEngine.getBTree(Str.create("returnToBaseSwitch")), brain.getRootTask());
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using ni;
+using ni.time;
+using Xunit;
+
+namespace Program.Tests
+{
+	[Collection("Core")]
+	public class JobProcessorTests
+	{
+		private static void advance(float seconds)
+		{
+			TimeManager._system_setTime(TimeManager.realtimeSinceStartup + seconds);
+		}
+
+		[Fact]
+		public void GameplayJobWaitsWhileTheGameIsPaused()
+		{
+			int runs = 0;
+			var job = Core.gameplayProcessor.queueJob(100, () => runs++, "pausedJob");
+			TimeManager.setPause(true);
+			advance(1f);
+			Core.gameplayProcessor._tick();
+			Assert.Equal(0, runs);
+
+			TimeManager.setPause(false);
+			advance(0.05f);
+			Core.gameplayProcessor._tick();
+			Assert.Equal(0, runs);
+			advance(0.06f);
+			Core.gameplayProcessor._tick();
+			Assert.Equal(1, runs);
+
+			// A finished job and null are ignored.
+			Core.gameplayProcessor.cancelJob(job);
+			Core.gameplayProcessor.cancelJob(null);
+		}
+
+		[Fact]
+		public void RepeatedJobRunsTheCountAsked()
+		{
+			int runs = 0;
+			Core.jobProcessor.queueJob(100, () => runs++, "repeatedJob", true, 3);
+			for (int i = 0; i < 10; i++)
+			{
+				advance(0.15f);
+				Core.jobProcessor._tick();
+			}
+			Assert.Equal(3, runs);
+		}
+	}
+}
