@@ -699,7 +699,7 @@ namespace ni.animation.mesh {
         /// Looks up a definition loaded by loadObjectsData. An unknown name logs an error and
         /// returns an error animator rather than throwing.
         /// </summary>
-        public static MeshAnimator createFromResource( Str objectName, bool gameplayTime )
+        public static MeshAnimator createFromResource( Str objectName, bool gameplayTime = true )
         {
             JsonSerializer resource;
             myObjects.TryGetValue( objectName, out resource );
