@@ -94,5 +94,15 @@ namespace UnityEngine
 			float grey = 0.299f * color.r + 0.587f * color.g + 0.114f * color.b;
 			return new Color(grey, grey, grey, color.a);
 		}
+
+		public static void SetWidth(this RectTransform rectTransform, float width)
+		{
+			rectTransform.sizeDelta = new Vector2(width, rectTransform.sizeDelta.y);
+		}
+
+		public static void SetHeight(this RectTransform rectTransform, float height)
+		{
+			rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, height);
+		}
 	}
 }
