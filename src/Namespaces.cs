@@ -34,7 +34,6 @@ namespace ni.assets.lua { }
 namespace ni.assets.lua.pool { }
 namespace ni.assets.utils { }
 namespace ni.async.queue { }
-namespace ni.audio { }
 namespace ni.audio.musiclayers { }
 namespace ni.com.events { }
 namespace ni.common_classes { }
@@ -43,7 +42,6 @@ namespace ni.compatible { }
 namespace ni.constants { }
 namespace ni.control.data { }
 namespace ni.controllers.viewmodels { }
-namespace ni.core { }
 namespace ni.data { }
 namespace ni.debug { }
 namespace ni.debug.monitor { }
@@ -152,7 +150,6 @@ namespace ni.problems.feedback { }
 namespace ni.rect2d { }
 namespace ni.reflect { }
 namespace ni.render { }
-namespace ni.screen { }
 namespace ni.sdk { }
 namespace ni.sdk.achievement { }
 namespace ni.server { }
@@ -162,7 +159,6 @@ namespace ni.triggers.effects { }
 namespace ni.triggers.events { }
 namespace ni.tween.events { }
 namespace ni.ui.base_object { }
-namespace ni.ui.cursor { }
 namespace ni.ui.data { }
 namespace ni.ui.data.events { }
 namespace ni.ui.dragdrop { }
@@ -172,7 +168,6 @@ namespace ni.ui.mesh { }
 namespace ni.ui.pagination { }
 namespace ni.ui.strings { }
 namespace ni.ui.ui2d { }
-namespace ni.user { }
 namespace ni.utils { }
 namespace ni.utils.access { }
 namespace ni.utils.array { }
