@@ -288,8 +288,11 @@ namespace ni.ui
         /// </summary>
         public BaseObject getRegisteredCollider(Collider collider)
         {
-            BaseObject owner;
-            myColliders.TryGetValue(collider, out owner);
+            BaseObject owner = null;
+            if (collider != null)
+            {
+                myColliders.TryGetValue(collider, out owner);
+            }
             return owner;
         }
 
@@ -376,82 +379,18 @@ namespace ni.ui
             }
             foreach (BaseObject owner in hovered)
             {
-                if (!myHovered.Contains(owner) && owner != null)
+                if (owner != null && !myHovered.Contains(owner))
                 {
                     owner._onHoverEnter();
                 }
             }
             myHovered = hovered;
 
-            Vector3 mousePoint = Input.mousePosition;
-            for (int button = 0; button < 2; button++)
-            {
-                bool isRButton = button == 1;
-                if (Input.GetMouseButtonDown(button))
-                {
-                    if (!isRButton)
-                    {
-                        myPressed = myTopCollision.collider == null ? null : getRegisteredCollider(myTopCollision.collider);
-                        myIsDragging = false;
-                        myLastMousePoint = mousePoint;
-                    }
-                    foreach (BaseObject owner in hovered)
-                    {
-                        if (owner != null)
-                        {
-                            owner._onMouseDown(isRButton);
-                        }
-                    }
-                    Core.eventRouter.fireEvent(new MouseClickEvent(!isRButton));
-                }
-            }
-
-            if (myPressed != null && Input.GetMouseButton(0) && mousePoint != myLastMousePoint)
-            {
-                if (!myIsDragging)
-                {
-                    myIsDragging = true;
-                    myPressed._onStartDrag();
-                }
-                Camera camera = Core.mainCamera;
-                if (myPressed != null && camera != null)
-                {
-                    Vector3 delta = camera.ScreenToWorldPoint(mousePoint) - camera.ScreenToWorldPoint(myLastMousePoint);
-                    myPressed._onDrag(delta, mousePoint);
-                }
-                myLastMousePoint = mousePoint;
-            }
-
-            for (int button = 0; button < 2; button++)
-            {
-                bool isRButton = button == 1;
-                if (Input.GetMouseButtonUp(button))
-                {
-                    foreach (BaseObject owner in hovered)
-                    {
-                        if (owner != null)
-                        {
-                            owner._onMouseUp(isRButton);
-                        }
-                    }
-                    if (!isRButton && myPressed != null)
-                    {
-                        if (!hovered.Contains(myPressed))
-                        {
-                            myPressed._onMouseUp(false);
-                        }
-                        if (myIsDragging && myPressed != null)
-                        {
-                            myPressed._onStopDrag();
-                        }
-                    }
-                    if (!isRButton)
-                    {
-                        myPressed = null;
-                        myIsDragging = false;
-                    }
-                }
-            }
+            processMouseDown(0, hovered);
+            processMouseDown(1, hovered);
+            processDrag();
+            processMouseUp(0, hovered);
+            processMouseUp(1, hovered);
 
             float wheel = Input.mouseScrollDelta.y;
             if (wheel != 0f)
@@ -464,6 +403,84 @@ namespace ni.ui
                     }
                 }
             }
+        }
+
+        private void processMouseDown(int button, List<BaseObject> hovered)
+        {
+            if (!Input.GetMouseButtonDown(button))
+            {
+                return;
+            }
+
+            bool isRButton = button == 1;
+            if (!isRButton)
+            {
+                myPressed = getRegisteredCollider(myTopCollision.collider);
+                myIsDragging = false;
+                myLastMousePoint = Input.mousePosition;
+            }
+            foreach (BaseObject owner in hovered)
+            {
+                if (owner != null)
+                {
+                    owner._onMouseDown(isRButton);
+                }
+            }
+            Core.eventRouter.fireEvent(new MouseClickEvent(!isRButton));
+        }
+
+        private void processDrag()
+        {
+            Vector3 mousePoint = Input.mousePosition;
+            if (myPressed == null || !Input.GetMouseButton(0) || mousePoint == myLastMousePoint)
+            {
+                return;
+            }
+
+            if (!myIsDragging)
+            {
+                myIsDragging = true;
+                myPressed._onStartDrag();
+            }
+            Camera camera = Core.mainCamera;
+            if (myPressed != null && camera != null)
+            {
+                Vector3 delta = camera.ScreenToWorldPoint(mousePoint) - camera.ScreenToWorldPoint(myLastMousePoint);
+                myPressed._onDrag(delta, mousePoint);
+            }
+            myLastMousePoint = mousePoint;
+        }
+
+        private void processMouseUp(int button, List<BaseObject> hovered)
+        {
+            if (!Input.GetMouseButtonUp(button))
+            {
+                return;
+            }
+
+            bool isRButton = button == 1;
+            foreach (BaseObject owner in hovered)
+            {
+                if (owner != null)
+                {
+                    owner._onMouseUp(isRButton);
+                }
+            }
+            if (isRButton)
+            {
+                return;
+            }
+
+            if (myPressed != null && !hovered.Contains(myPressed))
+            {
+                myPressed._onMouseUp(false);
+            }
+            if (myPressed != null && myIsDragging)
+            {
+                myPressed._onStopDrag();
+            }
+            myPressed = null;
+            myIsDragging = false;
         }
 
         /// <summary>

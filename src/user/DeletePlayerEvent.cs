@@ -2,13 +2,13 @@ using ni.events;
 
 namespace ni.user
 {
-    /// <summary>
-    /// Fired after a player profile was deleted; the player list must be read again.
-    /// </summary>
-    public class DeletePlayerEvent : AbstractEvent
-    {
-        public DeletePlayerEvent()
-        {
-        }
-    }
+	/// <summary>
+	/// Fired after a player profile was deleted; the player list must be read again.
+	/// </summary>
+	public class DeletePlayerEvent : AbstractEvent
+	{
+		public DeletePlayerEvent()
+		{
+		}
+	}
 }

@@ -6,239 +6,239 @@ using ni.serialization;
 
 namespace ni.user
 {
-    /// <summary>
-    /// Player profiles saved under Core.APPLICATION_SAVES_PATH: the profiles info file lists the
-    /// players and the current one, and each player's keys live in a file of their own. The keys
-    /// read and write those of the current player. Every member locks, because the level-won save
-    /// runs on the async thread.
-    /// </summary>
-    public class UserProfile
-    {
-        private const string PROFILES_INFO_FILE = "userProfilesInfo.txt";
-        private const string DEFAULT_PLAYER_NAME = "Player";
+	/// <summary>
+	/// Player profiles saved under Core.APPLICATION_SAVES_PATH: the profiles info file lists the
+	/// players and the current one, and each player's keys live in a file of their own. The keys
+	/// read and write those of the current player. Every member locks, because the level-won save
+	/// runs on the async thread.
+	/// </summary>
+	public class UserProfile
+	{
+		private const string PROFILES_INFO_FILE = "userProfilesInfo.txt";
+		private const string DEFAULT_PLAYER_NAME = "Player";
 
-        private readonly object myLock = new object();
+		private readonly object myLock = new object();
 
-        /// <summary>
-        /// The profiles info as read or created: "currentPlayer" and the "players" array, each
-        /// player with "name" and "id" (its file is "player" + id + ".txt").
-        /// </summary>
-        private JsonSerializer myProfilesInfo;
-        private JsonSerializer myPlayer = new JsonSerializer();
+		/// <summary>
+		/// The profiles info as read or created: "currentPlayer" and the "players" array, each
+		/// player with "name" and "id" (its file is "player" + id + ".txt").
+		/// </summary>
+		private JsonSerializer myProfilesInfo;
+		private JsonSerializer myPlayer = new JsonSerializer();
 
-        public UserProfile()
-        {
-        }
+		public UserProfile()
+		{
+		}
 
-        public bool isUserProfilesInfoLoaded()
-        {
-            lock (myLock)
-            {
-                return myProfilesInfo != null;
-            }
-        }
+		public bool isUserProfilesInfoLoaded()
+		{
+			lock (myLock)
+			{
+				return myProfilesInfo != null;
+			}
+		}
 
-        /// <summary>
-        /// Reads the profiles info and the current player's keys. With no info file yet (the first
-        /// start) new info is created; a file that is not valid JSON throws.
-        /// </summary>
-        public void loadUserProfilesInfo()
-        {
-            lock (myLock)
-            {
-                string path = getSavePath(PROFILES_INFO_FILE);
-                if (!File.Exists(path))
-                {
-                    createUserProfilesInfo();
-                    return;
-                }
+		/// <summary>
+		/// Reads the profiles info and the current player's keys. With no info file yet (the first
+		/// start) new info is created; a file that is not valid JSON throws.
+		/// </summary>
+		public void loadUserProfilesInfo()
+		{
+			lock (myLock)
+			{
+				string path = getSavePath(PROFILES_INFO_FILE);
+				if (!File.Exists(path))
+				{
+					createUserProfilesInfo();
+					return;
+				}
 
-                JsonSerializer info = JsonSerializer.create(path, false);
-                JsonSerializer.Array players = info.validate() ? info.getArray("players") : null;
-                if (players == null || players.size() == 0)
-                {
-                    throw new Exception("Cannot read user profiles info: " + path);
-                }
+				JsonSerializer info = JsonSerializer.create(path, false);
+				JsonSerializer.Array players = info.validate() ? info.getArray("players") : null;
+				if (players == null || players.size() == 0)
+				{
+					throw new Exception("Cannot read user profiles info: " + path);
+				}
 
-                myProfilesInfo = info;
-                loadPlayer(getCurrentPlayerIndex());
-            }
-        }
+				myProfilesInfo = info;
+				loadPlayer(getCurrentPlayerIndex());
+			}
+		}
 
-        /// <summary>
-        /// Starts the profiles afresh with one default player, and saves them.
-        /// </summary>
-        public void createUserProfilesInfo()
-        {
-            lock (myLock)
-            {
-                myProfilesInfo = new JsonSerializer();
-                myProfilesInfo.add("currentPlayer", 0);
-                JsonSerializer player = myProfilesInfo.addArray("players").addItem();
-                player.add("name", DEFAULT_PLAYER_NAME);
-                player.add("id", 0);
-                myPlayer = new JsonSerializer();
-                save(true);
-            }
-        }
+		/// <summary>
+		/// Starts the profiles afresh with one default player, and saves them.
+		/// </summary>
+		public void createUserProfilesInfo()
+		{
+			lock (myLock)
+			{
+				myProfilesInfo = new JsonSerializer();
+				myProfilesInfo.add("currentPlayer", 0);
+				JsonSerializer player = myProfilesInfo.addArray("players").addItem();
+				player.add("name", DEFAULT_PLAYER_NAME);
+				player.add("id", 0);
+				myPlayer = new JsonSerializer();
+				save(true);
+			}
+		}
 
-        public int getPlayersCount()
-        {
-            lock (myLock)
-            {
-                return myProfilesInfo == null ? 0 : myProfilesInfo.getArray("players").size();
-            }
-        }
+		public int getPlayersCount()
+		{
+			lock (myLock)
+			{
+				return myProfilesInfo == null ? 0 : myProfilesInfo.getArray("players").size();
+			}
+		}
 
-        public string getPlayerName(int playerIndex)
-        {
-            lock (myLock)
-            {
-                return myProfilesInfo.getArray("players").getItem(playerIndex).getString("name", string.Empty);
-            }
-        }
+		public string getPlayerName(int playerIndex)
+		{
+			lock (myLock)
+			{
+				return myProfilesInfo.getArray("players").getItem(playerIndex).getString("name", string.Empty);
+			}
+		}
 
-        public int getCurrentPlayerIndex()
-        {
-            lock (myLock)
-            {
-                return myProfilesInfo == null ? 0 : myProfilesInfo.getInt("currentPlayer", 0);
-            }
-        }
+		public int getCurrentPlayerIndex()
+		{
+			lock (myLock)
+			{
+				return myProfilesInfo == null ? 0 : myProfilesInfo.getInt("currentPlayer", 0);
+			}
+		}
 
-        public string getCurrentPlayerName()
-        {
-            lock (myLock)
-            {
-                return getPlayerName(getCurrentPlayerIndex());
-            }
-        }
+		public string getCurrentPlayerName()
+		{
+			lock (myLock)
+			{
+				return getPlayerName(getCurrentPlayerIndex());
+			}
+		}
 
-        /// <summary>
-        /// Makes another player current: saves the keys of the one before, reads the new one's
-        /// and saves the info with the new current index. The current player stays as it is.
-        /// </summary>
-        public void setCurrentPlayerIndex(int playerIndex)
-        {
-            lock (myLock)
-            {
-                if (playerIndex == getCurrentPlayerIndex())
-                {
-                    return;
-                }
+		/// <summary>
+		/// Makes another player current: saves the keys of the one before, reads the new one's
+		/// and saves the info with the new current index. The current player stays as it is.
+		/// </summary>
+		public void setCurrentPlayerIndex(int playerIndex)
+		{
+			lock (myLock)
+			{
+				if (playerIndex == getCurrentPlayerIndex())
+				{
+					return;
+				}
 
-                save(false);
-                myProfilesInfo.add("currentPlayer", playerIndex);
-                loadPlayer(playerIndex);
-                saveProfilesInfo();
-            }
-        }
+				save(false);
+				myProfilesInfo.add("currentPlayer", playerIndex);
+				loadPlayer(playerIndex);
+				saveProfilesInfo();
+			}
+		}
 
-        ////////////////////////////////////////
-        // keys of the current player; a missing key reads as 0, false or null
-        ////////////////////////////////////////
+		////////////////////////////////////////
+		// keys of the current player; a missing key reads as 0, false or null
+		////////////////////////////////////////
 
-        public int getInt(string key)
-        {
-            lock (myLock)
-            {
-                return myPlayer.getInt(key, 0);
-            }
-        }
+		public int getInt(string key)
+		{
+			lock (myLock)
+			{
+				return myPlayer.getInt(key, 0);
+			}
+		}
 
-        public void setInt(string key, int value)
-        {
-            lock (myLock)
-            {
-                myPlayer.add(key, value);
-            }
-        }
+		public void setInt(string key, int value)
+		{
+			lock (myLock)
+			{
+				myPlayer.add(key, value);
+			}
+		}
 
-        public bool getBool(string key)
-        {
-            lock (myLock)
-            {
-                return myPlayer.getBool(key, false);
-            }
-        }
+		public bool getBool(string key)
+		{
+			lock (myLock)
+			{
+				return myPlayer.getBool(key, false);
+			}
+		}
 
-        public void setBool(string key, bool value)
-        {
-            lock (myLock)
-            {
-                myPlayer.add(key, value);
-            }
-        }
+		public void setBool(string key, bool value)
+		{
+			lock (myLock)
+			{
+				myPlayer.add(key, value);
+			}
+		}
 
-        public string getString(string key)
-        {
-            lock (myLock)
-            {
-                return myPlayer.getString(key, null);
-            }
-        }
+		public string getString(string key)
+		{
+			lock (myLock)
+			{
+				return myPlayer.getString(key, null);
+			}
+		}
 
-        public void setString(string key, string value)
-        {
-            lock (myLock)
-            {
-                myPlayer.add(key, value);
-            }
-        }
+		public void setString(string key, string value)
+		{
+			lock (myLock)
+			{
+				myPlayer.add(key, value);
+			}
+		}
 
-        ////////////////////////////////////////
-        // saving
-        ////////////////////////////////////////
+		////////////////////////////////////////
+		// saving
+		////////////////////////////////////////
 
-        public void save()
-        {
-            save(false);
-        }
+		public void save()
+		{
+			save(false);
+		}
 
-        /// <summary>
-        /// Writes the current player's keys, and with saveProfilesInfo also the profiles info.
-        /// Before the profiles are loaded or created there is nothing to write.
-        /// </summary>
-        public void save(bool saveProfilesInfo)
-        {
-            lock (myLock)
-            {
-                if (myProfilesInfo == null)
-                {
-                    return;
-                }
+		/// <summary>
+		/// Writes the current player's keys, and with saveProfilesInfo also the profiles info.
+		/// Before the profiles are loaded or created there is nothing to write.
+		/// </summary>
+		public void save(bool saveProfilesInfo)
+		{
+			lock (myLock)
+			{
+				if (myProfilesInfo == null)
+				{
+					return;
+				}
 
-                new TextFile(getPlayerPath(getCurrentPlayerIndex()), Encoding.UTF8).write(myPlayer.serialize());
-                if (saveProfilesInfo)
-                {
-                    this.saveProfilesInfo();
-                }
-            }
-        }
+				new TextFile(getPlayerPath(getCurrentPlayerIndex()), Encoding.UTF8).write(myPlayer.serialize());
+				if (saveProfilesInfo)
+				{
+					this.saveProfilesInfo();
+				}
+			}
+		}
 
-        private void saveProfilesInfo()
-        {
-            new TextFile(getSavePath(PROFILES_INFO_FILE), Encoding.UTF8).write(myProfilesInfo.serialize());
-        }
+		private void saveProfilesInfo()
+		{
+			new TextFile(getSavePath(PROFILES_INFO_FILE), Encoding.UTF8).write(myProfilesInfo.serialize());
+		}
 
-        /// <summary>
-        /// A player without a file yet (or with a broken one) starts with no keys.
-        /// </summary>
-        private void loadPlayer(int playerIndex)
-        {
-            JsonSerializer player = JsonSerializer.create(getPlayerPath(playerIndex), false);
-            myPlayer = (player != null && player.validate()) ? player : new JsonSerializer();
-        }
+		/// <summary>
+		/// A player without a file yet (or with a broken one) starts with no keys.
+		/// </summary>
+		private void loadPlayer(int playerIndex)
+		{
+			JsonSerializer player = JsonSerializer.create(getPlayerPath(playerIndex), false);
+			myPlayer = (player != null && player.validate()) ? player : new JsonSerializer();
+		}
 
-        private string getPlayerPath(int playerIndex)
-        {
-            int id = myProfilesInfo.getArray("players").getItem(playerIndex).getInt("id", 0);
-            return getSavePath("player" + id + ".txt");
-        }
+		private string getPlayerPath(int playerIndex)
+		{
+			int id = myProfilesInfo.getArray("players").getItem(playerIndex).getInt("id", 0);
+			return getSavePath("player" + id + ".txt");
+		}
 
-        private static string getSavePath(string fileName)
-        {
-            return Path.Combine(Core.APPLICATION_SAVES_PATH, fileName);
-        }
-    }
+		private static string getSavePath(string fileName)
+		{
+			return Path.Combine(Core.APPLICATION_SAVES_PATH, fileName);
+		}
+	}
 }
