@@ -20,3 +20,23 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public enum CursorMode
+	{
+		Auto = 0,
+		ForceSoftware = 1
+	}
+
+	/// <summary>Stand-in for the Unity engine's Cursor: keeps the texture it is given and draws nothing.</summary>
+	public static class Cursor
+	{
+		public static Texture2D texture { get; private set; }
+
+		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
+		{
+			Cursor.texture = texture;
+		}
+	}
+}
