@@ -89,7 +89,6 @@ namespace ni.game.events { }
 namespace ni.game.gameresources.manager { }
 namespace ni.game.gamesim.server { }
 namespace ni.game.gamesim.server.game.server.t0.game.server.logic { }
-namespace ni.game.gameui.common { }
 namespace ni.game.info.objectinfo { }
 namespace ni.game.journal { }
 namespace ni.game.keyboard { }
