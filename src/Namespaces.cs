@@ -165,7 +165,6 @@ namespace ni.ui.base_object { }
 namespace ni.ui.cursor { }
 namespace ni.ui.data { }
 namespace ni.ui.data.events { }
-namespace ni.ui.dragdrop { }
 namespace ni.ui.es { }
 namespace ni.ui.image { }
 namespace ni.ui.mesh { }

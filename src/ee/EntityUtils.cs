@@ -9,7 +9,7 @@ namespace ni.ee {
 		/// HSLA colour saved in the blackboard and deletes that entry. It assumes a
 		/// MeshAnimatorComponent exists whenever the saved colour does.
 		/// </summary>
-		public static void removeDarken ( Entity entity ) {
+		public static void removeDarken ( this Entity entity ) {
 			var meshAnimatorComponent = entity.getComponent< MeshAnimatorComponent > ( MeshAnimatorComponent.index );
 			var blackboardComponent = entity.getComponent< BlackboardComponent > ( BlackboardComponent.index );
 

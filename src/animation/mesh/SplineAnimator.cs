@@ -334,7 +334,7 @@ namespace ni.animation.mesh
 
             myTotalTime = serializer.getFloat("t");
 
-            setBaseObject(createObject<BaseObjectHolder>());
+            setBaseObject(BaseObject.createObject<BaseObjectHolder>());
 
             Str atlasName = serializer.getStr("atlas");
             Resource<Texture> textureResource = Core.resourceManager.getResource<Texture>(atlasName);
@@ -398,7 +398,7 @@ namespace ni.animation.mesh
             {
                 JsonSerializer frameData = imagesArray.getItem(imageIndex);
 
-                SplineFrame frame = createObject<SplineFrame>();
+                SplineFrame frame = BaseObject.createObject<SplineFrame>();
                 parent.addChild(frame);
 				
                 frame.createFrame(frameData, material, this);
