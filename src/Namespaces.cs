@@ -5,6 +5,7 @@ namespace ai { }
 namespace ai.based.features { }
 namespace ai.based.features.editor { }
 namespace ai.logic { }
+namespace ai.reporting { }
 namespace assets.scripts.anm.processors.ui { }
 namespace dracula.units { }
 namespace ni.Windows { }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using ni;
 using ni.game.based;
 using ni.game.based.text;
 using ni.ui;
@@ -9,6 +10,7 @@ using Xunit;
 
 namespace Program.Tests
 {
+	[Collection("Core")]
 	public class ObjectTreeTests
 	{
 		/// <summary>
@@ -32,6 +34,7 @@ namespace Program.Tests
 		[Fact]
 		public void windowLoadsIntoTheObjectTreeAndSavesToJsonThatLoadsTheSameTree()
 		{
+			Core.locale.initialize(Str.create("en"));
 			UIWindowBaseObject window = new GameObject("ObjectTreeTest").AddComponent<UIWindowBaseObject>();
 			window.loadFromFile(Str.create("Data/Windows/objectTreeTest"));
 
@@ -47,9 +50,10 @@ namespace Program.Tests
 			Assert.Equal(0.25f, title.getWindowY());
 			Assert.Same(panel.transform, window.getChildByName<MeshAnimatorObject>("Icon").transform.parent);
 
+			// The icon's animator holder is rebuilt by the icon, and an object built by code is left
+			// out of the file, so neither comes back twice.
 			List<string> loaded = new List<string>();
 			describe(window.transform, 0, loaded);
-			// An object built by code is left out of the file.
 			panel.addChild(BaseObject.createObject<DisplayObject>("Runtime", true));
 
 			string path = Path.Combine(Path.GetTempPath(), "objectTreeTest.json");

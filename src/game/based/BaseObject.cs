@@ -21,15 +21,11 @@ namespace ni.game.based
 	/// components on its GameObject) and a "children" array; each child is created by reflection
 	/// from its "class".
 	/// Window coordinates run y-down from the top-left: setWindowY(y) puts the object at local y = -y.
-	/// The pointer hooks are driven from outside (the window manager) through the public
-	/// _hoverEnter, _mouseDown, _drag... entry points; findByHoverCollider maps a hit collider to its
-	/// object.
+	/// The hover collider is registered with the window manager, which drives the pointer hooks
+	/// through the public _onHoverEnter, _onMouseDown, _onDrag... entry points.
 	/// </summary>
 	public class BaseObject : MonoBehaviour, IWindowControl
 	{
-		private static readonly Dictionary<Collider, BaseObject> ourHoverColliders =
-			new Dictionary<Collider, BaseObject>(ReferenceEqualityComparer.Instance);
-
 		/// <summary>
 		/// Read by the window manager: hover hits test the texture's alpha, not only the collider.
 		/// </summary>
@@ -592,8 +588,8 @@ namespace ni.game.based
 		////////////////////////////////////////
 
 		/// <summary>
-		/// The collider (possibly on a child) whose hits count as pointer events of this object; null
-		/// clears it.
+		/// The collider (possibly on a child) whose hits under the pointer reach this object's
+		/// pointer hooks, registered with the window manager; null clears it.
 		/// </summary>
 		public void registerHoverCollider(Collider collider)
 		{
@@ -601,16 +597,15 @@ namespace ni.game.based
 			myHoverCollider = collider;
 			if (collider != null)
 			{
-				ourHoverColliders[collider] = this;
+				Core.windowManager.registerCollider(collider, this);
 			}
 		}
 
 		public void clearHoverCollider()
 		{
-			BaseObject owner;
-			if (!ReferenceEquals(myHoverCollider, null) && ourHoverColliders.TryGetValue(myHoverCollider, out owner) && ReferenceEquals(owner, this))
+			if (myHoverCollider != null && ReferenceEquals(Core.windowManager.getRegisteredCollider(myHoverCollider), this))
 			{
-				ourHoverColliders.Remove(myHoverCollider);
+				Core.windowManager.unRegisterCollider(myHoverCollider);
 			}
 
 			myHoverCollider = null;
@@ -620,20 +615,6 @@ namespace ni.game.based
 		public Collider getHoverCollider()
 		{
 			return myHoverCollider;
-		}
-
-		/// <summary>
-		/// The living object that registered collider as its hover collider, or null.
-		/// </summary>
-		public static BaseObject findByHoverCollider(Collider collider)
-		{
-			BaseObject owner;
-			if (ReferenceEquals(collider, null) || !ourHoverColliders.TryGetValue(collider, out owner))
-			{
-				return null;
-			}
-
-			return owner.isAlive() ? owner : null;
 		}
 
 		/// <summary>
@@ -651,7 +632,7 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// True while the pointer's ray hits the hover collider, also under other objects.
+		/// True while the hover collider is under the pointer, also below other objects.
 		/// </summary>
 		public bool isMouseHovered()
 		{
@@ -699,58 +680,50 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// The pointer's ray starts hitting the hover collider (whatever lies above it).
+		/// The hover collider comes under the pointer (whatever lies above it): the hover and
+		/// raycast-enter delegates run after onHoverEnter.
 		/// </summary>
-		public void _raycastEnter()
+		public void _onHoverEnter()
 		{
 			myIsMouseHovered = true;
+			onHoverEnter();
+			if (myHoverEnterDelegates != null)
+			{
+				myHoverEnterDelegates();
+			}
+
 			if (myRaycastEnterDelegates != null)
 			{
 				myRaycastEnterDelegates();
 			}
 		}
 
-		public void _raycastLeave()
+		public void _onHoverLeave()
 		{
 			myIsMouseHovered = false;
+			onHoverLeave();
+			if (myHoverLeaveDelegates != null)
+			{
+				myHoverLeaveDelegates();
+			}
+
 			if (myRaycastLeaveDelegates != null)
 			{
 				myRaycastLeaveDelegates();
 			}
 		}
 
-		/// <summary>
-		/// The hover collider becomes the top-most hit under the pointer.
-		/// </summary>
-		public void _hoverEnter()
-		{
-			onHoverEnter();
-			if (myHoverEnterDelegates != null)
-			{
-				myHoverEnterDelegates();
-			}
-		}
-
-		public void _hoverLeave()
-		{
-			onHoverLeave();
-			if (myHoverLeaveDelegates != null)
-			{
-				myHoverLeaveDelegates();
-			}
-		}
-
-		public void _mouseDown(bool isRButton)
+		public void _onMouseDown(bool isRButton)
 		{
 			onMouseDown(isRButton);
 		}
 
-		public void _mouseUp(bool isRButton)
+		public void _onMouseUp(bool isRButton)
 		{
 			onMouseUp(isRButton);
 		}
 
-		public void _startDrag()
+		public void _onStartDrag()
 		{
 			getWindowEventsHandler().onStartDrag();
 		}
@@ -758,17 +731,17 @@ namespace ni.game.based
 		/// <summary>
 		/// delta is the pointer's move in world units, mouse its position in screen pixels.
 		/// </summary>
-		public void _drag(Vector3 delta, Vector3 mouse)
+		public void _onDrag(Vector3 delta, Vector3 mouse)
 		{
 			getWindowEventsHandler().onDrag(delta, mouse);
 		}
 
-		public void _stopDrag()
+		public void _onStopDrag()
 		{
 			getWindowEventsHandler().onStopDrag();
 		}
 
-		public void _mouseWheel(float wheel)
+		public void _onMouseWheel(float wheel)
 		{
 			getWindowEventsHandler().onMouseWheel(wheel);
 		}
@@ -849,7 +822,8 @@ namespace ni.game.based
 
 		/// <summary>
 		/// The object a child GameObject stands for in the file: its first BaseObject that is not a
-		/// feature, unless it was built with dontSave.
+		/// feature. None when that object was built with dontSave, or is of a nested class: such a
+		/// class is a part its enclosing class builds itself (an animator's holder, a spline frame).
 		/// </summary>
 		private static BaseObject getSavedObject(Transform child)
 		{
@@ -857,7 +831,7 @@ namespace ni.game.based
 			{
 				if (!(baseObject is FeatureObject))
 				{
-					return baseObject.myIsDontSave ? null : baseObject;
+					return baseObject.myIsDontSave || baseObject.GetType().IsNested ? null : baseObject;
 				}
 			}
 
@@ -945,23 +919,30 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// Writes the local position, rotation (Euler degrees) and scale as the "transform" block.
+		/// Writes the local position, rotation (Euler degrees) and scale as the "transform" block;
+		/// a rotation of 0 and a scale of 1 are left out.
 		/// </summary>
 		protected void serializeTransformData(JsonSerializer serializer)
 		{
 			JsonSerializer data = serializer.addObject("transform");
 			Vector3 position = transform.localPosition;
-			Vector3 rotation = transform.localEulerAngles;
-			Vector3 scale = transform.localScale;
 			data.add("x", position.x);
 			data.add("y", position.y);
 			data.add("z", position.z);
-			data.add("rotationX", rotation.x);
-			data.add("rotationY", rotation.y);
-			data.add("rotationZ", rotation.z);
-			data.add("scaleX", scale.x);
-			data.add("scaleY", scale.y);
-			data.add("scaleZ", scale.z);
+			addIfNot(data, "rotationX", transform.localEulerAngles.x, 0);
+			addIfNot(data, "rotationY", transform.localEulerAngles.y, 0);
+			addIfNot(data, "rotationZ", transform.localEulerAngles.z, 0);
+			addIfNot(data, "scaleX", transform.localScale.x, 1);
+			addIfNot(data, "scaleY", transform.localScale.y, 1);
+			addIfNot(data, "scaleZ", transform.localScale.z, 1);
+		}
+
+		private static void addIfNot(JsonSerializer serializer, string key, float value, float defaultValue)
+		{
+			if (value != defaultValue)
+			{
+				serializer.add(key, value);
+			}
 		}
 
 		/// <summary>

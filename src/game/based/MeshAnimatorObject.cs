@@ -59,7 +59,7 @@ namespace ni.game.based
             entity.addComponent(Core.entityEngine.createComponent<LabelComponent>());
             entity.addComponent(Core.entityEngine.createComponent<TweenComponent>());
 
-            NameComponent nameComponent = entity.addComponentAndReturn(
+            NameComponent nameComponent = entity.addComponentAndReturn<NameComponent>(
                 Core.entityEngine.createComponent<NameComponent>());
 
             nameComponent.setName(entity, Str.create(this.name));
