@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ni.@async;
 using ni.ee;
 using ni.events;
+using ni.game.based.text;
 using ni.game.logic;
 using ni.serialization;
 using ni.ui;
@@ -73,25 +74,16 @@ namespace ni.game.based
 		////////////////////////////////////////
 
 		/// <summary>
-		/// Creates a GameObject named name (the class name when null) holding a new T, and runs its
-		/// onCreated. Objects built with dontSave are left out when their parent is saved.
+		/// Creates a GameObject named name (the class name when null) holding a new T, added through
+		/// AddComponent so protected constructors work too, and runs its onCreated. Objects built
+		/// with dontSave are left out when their parent is saved.
 		/// </summary>
 		public static T createObject<T>(string name = null, bool dontSave = false) where T : BaseObject
 		{
-			T result = (T)create(typeof(T), name);
+			T result = new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 			result.myIsDontSave = dontSave;
 			result.onCreated();
 			return result;
-		}
-
-		/// <summary>
-		/// The component is added through AddComponent, so classes with protected constructors
-		/// work too; onCreated is not run.
-		/// </summary>
-		private static BaseObject create(Type type, string name)
-		{
-			GameObject go = new GameObject(name ?? type.Name);
-			return (BaseObject)go.AddComponent(type);
 		}
 
 		/// <summary>
@@ -266,7 +258,7 @@ namespace ni.game.based
 		/// </summary>
 		public void setText(string childName, string text, string value = null)
 		{
-			ni.game.based.text.TextObject textObject = getTextChild(childName);
+			TextObject textObject = getTextChild(childName);
 			if (textObject != null)
 			{
 				textObject.setText(text, value);
@@ -275,16 +267,16 @@ namespace ni.game.based
 
 		public void setTextAsIs(string childName, string text)
 		{
-			ni.game.based.text.TextObject textObject = getTextChild(childName);
+			TextObject textObject = getTextChild(childName);
 			if (textObject != null)
 			{
 				textObject.setTextAsIs(text);
 			}
 		}
 
-		private ni.game.based.text.TextObject getTextChild(string childName)
+		private TextObject getTextChild(string childName)
 		{
-			ni.game.based.text.TextObject textObject = getChildByName<ni.game.based.text.TextObject>(childName);
+			TextObject textObject = getChildByName<TextObject>(childName);
 			if (textObject == null)
 			{
 				Debug.LogError("Text object not found: " + childName + " in " + name);
