@@ -5,6 +5,7 @@ namespace ai { }
 namespace ai.based.features { }
 namespace ai.based.features.editor { }
 namespace ai.logic { }
+namespace ai.reporting { }
 namespace assets.scripts.anm.processors.ui { }
 namespace dracula.units { }
 namespace ni.Windows { }
@@ -69,6 +70,7 @@ namespace ni.game.actors { }
 namespace ni.game.ai { }
 namespace ni.game.analytics { }
 namespace ni.game.attacks.missiles { }
+namespace ni.game.@class { }
 namespace ni.game.based.camera { }
 namespace ni.game.based.editors { }
 namespace ni.game.based.story { }
@@ -155,7 +157,6 @@ namespace ni.tween.events { }
 namespace ni.ui.base_object { }
 namespace ni.ui.data { }
 namespace ni.ui.data.events { }
-namespace ni.ui.dragdrop { }
 namespace ni.ui.es { }
 namespace ni.ui.image { }
 namespace ni.ui.mesh { }

@@ -101,6 +101,7 @@ namespace ni.core
 			Core.PRODUCT_NAME = SystemConstants.ProductName;
 			Core.SHOW_LOGGER = SystemConstants.ShowLogger;
 			Core.APPLICATION_SAVES_PATH = Path.Combine(Application.persistentDataPath, getSavesPath());
+			Core.locale.initialize(Str.create(SystemConstants.Locale));
 
 			DontDestroyOnLoad(gameObject);
 			GameObject parkingPlace = new GameObject("ParkingPlace");

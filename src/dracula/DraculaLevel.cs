@@ -261,7 +261,7 @@ namespace dracula
             // The spray resource's "idle0" sequence is registered again under "work4". The part
             // can then play when the host switches to "work4", and the names stay aligned.
             MeshAnimatorImpl sprayMeshAnimator = (MeshAnimatorImpl)MeshAnimator.createFromResource(str_sprayeffects, true);
-            Sequence seq = sprayMeshAnimator.getSequence(str_idle0);
+            ni.animation.mesh.Sequence seq = sprayMeshAnimator.getSequence(str_idle0);
             sprayMeshAnimator._sys_addSequence(str_work4, seq);
             animator.addSequencePart(str_work4, str_sprayeffects, sprayMeshAnimator, Vector3.zero);
             sprayMeshAnimator.setSequence(str_work4, false);

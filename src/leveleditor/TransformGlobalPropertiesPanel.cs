@@ -1,6 +1,7 @@
 using ni.ee.components;
 using ni.game.based;
 using ni.game.based.ui;
+using ni.ui;
 using System.Collections.Generic;
 using ni.locale;
 using ni.utils.str;

@@ -59,7 +59,7 @@ namespace ni.ui {
 			});
 			// Scroll time grows with the number of lines, 1.2 s each, so 12 lines take 14.4 s. The
 			// chain repeats forever.
-			ITween tween1 = TweenEngine.addTween(new TweenChain(new Tween(myItemsCount * 1.2f, 0, 1, ease.EaseLinear.easeNone, delegate (object value) {
+			ITween tween1 = TweenEngine.addTween(new TweenChain(new Tween(myItemsCount * 1.2f, 0, 1, tween.ease.EaseLinear.easeNone, delegate (object value) {
 				if (mySlider != null && mySlider.isAlive()) {
 					mySlider.setContentPosition((float)value);
 				}

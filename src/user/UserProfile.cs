@@ -134,6 +134,75 @@ namespace ni.user
 			}
 		}
 
+		/// <summary>
+		/// Adds a player with a new id and no keys, saves the info, and returns the player's index.
+		/// </summary>
+		public int createPlayer(string playerName)
+		{
+			lock (myLock)
+			{
+				if (myProfilesInfo == null)
+				{
+					createUserProfilesInfo();
+				}
+				JsonSerializer.Array players = myProfilesInfo.getArray("players");
+				int id = 0;
+				for (int i = 0; i < players.size(); i++)
+				{
+					id = Math.Max(id, players.getItem(i).getInt("id", 0) + 1);
+				}
+				JsonSerializer player = players.addItem();
+				player.add("name", playerName);
+				player.add("id", id);
+				saveProfilesInfo();
+				return players.size() - 1;
+			}
+		}
+
+		/// <summary>
+		/// Removes a player and its file. The current player stays current (its index shifts down
+		/// when an earlier one goes); deleting the current one makes the first player current, and
+		/// deleting the last one starts the profiles afresh.
+		/// </summary>
+		public void deletePlayer(int playerIndex)
+		{
+			lock (myLock)
+			{
+				JsonSerializer.Array players = myProfilesInfo.getArray("players");
+				int current = getCurrentPlayerIndex();
+				string path = getPlayerPath(playerIndex);
+				if (File.Exists(path))
+				{
+					File.Delete(path);
+				}
+				if (players.size() == 1)
+				{
+					createUserProfilesInfo();
+					return;
+				}
+				JsonSerializer.Array kept = myProfilesInfo.addArray("players");
+				for (int i = 0; i < players.size(); i++)
+				{
+					if (i != playerIndex)
+					{
+						JsonSerializer player = kept.addItem();
+						player.add("name", players.getItem(i).getString("name", string.Empty));
+						player.add("id", players.getItem(i).getInt("id", 0));
+					}
+				}
+				if (current == playerIndex)
+				{
+					myProfilesInfo.add("currentPlayer", 0);
+					loadPlayer(0);
+				}
+				else if (current > playerIndex)
+				{
+					myProfilesInfo.add("currentPlayer", current - 1);
+				}
+				saveProfilesInfo();
+			}
+		}
+
 		////////////////////////////////////////
 		// keys of the current player; a missing key reads as 0, false or null
 		////////////////////////////////////////

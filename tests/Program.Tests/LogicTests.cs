@@ -19,6 +19,11 @@ namespace Program.Tests
 	{
 		private static readonly Str ourTag = Str.create("logicTest");
 
+		public LogicTests()
+		{
+			Core.locale.initialize(Str.create("en"));
+		}
+
 		/// <summary>JSON written with ' for ".</summary>
 		private static JsonSerializer json(string text)
 		{

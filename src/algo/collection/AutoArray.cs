@@ -103,6 +103,17 @@ namespace ni.algo.collection
 			return false;
 		}
 
+		/// <summary>A copy of the elements as a list.</summary>
+		public List<T> asList()
+		{
+			List<T> list = new List<T>(mySize);
+			for (int i = 0; i < mySize; i++)
+			{
+				list.Add(myData[i]);
+			}
+			return list;
+		}
+
 		public void clear()
 		{
 			Array.Clear(myData, 0, mySize);

@@ -1,9 +1,25 @@
-namespace ni.game.based {
+using ni.serialization;
 
-    /// <summary>
-    /// A BaseObject added to another object's GameObject to give it one feature, such as a camera
-    /// effect; it has the BaseObject life cycle and nothing more.
-    /// </summary>
-    public class FeatureObject : BaseObject {
-    }
+namespace ni.game.based
+{
+	/// <summary>
+	/// A component that adds a feature (e.g. a camera effect) to the object on the same GameObject.
+	/// It is saved in that object's "features" array by its class alone, and loading it only runs
+	/// onCreated.
+	/// </summary>
+	public class FeatureObject : BaseObject
+	{
+		public override void serialize(JsonSerializer serializer)
+		{
+			serializer.add("class", GetType().ToString());
+		}
+
+		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate)
+		{
+			if (callOnCreate)
+			{
+				onCreated();
+			}
+		}
+	}
 }

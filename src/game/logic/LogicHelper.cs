@@ -5,6 +5,7 @@ using ni.worldmap;
 using UnityEngine;
 using ni.serialization;
 using ni.utils.calc;
+using ni.game.based;
 
 #region
 

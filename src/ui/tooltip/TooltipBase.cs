@@ -126,7 +126,7 @@ namespace ni.ui.tooltip
         /// Content is created, searched and attached before onSetup, so overrides can rely on
         /// getTooltipMainWindow. A missing main window is only logged, and setup goes on.
         /// </summary>
-        public void setup(BaseObject tooltipOwner)
+        public void setup(BaseObject tooltipOwner = null)
         {
             BaseObject content = getContent();
             myTooltipMainWindow = content.getChildByName<Multiline>("TooltipMainWindow");
