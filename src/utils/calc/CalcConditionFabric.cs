@@ -6,8 +6,7 @@ namespace ni.utils.calc
 	/// <summary>
 	/// Makes the condition that a trigger's "op" names:
 	/// ">=", ">", "&lt;=", "&lt;", "==", "!=" compare a variable with a number
-	/// ({"op": ">=", "var": "wood", "value": 10});
-	/// "and" holds when all of its "conditions" (an array of conditions) hold.
+	/// ({"op": ">=", "var": "wood", "value": 10}).
 	/// </summary>
 	public static class CalcConditionFabric
 	{
@@ -22,8 +21,6 @@ namespace ni.utils.calc
 				case "==":
 				case "!=":
 					return new CompareCondition(logicManager, op);
-				case "and":
-					return new AndCondition(logicManager);
 			}
 			throw new IllegalArgumentException("Unknown condition op: " + op);
 		}
