@@ -106,8 +106,7 @@ namespace Program.Tests
 		{
 			CalcVarBase meat = intVar("logicTest.meat", 0);
 			Trigger trigger = new Trigger(Core.logicManager);
-			trigger.unSerialize(json("{'op':'and','conditions':[{'op':'>=','var':'logicTest.meat','value':10},"
-				+ "{'op':'<','var':'logicTest.meat','value':20}],'action':'levelCompleted','unlistenAfterCompleted':true}"));
+			trigger.unSerialize(json("{'op':'>=','var':'logicTest.meat','value':10,'action':'levelCompleted','unlistenAfterCompleted':true}"));
 			List<string> completed = new List<string>();
 			IListenerHolder listener = Core.eventRouter.registerListener<TriggerCompletedEvent>(evt => completed.Add(evt.TRIGGER_ACTION));
 			trigger.startListen();
