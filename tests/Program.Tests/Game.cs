@@ -1,0 +1,57 @@
+using System.IO;
+using ni;
+using ni.game.gameresources.events;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// The game as the player stand-in runs it, booted once for the whole test run (the game's services
+	/// are static). Tests that drive it belong to the "Game" collection and start from the main menu.
+	/// </summary>
+	public static class Game
+	{
+		private static Player.Player ourPlayer;
+		private static readonly StringWriter ourTranscript = new StringWriter();
+
+		public static Player.Player player
+		{
+			get
+			{
+				if (ourPlayer == null)
+				{
+					UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "program-tests-saves-" + System.Guid.NewGuid());
+					ourPlayer = new Player.Player(ourTranscript);
+					ourPlayer.boot();
+					ourPlayer.frames(120);
+				}
+				return ourPlayer;
+			}
+		}
+
+		/// <summary>Runs the commands and returns what the player printed for them.</summary>
+		public static string run(params string[] commands)
+		{
+			Player.Player p = player;
+			int start = ourTranscript.GetStringBuilder().Length;
+			foreach (string command in commands)
+			{
+				p.execute(command);
+			}
+			return ourTranscript.ToString().Substring(start);
+		}
+
+		/// <summary>Back to the main menu, as its button's action does, and lets the load finish.</summary>
+		public static void toMainMenu()
+		{
+			Player.Player p = player;
+			Core.eventRouter.fireEvent(new ActionEvent("GOTO_MENU"));
+			p.frames(120);
+		}
+	}
+
+	[CollectionDefinition("Game", DisableParallelization = true)]
+	public class GameCollection
+	{
+	}
+}
