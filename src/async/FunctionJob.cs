@@ -50,7 +50,7 @@ namespace ni.@async
             catch (Exception exc)
             {
                 UnityEngine.Debug.LogError("There was exception in FunctionJob: " + myJobName);
-                throw exc;
+                throw;
             }
         }
 		

@@ -129,10 +129,12 @@ namespace Player
 			}
 			else
 			{
+				// The collider of the object, or else of the part that draws it (a button's mesh is a
+				// child object holding the collider).
 				Collider found = null;
 				foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
 				{
-					if (c.gameObject.name == target && c.enabled)
+					if (c.enabled && (c.gameObject.name == target || c.transform.parent != null && c.transform.parent.name == target))
 					{
 						found = c;
 					}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's colliders: the shapes that Physics' rays meet, in world space. A box is
 // tested in its object's local space (so it turns and scales with it); a MeshCollider is the box of its
-// shared mesh's bounds; a sphere grows with the largest scale axis.
+// shared mesh's bounds (the mesh of its object's MeshFilter when added, as Unity takes it); a sphere grows
+// with the largest scale axis.
 using System;
 
 namespace UnityEngine
@@ -101,6 +102,15 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
+
+		internal override void onAttached()
+		{
+			MeshFilter filter = gameObject.GetComponent<MeshFilter>();
+			if (filter != null)
+			{
+				sharedMesh = filter.sharedMesh;
+			}
+		}
 
 		internal override bool localBox(out Bounds box)
 		{

@@ -832,7 +832,8 @@ namespace ni.game.based
 
 		/// <summary>
 		/// Loads the object and its children, then runs onCreated once. A null serializer does
-		/// nothing.
+		/// nothing. The window size is read here, so it reaches every object, windows included
+		/// (a grid lays its items out by the size of their window files).
 		/// </summary>
 		public virtual void unSerialize(JsonSerializer serializer)
 		{
@@ -841,6 +842,8 @@ namespace ni.game.based
 				return;
 			}
 
+			myWindowWidth = serializer.getFloat("myWindowWidth", 0);
+			myWindowHeight = serializer.getFloat("myWindowHeight", 0);
 			_unSerializeImpl(serializer, true);
 		}
 
@@ -857,8 +860,6 @@ namespace ni.game.based
 			}
 
 			unSerializeTransformData(serializer);
-			myWindowWidth = serializer.getFloat("myWindowWidth", 0);
-			myWindowHeight = serializer.getFloat("myWindowHeight", 0);
 			unSerializeFeatures(serializer);
 
 			JsonSerializer.Array children = serializer.getArray("children");

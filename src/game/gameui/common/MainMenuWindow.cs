@@ -1,6 +1,7 @@
 using dracula.ui;
 using ni.game.based.ui;
 using ni.ui;
+using ni.user;
 
 namespace ni.game.gameui.common
 {
@@ -8,7 +9,8 @@ namespace ni.game.gameui.common
 	/// The main menu (Data/Windows/mainMenuStandard): the player's name in "UserName" and, for each
 	/// gameplay mode, an optional "GameplayModeButton_&lt;mode&gt;" that selects the mode and, while
 	/// hovered, shows the "GameplayModesTooltip" with "%GAMEPLAY_MODE_&lt;MODE&gt;%". Its other
-	/// buttons act through their actions (GOTO_MAP, GOTO_OPTIONS, CHANGE_PLAYER...).
+	/// buttons act through their actions (GOTO_MAP, GOTO_OPTIONS, CHANGE_PLAYER...). A change of
+	/// player shows the new player's name.
 	/// </summary>
 	public class MainMenuWindow : UIWindowBaseObject
 	{
@@ -26,6 +28,11 @@ namespace ni.game.gameui.common
 			base.onCreated();
 
 			myGameplayModesTooltip = getChildByName<BonusButtonInfoPopup>("GameplayModesTooltip");
+
+			listenEvents<ChangePlayerEvent>(delegate
+			{
+				setUserName(Core.userProfile.getCurrentPlayerName());
+			});
 
 			for (int i = 0; i < Core.getGameModesCount(); i++)
 			{
