@@ -51,7 +51,18 @@ namespace Program.Tests
 	}
 
 	[CollectionDefinition("Game", DisableParallelization = true)]
-	public class GameCollection
+	public class GameCollection : ICollectionFixture<GameCollection.Leaving>
 	{
+		/// <summary>
+		/// Disposed after the game's tests: lifts the pause a level may have left, so the tests
+		/// after them find the gameplay clock running.
+		/// </summary>
+		public class Leaving : System.IDisposable
+		{
+			public void Dispose()
+			{
+				ni.time.TimeManager.setPause(false);
+			}
+		}
 	}
 }

@@ -106,7 +106,7 @@ namespace Program.Tests
 		{
 			CalcVarBase meat = intVar("logicTest.meat", 0);
 			Trigger trigger = new Trigger(Core.logicManager);
-			trigger.unSerialize(json("{'op':'>=','var':'logicTest.meat','value':10,'action':'levelCompleted','unlistenAfterCompleted':true}"));
+			trigger.unSerialize(json("{'op':'>=','var':'logicTest.meat','value':10,'action':'logicTest.done','unlistenAfterCompleted':true}"));
 			List<string> completed = new List<string>();
 			IListenerHolder listener = Core.eventRouter.registerListener<TriggerCompletedEvent>(evt => completed.Add(evt.TRIGGER_ACTION));
 			trigger.startListen();
@@ -120,7 +120,7 @@ namespace Program.Tests
 			Trigger.syncCheckTriggers();
 			listener.unlisten();
 
-			Assert.Equal(new[] { "levelCompleted" }, completed);
+			Assert.Equal(new[] { "logicTest.done" }, completed);
 		}
 
 		[Fact]

@@ -65,6 +65,8 @@ namespace Program.Tests
 			List<string> again = new List<string>();
 			describe(reloaded.transform, 0, again);
 			Assert.Equal(loaded, again);
+			window.destroy();
+			reloaded.destroy();
 		}
 	}
 }
