@@ -1,4 +1,6 @@
 using ni;
+using ni.game.based.ui;
+using ni.ui;
 using Xunit;
 
 namespace Program.Tests
@@ -129,6 +131,16 @@ namespace Program.Tests
 			Assert.Matches("TimeText .* \"00:0\\d\"", won);
 			Assert.Contains("\"Next level\"", won);
 			Assert.Contains("\"Level 1\"", Game.run("click MapButton", "wait 3", "screen"));
+		}
+
+		[Fact]
+		public void aWorkersProgressBarShowsItsValueFrameByFrame()
+		{
+			Game.toMainMenu();
+			ProgressBarControl bar = ProgressBarControl.getFromPool("UnitWorkProgressBarControl");
+			bar.setValue(0.5f);
+			Assert.Equal(2, bar.getChildByName<NIProgressbarMesh>("Progressbar").getFrame());
+			bar.destroy();
 		}
 	}
 }

@@ -151,7 +151,7 @@ namespace ni.animation.mesh {
         /// Animators start out playing. stop() clears the flag and play() sets it again.
         /// </summary>
         protected bool myPlaying = true;
-        private int mySequenceFrameCount = 0;
+        protected int mySequenceFrameCount = 0;
         protected int myIdleSequence = -1;
 
         //============= unity and rendering

@@ -36,7 +36,6 @@ namespace ni.animation.mesh {
         private HashMap<Str, Sequence> mySequencesMap = new HashMap<Str, Sequence>();
         private Sequence myBaseSequence;
 
-        private int mySequenceFrameCount;
         private int myCurFrameIndex;
         private float mySequenceFrameTime;
         private float myCurFrameTime;

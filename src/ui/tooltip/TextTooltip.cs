@@ -93,8 +93,8 @@ namespace ni.ui.tooltip
             if (myTooltipOwner != null)
             {
                 // Places the tooltip left of the owner's centre and one window height plus 0.1
-                // above it, one unit nearer the camera. It requires the owner to have a Renderer.
-                return new Vector3(-getWindowWidth() / 2f - myTooltipOwner.GetComponent<Renderer>().bounds.size.x / 2f + myPositionOffset.x,
+                // above it, one unit nearer the camera. The owner is drawn by a Renderer on it or below it.
+                return new Vector3(-getWindowWidth() / 2f - myTooltipOwner.GetComponentInChildren<Renderer>().bounds.size.x / 2f + myPositionOffset.x,
                                    getWindowHeight() + 0.1f + myPositionOffset.y,
                                    transform.localPosition.z - 1);
             }
