@@ -81,7 +81,7 @@ namespace Program.Tests
 		public void aGameplayModeButtonTellsItsModeAndSelectsIt()
 		{
 			Game.toMainMenu();
-			Assert.Contains("\"Levels without a clock\"", Game.run("move 880 154", "wait 1", "screen"));
+			Assert.Contains("\"Levels without a clock\"", Game.run("move 880 166", "wait 1", "screen"));
 			Game.run("click GameplayModeButton_free", "wait 1");
 			Assert.Equal("free", Core.getCurrentGameplayMode());
 			Game.run("click GameplayModeButton_normal", "wait 1");

@@ -18,9 +18,9 @@ namespace ni.game.based
 	/// GameObject, its child objects, its destroy handlers and event listeners, and is built from
 	/// and saved to JSON.
 	/// A saved object holds "class" (the full type name), "name" (the GameObject's name), a
-	/// "transform" block, "myWindowWidth"/"myWindowHeight", a "features" array (the FeatureObject
-	/// components on its GameObject) and a "children" array; each child is created by reflection
-	/// from its "class".
+	/// "transform" block, "myWindowWidth"/"myWindowHeight", "active" false when it starts hidden, a
+	/// "features" array (the FeatureObject components on its GameObject) and a "children" array;
+	/// each child is created by reflection from its "class".
 	/// Window coordinates run y-down from the top-left: setWindowY(y) puts the object at local y = -y.
 	/// The hover collider is registered with the window manager, which drives the pointer hooks
 	/// through the public _onHoverEnter, _onMouseDown, _onDrag... entry points.
@@ -794,6 +794,11 @@ namespace ni.game.based
 				serializer.add("myWindowHeight", myWindowHeight);
 			}
 
+			if (!gameObject.activeSelf)
+			{
+				serializer.add("active", false);
+			}
+
 			serializeFeatures(serializer);
 
 			JsonSerializer.Array children = null;
@@ -845,6 +850,10 @@ namespace ni.game.based
 			myWindowWidth = serializer.getFloat("myWindowWidth", 0);
 			myWindowHeight = serializer.getFloat("myWindowHeight", 0);
 			_unSerializeImpl(serializer, true);
+			if (!serializer.getBool("active", true))
+			{
+				gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>
