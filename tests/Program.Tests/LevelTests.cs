@@ -18,9 +18,8 @@ namespace Program.Tests
 		[Fact]
 		public void levelFileLoadsItsEntityLayersAndSpotsAndSavesToAFileThatLoadsAgain()
 		{
-			Core.locale.initialize(Str.create("en"));
-			TransformDataComponent.loadRegistry();
-			DotsComponent.loadDotsConfig();
+			// The level's triggers and objects need the game data that the boot loads.
+			Game.run();
 
 			EELevelObject level = load("Data/Levels/level001");
 			AutoArray<Entity> inEngine = Core.entityEngine.getEntitiesFor(Group.all(typeof(NameComponent)).get());
@@ -35,7 +34,7 @@ namespace Program.Tests
 			// Later layers are nearer the camera.
 			Assert.True(z(level.getEntities(1)[0]) < z(level.getEntities(0)[0]));
 
-			Assert.Equal(2, level.getSpots().size());
+			Assert.Equal(8, level.getSpots().size());
 			Spot left = level.findNearestSpot(new Vector3(-1.2f, -1.4f, 0f));
 			Spot right = level.findNearestSpot(new Vector3(0.3f, -1.5f, 0f));
 			Assert.NotSame(left, right);
@@ -50,7 +49,7 @@ namespace Program.Tests
 				{
 					Assert.Equal(describe(level.getEntities(layer)), describe(again.getEntities(layer)));
 				}
-				Assert.Equal(2, again.getSpots().size());
+				Assert.Equal(8, again.getSpots().size());
 			}
 			finally
 			{

@@ -1,0 +1,102 @@
+using System.IO;
+using System.Threading;
+using dracula;
+using ni;
+using ni.ee;
+using ni.ee.components;
+using ni.game.based;
+using ni.game.gameresources.events;
+using ni.time;
+using ni.ui;
+using ni.utils.math;
+using ni.utils.str;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// Level 1 played through the player: the map's PLAY_LEVEL_1 action loads it, the first click
+	/// starts it, a click on the sawmill sends the worker for wood, and 20 wood wins it.
+	/// </summary>
+	[Collection("Game")]
+	public class LevelFlowTests
+	{
+		/// <summary>A worker's trip: about 4 s there, 3 s of work and 4 s back.</summary>
+		private const string TRIP = "wait 13";
+
+		[Fact]
+		public void theLevelLoadsPausedUntilTheFirstClick()
+		{
+			playLevel1();
+
+			Assert.True(LevelObject.getLevelObject() is DraculaLevel);
+			Assert.True(DraculaBootManager.myWaitForFirstClick);
+			Assert.True(TimeManager.isPaused);
+			Assert.Contains("MA: sawmill", Game.run("screen"));
+
+			Game.run("click 640 400", "wait 1");
+			Assert.False(DraculaBootManager.myWaitForFirstClick);
+			Assert.False(TimeManager.isPaused);
+		}
+
+		[Fact]
+		public void aClickOnTheSawmillSendsTheWorkerWhoBringsTheWoodBack()
+		{
+			playLevel1();
+			Game.run("click 640 400", "wait 1");
+			Assert.Equal(10, variable("gold"));
+
+			Game.run("click MA: sawmill", "wait 1");
+			// The cost is paid when the work is queued, the wood only when the worker is back.
+			Assert.Equal(5, variable("gold"));
+			Assert.Equal(0, variable("wood"));
+			Assert.Contains("MA: arrowapply", Game.run("screen"));
+
+			// At work: the sawmill shows the worker's progress bar.
+			Game.run("wait 4");
+			Entity sawmill = Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("sawmill"))[0];
+			ProgressBarControl bar = sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard[Str.create("workProgressBar")] as ProgressBarControl;
+			Assert.True(bar != null && bar.gameObject.activeInHierarchy);
+			Game.run("wait 8");
+			Assert.Equal(10, variable("wood"));
+		}
+
+		[Fact]
+		public void twentyWoodWinsTheLevelAndSavesItsStars()
+		{
+			playLevel1();
+			Game.run("click 640 400", "wait 1", "click MA: sawmill", TRIP, "click MA: sawmill", TRIP);
+			Assert.Equal(20, variable("wood"));
+			Assert.True(LevelObject.getLevelObject().isCompleted());
+			Assert.True(((EELevelObject)LevelObject.getLevelObject()).getTask(0).isComplete());
+
+			// The stars are saved on the async thread; the win popup follows 1.5 s later.
+			Game.run("wait 3");
+			string key = "\"" + Core.getCurrentGameplayMode() + "_STARS_LEVEL_1\": 3";
+			bool saved = false;
+			for (int i = 0; i < 250 && !saved; i++)
+			{
+				Thread.Sleep(20);
+				foreach (string file in Directory.GetFiles(Core.APPLICATION_SAVES_PATH))
+				{
+					saved |= File.ReadAllText(file).Contains(key);
+				}
+			}
+			Assert.True(saved);
+			Assert.Equal(3, variable("lastLevelStars"));
+		}
+
+		/// <summary>From the main menu, as the map's level button does; 2 s later the level waits for its first click.</summary>
+		private static void playLevel1()
+		{
+			Game.toMainMenu();
+			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_1"));
+			Game.run("wait 2");
+		}
+
+		private static int variable(string name)
+		{
+			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+		}
+	}
+}
