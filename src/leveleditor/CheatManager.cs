@@ -58,7 +58,8 @@ namespace ni.leveleditor
 			Core.eventRouter.registerListener<KeyDownEvent>( delegate ( KeyDownEvent evt )
 			{
 				// In editor mode keys go to the editor's shortcuts; outside it, F5 reloads configs
-				// and enters editor mode. The zoom and Alt cheats below run in both modes.
+				// and enters editor mode: the level editor on a loaded level, else the mesh
+				// animator sandbox. The zoom and Alt cheats below run in both modes.
 				if ( Core.EDITOR_MODE )
 				{
 					if ( myEditor != null )
@@ -68,7 +69,12 @@ namespace ni.leveleditor
 				}
 				else
 				{
-					if ( evt.myKeyCode == KeyCode.F5 )
+					if ( evt.myKeyCode == KeyCode.F5 && LevelObject.getLevelObject() as EELevelObject != null )
+					{
+						createLevelEditor();
+						myEditor.reloadLevelAndEnterEditorMode();
+					}
+					else if ( evt.myKeyCode == KeyCode.F5 )
 					{
 						Core.reloadAllConfigs();
 

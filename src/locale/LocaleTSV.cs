@@ -44,13 +44,14 @@ namespace ni.locale
 		}
 		
 		/// <summary>
-		/// Strings that were never made into a Str are returned as they are, without a lookup.
+		/// Strings that are no %KEY% or were never made into a Str are returned as they are, without
+		/// a lookup.
 		/// </summary>
 		public string get(string key)
 		{
 			string lowerKey = key.ToLower();
 			Str str = Str.get(lowerKey);
-			if (str != null)
+			if (str != null && StringUtils.isValidLocalizationKey(lowerKey))
 			{
 				return get(str);
 			}

@@ -92,9 +92,9 @@ namespace ni.ui
 
         /// <summary>
         /// Creates the window for path, loads it from the file of that path (unless its fabric
-        /// says not to), puts it in the layer of type and moves it to pos.
+        /// says not to) and puts it in the layer of type, where its onCreated placed it.
         /// </summary>
-        public T openWindow<T>(Str path, WindowType type, Vector3 pos = default(Vector3)) where T : UIWindowBaseObject
+        public T openWindow<T>(Str path, WindowType type) where T : UIWindowBaseObject
         {
             IBaseObjectFabric fabric;
             bool load = !myFabrics.TryGetValue(path, out fabric) || fabric.needLoadFromFile();
@@ -106,8 +106,17 @@ namespace ni.ui
             }
             window.setWindowType(type);
             addWindow(window, type);
-            window.moveTo(pos);
             return window as T;
+        }
+
+        /// <summary>
+        /// As openWindow(path, type), then moves the window to pos.
+        /// </summary>
+        public T openWindow<T>(Str path, WindowType type, Vector3 pos) where T : UIWindowBaseObject
+        {
+            T window = openWindow<T>(path, type);
+            window.moveTo(pos);
+            return window;
         }
 
         /// <summary>

@@ -89,6 +89,9 @@ namespace Player
 				case "click":
 					click(rest);
 					break;
+				case "drag":
+					drag(rest);
+					break;
 				case "key":
 					key(rest);
 					break;
@@ -149,6 +152,28 @@ namespace Player
 			InputFeed.moveMouse(p.x, p.y);
 			InputFeed.mouseButton(0, true);
 			frames(1);
+			InputFeed.mouseButton(0, false);
+			frames(2);
+		}
+
+		/// <summary>
+		/// Left button down at the first point for a frame, the mouse moved to the second point in
+		/// ten frames while it is held, then released, and one more frame.
+		/// </summary>
+		private void drag(string points)
+		{
+			string[] xy = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			Vector2 from = new Vector2(parse(xy[0]), parse(xy[1]));
+			Vector2 to = new Vector2(parse(xy[2]), parse(xy[3]));
+			InputFeed.moveMouse(from.x, from.y);
+			InputFeed.mouseButton(0, true);
+			frames(1);
+			for (int i = 1; i <= 10; i++)
+			{
+				Vector2 p = Vector2.Lerp(from, to, i / 10f);
+				InputFeed.moveMouse(p.x, p.y);
+				frames(1);
+			}
 			InputFeed.mouseButton(0, false);
 			frames(2);
 		}

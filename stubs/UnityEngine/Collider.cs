@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's colliders: the shapes that Physics' rays meet, in world space. A box is
-// tested in its object's local space (so it turns and scales with it); a MeshCollider is the box of its
+// tested in its object's local space (so it turns and scales with it) and, when added, fits what its object
+// draws; a MeshCollider is the box of its
 // shared mesh's bounds (the mesh of its object's MeshFilter when added, as Unity takes it); a sphere grows
 // with the largest scale axis.
 using System;
@@ -91,6 +92,18 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+
+		/// <summary>As Unity does, a box added to an object that draws something takes the drawing's bounds.</summary>
+		internal override void onAttached()
+		{
+			Renderer renderer = gameObject.GetComponent<Renderer>();
+			Bounds local;
+			if (renderer != null && renderer.localBounds(out local))
+			{
+				center = local.center;
+				size = local.size;
+			}
+		}
 
 		internal override bool localBox(out Bounds box)
 		{

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
 // other asset types come back as blank placeholders of their type where a file of that name exists (a
 // texture or sprite with the size of its PNG, a prefab as an empty GameObject in no scene), and null where
-// none does, as in Unity.
+// none does, as in Unity. The folders of a path match whatever their case, as in Unity's Resources.Load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +24,7 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string basePath = Path.Combine(Application.dataPath, "Resources", path);
+			string basePath = matchCase(Path.Combine(Application.dataPath, "Resources"), path);
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset))
 			{
 				foreach (string ext in ourTextExtensions)
@@ -66,6 +66,32 @@ namespace UnityEngine
 				sprite.myTexture.readSize(files[0]);
 			}
 			return placeholder;
+		}
+
+		/// <summary>
+		/// root joined with path, each folder of path taken as it is on disk when only its case differs.
+		/// </summary>
+		private static string matchCase(string root, string path)
+		{
+			string result = root;
+			string[] parts = path.Split('/');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				string next = Path.Combine(result, parts[i]);
+				if (i < parts.Length - 1 && !Directory.Exists(next) && Directory.Exists(result))
+				{
+					foreach (string d in Directory.GetDirectories(result))
+					{
+						if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase))
+						{
+							next = d;
+							break;
+						}
+					}
+				}
+				result = next;
+			}
+			return result;
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object

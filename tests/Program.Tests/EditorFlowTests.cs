@@ -1,0 +1,220 @@
+using System;
+using System.IO;
+using dracula;
+using ni;
+using ni.ee;
+using ni.ee.components;
+using ni.game.based;
+using ni.game.gameresources.events;
+using ni.game.spots;
+using ni.leveleditor;
+using ni.utils.math;
+using ni.utils.str;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// The cheats and the level editor of the debug build, through the player. The editor saves to
+	/// the shipped level file and keeps its settings in Config/levelEditorConfig: both are put back
+	/// after each test, and each test leaves the editor.
+	/// </summary>
+	[Collection("Game")]
+	public class EditorFlowTests : IDisposable
+	{
+		private const string LEVEL = "Assets/Resources/Common/Data/Levels/level001.txt";
+		private const string CONFIG = "Assets/Resources/Common/Config/levelEditorConfig.txt";
+		/// <summary>The worker base of level 1 at x -4.5 is drawn around this screen point.</summary>
+		private const string BASE = "339 333";
+
+		private readonly byte[] myLevel = File.ReadAllBytes(LEVEL);
+		private readonly byte[] myConfig = File.ReadAllBytes(CONFIG);
+
+		public void Dispose()
+		{
+			if (CheatManager.getEditor() != null)
+			{
+				CheatManager.getEditor().closeEditor();
+			}
+			Core.EDITOR_MODE = false;
+			Game.toMainMenu();
+			File.WriteAllBytes(LEVEL, myLevel);
+			File.WriteAllBytes(CONFIG, myConfig);
+		}
+
+		[Fact]
+		public void altRAddsAHundredToEveryResource()
+		{
+			playLevel1();
+			Game.run("click 640 400", "wait 1", "key alt+R");
+			Assert.Equal(110, variable("gold"));
+			Assert.Equal(100, variable("wood"));
+			// 100 wood wins level 1: its popup lifts the fog that the win lays.
+			Assert.Contains("\"Level completed!\"", Game.run("wait 3", "screen"));
+		}
+
+		[Fact]
+		public void altUHidesAndShowsTheHud()
+		{
+			playLevel1();
+			Game.run("key alt+U");
+			Assert.False(DraculaBootManager.myLevelMainUIWindow.gameObject.activeSelf);
+			Game.run("key alt+U");
+			Assert.True(DraculaBootManager.myLevelMainUIWindow.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void altXUnblocksTheSpots()
+		{
+			playLevel1();
+			SpotNode spot = ((EELevelObject)LevelObject.getLevelObject()).getSpots()[0].getComponent<SpotComponent>(SpotComponent.index).mySpot.mySpotData;
+			spot.addBlocker(workerbase());
+			Game.run("key alt+X");
+			Assert.False(spot.isBlocked());
+		}
+
+		[Fact]
+		public void altFWinsTheLevel()
+		{
+			playLevel1();
+			// The won level's popup follows 1.5 s later and lifts the fog that the win lays.
+			string won = Game.run("click 640 400", "wait 1", "key alt+F", "wait 3", "screen");
+			Assert.True(LevelObject.getLevelObject().isCompleted());
+			Assert.Contains("\"Level completed!\"", won);
+		}
+
+		[Fact]
+		public void ctrlEqualsAndMinusZoomTheLevelAndAltZFitsTheCamera()
+		{
+			playLevel1();
+			Transform level = LevelObject.getLevelObject().transform;
+			Game.run("key ctrl+Equals");
+			float zoomed = level.localScale.x;
+			Game.run("key ctrl+Minus");
+			Assert.Equal(0.05f, zoomed - level.localScale.x, 3);
+
+			Core.mainCamera.orthographicSize = 3f;
+			Game.run("key alt+Z");
+			Assert.Equal(5.4f, Core.mainCamera.orthographicSize, 3);
+		}
+
+		[Fact]
+		public void altF1OpensTheDebugSettingsWhoseCheckboxesApply()
+		{
+			playLevel1();
+			Game.run("key alt+F1", "wait 1", "click FPSCheckbox1", "wait 1", "click DebugStatsCheckbox", "wait 1");
+			Assert.Equal(30, Application.targetFrameRate);
+			Assert.True(Core.getBootManager().isDebugStatsShown());
+
+			Game.run("click DebugStatsCheckbox", "wait 1", "click FPSCheckbox2", "wait 1");
+			Assert.Equal(60, Application.targetFrameRate);
+			Assert.DoesNotContain("Debug settings", Game.run("click BackButton", "wait 1", "screen"));
+			Assert.Contains("Debug settings", Game.run("key alt+F1", "wait 1", "screen"));
+		}
+
+		[Fact]
+		public void f5OnTheMenuOpensTheMeshAnimatorSandboxThatEscapeLeaves()
+		{
+			Game.toMainMenu();
+			string sandbox = Game.run("key F5", "wait 2", "screen");
+			Assert.True(Core.EDITOR_MODE);
+			Assert.Contains("[LevelEditorMainPanel]", sandbox);
+			Assert.Contains("\"spot0\"", sandbox);
+
+			Assert.Contains("\"Dracula\"", Game.run("key Escape", "wait 3", "screen"));
+			Assert.False(Core.EDITOR_MODE);
+		}
+
+		[Fact]
+		public void f5OnLevelOneOpensTheEditorWhereAClickSelectsAndADragMovesTheSavedObject()
+		{
+			string editor = enterEditor();
+			Assert.Contains("[LevelEditorMainPanel]", editor);
+			Assert.Contains("[LevelEditorPropertiesWindow]", editor);
+			Assert.DoesNotContain("TasksBack", editor);
+
+			Assert.Contains("\"workerbase\"", Game.run("click " + BASE, "wait 1", "screen"));
+			Assert.Same(workerbase(), CheatManager.getEditor().getSelectedEntity());
+
+			Game.run("drag " + BASE + " 439 333", "wait 1", "key ctrl+S", "wait 1");
+			Assert.Equal(-3f, x(workerbase()), 2);
+			Assert.Contains("\"x\": -3,", File.ReadAllText(LEVEL));
+
+			// Leaving without saving again replays the level from the saved file, in play mode.
+			string played = Game.run("click ExitButton", "wait 1", "click CancelButton", "wait 3", "screen");
+			Assert.False(Core.EDITOR_MODE);
+			Assert.Null(CheatManager.getEditor());
+			Assert.Contains("TasksBack", played);
+			Assert.Equal(-3f, x(workerbase()), 2);
+		}
+
+		[Fact]
+		public void theTransformPanelsCentreButtonMovesTheSelectedObject()
+		{
+			enterEditor();
+			Game.run("click " + BASE, "wait 1", "click CenterButton", "wait 1");
+			TransformDataComponent tdc = workerbase().getComponent<TransformDataComponent>(TransformDataComponent.index);
+			Assert.Equal(0f, tdc.x, 3);
+			Assert.Equal(0f, tdc.y, 3);
+		}
+
+		[Fact]
+		public void ctrlZUndoesTheLastDragAndCtrlShiftZRedoesIt()
+		{
+			enterEditor();
+			Game.run("drag " + BASE + " 439 333", "wait 1", "drag 439 333 539 333", "wait 1");
+			Assert.Equal(-1.5f, x(workerbase()), 2);
+
+			Game.run("key ctrl+Z", "wait 2");
+			Assert.True(Core.EDITOR_MODE);
+			Assert.Equal(-3f, x(workerbase()), 2);
+			Game.run("key ctrl+shift+Z", "wait 2");
+			Assert.Equal(-1.5f, x(workerbase()), 2);
+		}
+
+		/// <summary>From the main menu, as the map's level button does.</summary>
+		private static void playLevel1()
+		{
+			Game.toMainMenu();
+			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_1"));
+			Game.run("wait 2");
+		}
+
+		/// <summary>F5 on level 1 reloads it in the editor; returns the screen.</summary>
+		private static string enterEditor()
+		{
+			playLevel1();
+			string screen = Game.run("key F5", "wait 3", "screen");
+			Assert.True(Core.EDITOR_MODE);
+			Assert.NotNull(CheatManager.getEditor());
+			return screen;
+		}
+
+		private static Entity workerbase()
+		{
+			EELevelObject level = (EELevelObject)LevelObject.getLevelObject();
+			for (int layer = 0; layer < 10; layer++)
+			{
+				foreach (Entity entity in level.getEntities(layer))
+				{
+					if (entity.getComponent<SerializerComponent>(SerializerComponent.index).mySerializer.getObjectType().String == "workerbase")
+					{
+						return entity;
+					}
+				}
+			}
+			return null;
+		}
+
+		private static float x(Entity entity)
+		{
+			return entity.getComponent<TransformDataComponent>(TransformDataComponent.index).x;
+		}
+
+		private static int variable(string name)
+		{
+			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+		}
+	}
+}
