@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ni.algo.collection;
+using ni.ee.components;
 using ni.exceptions;
 using ni.utils.bits;
 
@@ -204,12 +205,20 @@ namespace ni.ee {
 		}
 
 		/// <summary>
-		/// Takes the entity out of its groups and stops following its components. The handler is
-		/// cleared before an overriding engine recycles the entity, so the recycling's component
-		/// removals do not come back here.
+		/// Takes the entity out of its groups, and out of the name and label indexes, which list the
+		/// entities in the engine, and stops following its components. The handler is cleared before
+		/// an overriding engine recycles the entity, so the recycling's component removals do not
+		/// come back here.
 		/// </summary>
 		protected virtual void removeEntityInternal(Entity entity) {
 			updateGroupMembership(entity);
+			NameComponent name = entity.getComponent<NameComponent>(NameComponent.index);
+			if (name != null) {
+				NameComponent.removeEntity(name.Name, entity);
+			}
+			if (entity.getComponent<LabelComponent>(LabelComponent.index) != null) {
+				LabelComponent.removeEntity(entity);
+			}
 			entity.onComponentAdded -= onComponentChanged;
 			entity.onComponentRemoved -= onComponentChanged;
 			entity.componentOperationHandler = null;

@@ -13,6 +13,10 @@ namespace ni.manuscript
 	public static class ManuscriptEngine
 	{
 		private static readonly List<Manuscript> myScripts = new List<Manuscript>();
+		/// <summary>
+		/// Scripts loaded since the last step; they join the running ones after it.
+		/// </summary>
+		private static readonly List<Manuscript> myNewScripts = new List<Manuscript>();
 		private static bool myIsExecutionAllowed = true;
 
 		static ManuscriptEngine()
@@ -28,7 +32,7 @@ namespace ni.manuscript
 		{
 			Manuscript script = new Manuscript();
 			script.unSerialize(serializer);
-			myScripts.Add(script);
+			myNewScripts.Add(script);
 			return script;
 		}
 
@@ -42,17 +46,19 @@ namespace ni.manuscript
 		/// </summary>
 		public static int getCount()
 		{
-			return myScripts.Count;
+			return myScripts.Count + myNewScripts.Count;
 		}
 
 		private static void onLevelUnLoaded(LevelUnLoadedEvent anEvent)
 		{
 			myScripts.Clear();
+			myNewScripts.Clear();
 		}
 
 		/// <summary>
-		/// A step may load a level and so empty the list, or load a scene and add to it; the loop reads
-		/// the list afresh each time.
+		/// A step may load a level and so empty the list; the loop reads the list afresh each time.
+		/// Scripts loaded before or during the step wait for the next one, so the objects loaded with
+		/// them are in place when they start.
 		/// </summary>
 		private static void _tick(float elapsed)
 		{
@@ -74,6 +80,8 @@ namespace ni.manuscript
 					i++;
 				}
 			}
+			myScripts.AddRange(myNewScripts);
+			myNewScripts.Clear();
 		}
 	}
 }

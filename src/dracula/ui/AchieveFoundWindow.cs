@@ -61,6 +61,11 @@ namespace dracula.ui
                 switch (obj.ACTION)
                 {
                     case "gameplay:started":
+                        // A level load cancels every gameplay job, so the handle of one pending
+                        // when the last level was left is stale.
+                        destroyShowJob();
+                        createShowJob();
+                        break;
                     case "showAchieveWindow":
                         createShowJob();
                         break;

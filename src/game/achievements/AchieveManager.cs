@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ni.game.gameresources.events;
 using ni.serialization;
 using ni.utils.str;
 
@@ -122,7 +123,8 @@ namespace ni.game.achievements
         }
 
         /// <summary>
-        /// A newly completed achievement joins the show queue; an unknown id is logged.
+        /// A newly completed achievement joins the show queue, and the "showAchieveWindow" action
+        /// has the popup show it; an unknown id is logged.
         /// </summary>
         public static void setAchieveCompleted(string id, bool isCompleted)
         {
@@ -140,13 +142,15 @@ namespace ni.game.achievements
                 }
 
                 achieve.setCompleted(isCompleted);
-                if (isCompleted)
+                if (!isCompleted)
                 {
-                    log.i("green", "AchieveManager", "Achievement completed: " + id);
-                    myToStopListening.Add(achieve);
-                    myShowQueue.Enqueue(achieve);
+                    return;
                 }
+                log.i("green", "AchieveManager", "Achievement completed: " + id);
+                myToStopListening.Add(achieve);
+                myShowQueue.Enqueue(achieve);
             }
+            Core.eventRouter.fireEvent(new ActionEvent("showAchieveWindow"));
         }
 
         public static bool isShowQueueEmpty()

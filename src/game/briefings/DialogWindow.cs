@@ -12,7 +12,7 @@ namespace ni.game.briefings
 	/// Popup of a two-character dialog: the "Background" sprite, the "LeftCharacter" and
 	/// "RightCharacter" portraits, and a text box on the speaker's side ("LeftTextBox" or
 	/// "RightTextBox", each with a "Text" child). "NextButton" moves currentDialog to its next
-	/// frame.
+	/// frame at once.
 	/// </summary>
 	public class DialogWindow : UIWindowBaseObject
 	{
@@ -44,6 +44,8 @@ namespace ni.game.briefings
 			{
 				nextButton.addListener((btn) =>
 				{
+					// The frame's timer would advance it a second time.
+					currentDialog.cancelJob();
 					currentDialog.startNextFrame();
 				});
 			}
