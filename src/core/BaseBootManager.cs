@@ -258,7 +258,7 @@ namespace ni.core
 		/// </summary>
 		protected void processForeword(LevelObject level, VoidDelegate onDone)
 		{
-			processBriefing(level == null ? null : level.getForewordComics(), level == null ? null : level.getDialog("forewordDialog"), onDone);
+			processBriefing(level, level == null ? null : level.getForewordComics(), level == null ? null : level.getDialog("forewordDialog"), onDone);
 		}
 
 		/// <summary>
@@ -266,10 +266,14 @@ namespace ni.core
 		/// </summary>
 		protected void processAfterword(LevelObject level, VoidDelegate onDone)
 		{
-			processBriefing(level == null ? null : level.getAfterwordComics(), level == null ? null : level.getDialog("afterwordDialog"), onDone);
+			processBriefing(level, level == null ? null : level.getAfterwordComics(), level == null ? null : level.getDialog("afterwordDialog"), onDone);
 		}
 
-		private static void processBriefing(Comics comics, Dialog dialog, VoidDelegate onDone)
+		/// <summary>
+		/// A level left during its briefing stops the briefing's timer, so the briefing neither
+		/// comes back over the next scene nor ends (and calls onDone) there.
+		/// </summary>
+		private static void processBriefing(LevelObject level, Comics comics, Dialog dialog, VoidDelegate onDone)
 		{
 			if (comics != null)
 			{
@@ -280,12 +284,14 @@ namespace ni.core
 					onDone();
 				});
 				comics.start();
+				level.addDestroyHandler(new HookHandler(() => comics.cancelJob()));
 			}
 			else if (dialog != null)
 			{
 				// A dialog destroys itself after its last frame.
 				dialog.addHandler(new HookHandler(() => onDone()));
 				dialog.start();
+				level.addDestroyHandler(new HookHandler(() => dialog.cancelJob()));
 			}
 			else
 			{

@@ -14,7 +14,7 @@ namespace Program.Tests
 	/// <summary>
 	/// Level 2 played through the player, from the map's Level2Button: its foreword dialog and
 	/// afterword comics, the tutorial script, the lamp's idle flicker and its light near a worker,
-	/// the plank recipe made from the HUD, the shops' indicators and upgrades, the boosters of the
+	/// the plank recipe made from the HUD and the sign it lights, the shops' indicators and upgrades, the boosters of the
 	/// HUD's slots 6 and 7 and the achievement they bring. A test clicks at most four times in the level, so the five-clicks achievement of the
 	/// current player never pops up in the middle of it.
 	/// </summary>
@@ -63,17 +63,24 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void theSawmillsWoodOpensThePlankRecipeWhichTheHudMakes()
+		public void theSawmillsWoodOpensThePlankRecipeWhichTheHudMakesAndTheSignShowsIt()
 		{
+			// Level 2 twice: what the first one bound must have left with it.
+			playLevel2();
 			startLevel2();
 			Game.run("click MA: sawmill", "wait 17");
 			Assert.Equal(10, variable("wood"));
 			Assert.Matches("CraftText .* \"Plank\"", Game.run("screen"));
+			Assert.Equal("idle0", animator("sign").getCurrentSequenceName().String);
 
+			int errors = Core.errorManager.getAllExceptions().Count;
 			string made = Game.run("click CraftButton", "wait 1", "screen");
 			Assert.DoesNotContain("\"Plank\"", made);
 			Assert.Equal(1, variable("plank"));
 			Assert.Equal(5, variable("wood"));
+			// The sign's autoCheckCost: a plank in stock lights it.
+			Assert.Equal("idle1", animator("sign").getCurrentSequenceName().String);
+			Assert.Equal(errors, Core.errorManager.getAllExceptions().Count);
 		}
 
 		[Fact]

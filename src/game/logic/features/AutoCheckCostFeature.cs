@@ -35,13 +35,13 @@ namespace ni.game.logic.features
                 {
                     CalcVarBase cvb = costs[i];
 
-                    // The listener is added to the logic manager's variable but removed through
-                    // the cost entry cvb. Both sides must refer to the same variable for unbinding
-                    // to detach it.
-                    ulong id = Core.logicManager.getVariable(cvb.getName()).addValueListener(listener);
+                    // The listener goes on the logic manager's variable, not on the cost entry
+                    // cvb (a copy), and unbinding takes it off that same variable.
+                    CalcVarBase variable = Core.logicManager.getVariable(cvb.getName());
+                    ulong id = variable.addValueListener(listener);
                     myUnbinders.Add(() =>
                     {
-                        cvb.removeValueListener(id);
+                        variable.removeValueListener(id);
                     });
                 }
                 
