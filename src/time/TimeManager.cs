@@ -76,7 +76,7 @@ namespace ni.time
             get { return myPaused; }
         }
 
-        public static float getDeltaTime(bool isGameplay = false)
+        public static float getDeltaTime(bool isGameplay = true)
         {
             if (isGameplay)
             {
