@@ -12,7 +12,7 @@ namespace Program.Tests
 	public class BehaviourTreeTests
 	{
 		[Fact]
-		public void RunToWorkTreeSendsACancelledWorkerBackToBase()
+		public void runToWorkTreeSendsACancelledWorkerBackToBase()
 		{
 			if (AIEngine.getBTree(Str.create("runToWork")) == null)
 			{

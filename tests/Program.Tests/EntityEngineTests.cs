@@ -11,7 +11,7 @@ namespace Program.Tests
 	public class EntityEngineTests
 	{
 		[Fact]
-		public void MovingAndTransformSystemsBringAnEntityAlongItsPath()
+		public void movingAndTransformSystemsBringAnEntityAlongItsPath()
 		{
 			PooledEntityEngine engine = new PooledEntityEngine(4, 4);
 			engine.addSystem(new TransformSystem());
@@ -58,7 +58,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void ComponentRemovedDuringAnUpdateLeavesItsGroupAfterIt()
+		public void componentRemovedDuringAnUpdateLeavesItsGroupAfterIt()
 		{
 			PooledEntityEngine engine = new PooledEntityEngine(4, 4);
 			DropSpeedSystem system = engine.addSystem(new DropSpeedSystem());

@@ -8,7 +8,7 @@ namespace Program.Tests
 	public class HookTests
 	{
 		[Fact]
-		public void KeyedHandlerIsTakenBackOutAndNoLongerRuns()
+		public void keyedHandlerIsTakenBackOutAndNoLongerRuns()
 		{
 			List<string> ran = new List<string>();
 			Hook hook = new Hook();

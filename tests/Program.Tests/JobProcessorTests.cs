@@ -13,7 +13,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void GameplayJobWaitsWhileTheGameIsPaused()
+		public void gameplayJobWaitsWhileTheGameIsPaused()
 		{
 			int runs = 0;
 			var job = Core.gameplayProcessor.queueJob(100, () => runs++, "pausedJob");
@@ -36,7 +36,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void RepeatedJobRunsTheCountAsked()
+		public void repeatedJobRunsTheCountAsked()
 		{
 			int runs = 0;
 			Core.jobProcessor.queueJob(100, () => runs++, "repeatedJob", true, 3);

@@ -53,7 +53,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void ClickOnBoundEntityRunsItsActionsInOrder()
+		public void clickOnBoundEntityRunsItsActionsInOrder()
 		{
 			CalcVarBase wood = intVar("logicTest.wood", 1);
 			CalcVarBase gold = intVar("logicTest.gold", 0);
@@ -79,7 +79,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void FeatureCostIsRefusedWhenShortSpentWhenNotAndRefunded()
+		public void featureCostIsRefusedWhenShortSpentWhenNotAndRefunded()
 		{
 			CalcVarBase stone = intVar("logicTest.stone", 3);
 			CalcVarBase iron = Core.logicManager.addVariableFloat(Str.create("logicTest.iron"), ourTag, 2f);
@@ -102,7 +102,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void LevelTriggerFiresCompletedOnceItsConditionHoldsAtSync()
+		public void levelTriggerFiresCompletedOnceItsConditionHoldsAtSync()
 		{
 			CalcVarBase meat = intVar("logicTest.meat", 0);
 			Trigger trigger = new Trigger(Core.logicManager);
@@ -124,7 +124,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void ChangeVariablesWithVarOperandsComputesItsExpressions()
+		public void changeVariablesWithVarOperandsComputesItsExpressions()
 		{
 			CalcVarBase a = intVar("logicTest.a", 2);
 			CalcVarBase b = intVar("logicTest.b", 5);

@@ -7,7 +7,7 @@ namespace Program.Tests
 	public class PoolTests
 	{
 		[Fact]
-		public void BitsComeBackFromThePoolCleared()
+		public void bitsComeBackFromThePoolCleared()
 		{
 			BitsPool pool = new BitsPool();
 			Bits bits = (Bits)pool.alloc();

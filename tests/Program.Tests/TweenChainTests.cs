@@ -7,7 +7,7 @@ namespace Program.Tests
 	public class TweenChainTests
 	{
 		[Fact]
-		public void ChainPlaysItsTweensInTurnAndCarriesLeftoverTime()
+		public void chainPlaysItsTweensInTurnAndCarriesLeftoverTime()
 		{
 			List<float> values = new List<float>();
 			int completed = 0;
