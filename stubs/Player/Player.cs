@@ -87,7 +87,10 @@ namespace Player
 					break;
 				}
 				case "click":
-					click(rest);
+					click(rest, 0);
+					break;
+				case "rclick":
+					click(rest, 1);
 					break;
 				case "drag":
 					drag(rest);
@@ -121,7 +124,7 @@ namespace Player
 			}
 		}
 
-		private void click(string target)
+		private void click(string target, int button)
 		{
 			Vector2 p;
 			string[] parts = target.Split(' ');
@@ -150,9 +153,9 @@ namespace Player
 				p = screenPointOf(found);
 			}
 			InputFeed.moveMouse(p.x, p.y);
-			InputFeed.mouseButton(0, true);
+			InputFeed.mouseButton(button, true);
 			frames(1);
-			InputFeed.mouseButton(0, false);
+			InputFeed.mouseButton(button, false);
 			frames(2);
 		}
 

@@ -62,6 +62,18 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void aRightClickOnQueuedWorkCancelsItAndRefundsItsCost()
+		{
+			playLevel1();
+			Game.run("click 640 400", "wait 1", "click MA: sawmill");
+			Assert.Equal(5, variable("gold"));
+
+			Game.run("rclick MA: sawmill", TRIP);
+			Assert.Equal(10, variable("gold"));
+			Assert.Equal(0, variable("wood"));
+		}
+
+		[Fact]
 		public void twentyWoodWinsTheLevelAndSavesItsStars()
 		{
 			playLevel1();
