@@ -124,8 +124,14 @@ namespace Player
 			}
 		}
 
-		private void click(string target, int button)
+		private void click(string spec, int button)
 		{
+			string target;
+			KeyCode[] modifiers = modifiersOf(spec, out target);
+			if (modifiers == null)
+			{
+				return;
+			}
 			Vector2 p;
 			string[] parts = target.Split(' ');
 			float x;
@@ -152,19 +158,29 @@ namespace Player
 				}
 				p = screenPointOf(found);
 			}
+			hold(modifiers, true);
 			InputFeed.moveMouse(p.x, p.y);
 			InputFeed.mouseButton(button, true);
 			frames(1);
 			InputFeed.mouseButton(button, false);
-			frames(2);
+			frames(1);
+			hold(modifiers, false);
+			frames(1);
 		}
 
 		/// <summary>
 		/// Left button down at the first point for a frame, the mouse moved to the second point in
-		/// ten frames while it is held, then released, and one more frame.
+		/// ten frames while it is held, then released, and one more frame. Modifiers are held throughout.
 		/// </summary>
-		private void drag(string points)
+		private void drag(string spec)
 		{
+			string points;
+			KeyCode[] modifiers = modifiersOf(spec, out points);
+			if (modifiers == null)
+			{
+				return;
+			}
+			hold(modifiers, true);
 			string[] xy = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			Vector2 from = new Vector2(parse(xy[0]), parse(xy[1]));
 			Vector2 to = new Vector2(parse(xy[2]), parse(xy[3]));
@@ -178,7 +194,9 @@ namespace Player
 				frames(1);
 			}
 			InputFeed.mouseButton(0, false);
-			frames(2);
+			frames(1);
+			hold(modifiers, false);
+			frames(1);
 		}
 
 		/// <summary>The screen point of a collider's centre, through the camera that renders its layer.</summary>
@@ -197,34 +215,52 @@ namespace Player
 
 		private void key(string spec)
 		{
+			string name;
+			KeyCode[] modifiers = modifiersOf(spec, out name);
+			if (modifiers == null)
+			{
+				return;
+			}
+			KeyCode key;
+			if (!Enum.TryParse(name, true, out key))
+			{
+				myOut.WriteLine("unknown key: " + name);
+				return;
+			}
+			hold(modifiers, true);
+			press(key);
+			hold(modifiers, false);
+			frames(1);
+		}
+
+		/// <summary>
+		/// The modifiers that prefix a command's argument ("ctrl+", "alt+", "shift+"), and the rest;
+		/// null (with a message) for an unknown one.
+		/// </summary>
+		private KeyCode[] modifiersOf(string spec, out string rest)
+		{
 			string[] parts = spec.Split('+');
 			KeyCode[] modifiers = new KeyCode[parts.Length - 1];
 			for (int i = 0; i < parts.Length - 1; i++)
 			{
-				switch (parts[i].ToLowerInvariant())
+				switch (parts[i].Trim().ToLowerInvariant())
 				{
 					case "ctrl": modifiers[i] = KeyCode.LeftControl; break;
 					case "alt": modifiers[i] = KeyCode.LeftAlt; break;
 					case "shift": modifiers[i] = KeyCode.LeftShift; break;
-					default: myOut.WriteLine("unknown modifier: " + parts[i]); return;
+					default: myOut.WriteLine("unknown modifier: " + parts[i]); rest = null; return null;
 				}
 			}
-			KeyCode key;
-			if (!Enum.TryParse(parts[parts.Length - 1], true, out key))
-			{
-				myOut.WriteLine("unknown key: " + parts[parts.Length - 1]);
-				return;
-			}
+			rest = parts[parts.Length - 1].Trim();
+			return modifiers;
+		}
+
+		private static void hold(KeyCode[] modifiers, bool down)
+		{
 			foreach (KeyCode m in modifiers)
 			{
-				InputFeed.key(m, true);
+				InputFeed.key(m, down);
 			}
-			press(key);
-			foreach (KeyCode m in modifiers)
-			{
-				InputFeed.key(m, false);
-			}
-			frames(1);
 		}
 
 		private void press(KeyCode key)
