@@ -1,6 +1,6 @@
 // Stand-in for TextMeshPro's input field: it keeps its text and shows it in its text component; it takes
-// the focus when selected, clicked (OnPointerClick, or the left mouse button going down inside its screen
-// rectangle) and gives it up at a click outside or at Return. While focused, each frame's typed characters
+// the focus when selected or clicked while active and enabled (OnPointerClick, or the left mouse button going down inside its screen
+// rectangle) and gives it up at a click outside, at Return or when disabled. While focused, each frame's typed characters
 // (Input.inputString, "\b" removing the last one) change the text, up to characterLimit (0: no limit).
 // onValueChanged is raised at every change of the text, onEndEdit when the focus is given up.
 using UnityEngine;
@@ -51,20 +51,30 @@ namespace TMPro
 			get { return myFocused; }
 		}
 
+		/// <summary>Takes the focus; a field that is not active and enabled takes none, as Unity's.</summary>
 		public void OnSelect(BaseEventData eventData)
 		{
-			myFocused = true;
+			myFocused = isActiveAndEnabled;
 		}
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			myFocused = true;
+			myFocused = isActiveAndEnabled;
 		}
 
 		private void endEdit()
 		{
 			myFocused = false;
 			onEndEdit.Invoke(myText);
+		}
+
+		/// <summary>A focused field that is disabled gives up the focus, as Unity's does.</summary>
+		private void OnDisable()
+		{
+			if (myFocused)
+			{
+				endEdit();
+			}
 		}
 
 		private void Update()
