@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using dracula;
 using ni;
@@ -27,9 +28,15 @@ namespace Program.Tests
 		private const string CONFIG = "Assets/Resources/Common/Config/levelEditorConfig.txt";
 		/// <summary>The worker base of level 1 at x -4.5 is drawn around this screen point.</summary>
 		private const string BASE = "339 333";
+		/// <summary>Only the house of layer 0, the one with a dot of its own (id 3), is drawn here.</summary>
+		private const string HOUSE = "840 500";
+		/// <summary>Only the sawmill is drawn here (a house covers its middle).</summary>
+		private const string SAWMILL = "925 290";
+		private const string DOTS = "Assets/Resources/Common/Config/dotsConfig.txt";
 
 		private readonly byte[] myLevel = File.ReadAllBytes(LEVEL);
 		private readonly byte[] myConfig = File.ReadAllBytes(CONFIG);
+		private readonly byte[] myDots = File.ReadAllBytes(DOTS);
 
 		public void Dispose()
 		{
@@ -41,6 +48,7 @@ namespace Program.Tests
 			Game.toMainMenu();
 			File.WriteAllBytes(LEVEL, myLevel);
 			File.WriteAllBytes(CONFIG, myConfig);
+			File.WriteAllBytes(DOTS, myDots);
 		}
 
 		[Fact]
@@ -173,6 +181,64 @@ namespace Program.Tests
 			Assert.Equal(-1.5f, x(workerbase()), 2);
 		}
 
+		[Fact]
+		public void ctrlClickPlacesTheMeshTypePickedInTheToolbar()
+		{
+			enterEditor();
+			// The categories dropdown, its "buildings", the objects dropdown and its "sawmill".
+			string toolbar = Game.run("click 79 693", "wait 1", "click 79 633", "wait 1", "click 79 573", "wait 1", "screen");
+			Assert.Contains("MA: workerbase [BaseObjectHolder] 37,421 32x26", toolbar);
+			Game.run("click 79 513", "wait 1", "click ctrl+640 200", "wait 1");
+
+			Assert.Equal(2, entities("sawmill").Count);
+			Entity placed = CheatManager.getEditor().getSelectedEntity();
+			Assert.Contains(placed, entities("sawmill"));
+			Assert.Equal(0f, x(placed), 2);
+			Assert.Equal(-2.4f, placed.getComponent<TransformDataComponent>(TransformDataComponent.index).y, 2);
+		}
+
+		[Fact]
+		public void shiftClickAddsToTheSelectionAndTakesFromIt()
+		{
+			enterEditor();
+			Assert.Contains("\"Flip x\"", Game.run("click " + BASE, "wait 1", "click shift+" + SAWMILL, "wait 1", "screen"));
+			Assert.Equal(new[] { workerbase(), entities("sawmill")[0] }, CheatManager.getEditor().getSelectedEntities());
+
+			Game.run("click shift+" + BASE, "wait 1");
+			Assert.Equal(new[] { entities("sawmill")[0] }, CheatManager.getEditor().getSelectedEntities());
+		}
+
+		[Fact]
+		public void altDragClonesTheSelectionAndMovesTheClones()
+		{
+			enterEditor();
+			Game.run("click " + BASE, "wait 1", "drag alt+" + BASE + " 439 333", "wait 1");
+			List<Entity> bases = entities("workerbase");
+			Assert.Equal(2, bases.Count);
+			Assert.Equal(-4.5f, x(bases[0]), 2);
+			Assert.Equal(-3f, x(bases[1]), 2);
+			Assert.Same(bases[1], CheatManager.getEditor().getSelectedEntity());
+		}
+
+		[Fact]
+		public void aDotPickedShowsInTheDotPanelsAndDeleteRemovesIt()
+		{
+			enterEditor();
+			Game.run("click " + HOUSE, "wait 1");
+			Entity house = CheatManager.getEditor().getSelectedEntity();
+			string picked = Game.run("click 3", "wait 1", "screen");
+			Assert.Equal(3, CheatManager.getEditor().mySelectedDot.myId);
+			Assert.Contains("\"id#3 spawn.item\"", picked);
+			Assert.Contains("\"Global dot\"", picked);
+			Assert.Contains("EditorLocalDotsProperties [UIWindowBaseObject]", picked);
+
+			string deleted = Game.run("key Delete", "wait 1", "screen");
+			Assert.Same(house, CheatManager.getEditor().getSelectedEntity());
+			Assert.Null(house.getComponent<DotsComponent>(DotsComponent.index).getDotById(3));
+			Assert.Contains("\"<< Select dot >>\"", deleted);
+			Assert.DoesNotContain("\"Global dot\"", deleted);
+		}
+
 		/// <summary>From the main menu, as the map's level button does.</summary>
 		private static void playLevel1()
 		{
@@ -193,18 +259,26 @@ namespace Program.Tests
 
 		private static Entity workerbase()
 		{
+			List<Entity> found = entities("workerbase");
+			return found.Count > 0 ? found[0] : null;
+		}
+
+		/// <summary>The level's entities of a type, layer by layer.</summary>
+		private static List<Entity> entities(string type)
+		{
+			List<Entity> found = new List<Entity>();
 			EELevelObject level = (EELevelObject)LevelObject.getLevelObject();
 			for (int layer = 0; layer < 10; layer++)
 			{
 				foreach (Entity entity in level.getEntities(layer))
 				{
-					if (entity.getComponent<SerializerComponent>(SerializerComponent.index).mySerializer.getObjectType().String == "workerbase")
+					if (entity.getComponent<SerializerComponent>(SerializerComponent.index).mySerializer.getObjectType().String == type)
 					{
-						return entity;
+						found.Add(entity);
 					}
 				}
 			}
-			return null;
+			return found;
 		}
 
 		private static float x(Entity entity)
