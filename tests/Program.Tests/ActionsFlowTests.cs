@@ -1,0 +1,95 @@
+using dracula;
+using ni;
+using ni.animation.mesh;
+using ni.ee;
+using ni.ee.components;
+using ni.utils.math;
+using ni.utils.str;
+using Xunit;
+
+namespace Program.Tests
+{
+	/// <summary>
+	/// Level 3 played through the player, from the map's Level3Button: the descriptors' actions and
+	/// conditions that levels 1 and 2 leave out. A test clicks at most four times in the level, so the
+	/// five-clicks achievement never pops up in the middle of it.
+	/// </summary>
+	[Collection("Game")]
+	public class ActionsFlowTests
+	{
+		[Fact]
+		public void theGateBlocksTheSawmillsPathUntilAClickUnblocksItsSpotAndHidesIt()
+		{
+			startLevel3();
+			Assert.Contains("MA: wrongpoint", Game.run("click MA: sawmill", "frames 5", "screen"));
+
+			string opened = Game.run("click MA: stone", "wait 1", "click MA: sawmill", "frames 5", "screen");
+			Assert.DoesNotContain("MA: stone [", opened);
+			Assert.Contains("MA: arrowapply", opened);
+		}
+
+		[Fact]
+		public void theBellGlowsOnATimerAndItsClickSendsTheWorkerToTheWellAndStartsARunSpeedBooster()
+		{
+			startLevel3();
+			Assert.Equal("idle0", animator("bell").getCurrentSequenceName().String);
+			Game.run("wait 2");
+			Assert.Equal("idle1", animator("bell").getCurrentSequenceName().String);
+
+			Game.run("click MA: stone", "wait 1", "click MA: sawmill", "wait 2");
+			Entity worker = Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("worker"))[0];
+			float x = worker.getComponent<TransformDataComponent>(TransformDataComponent.index).x;
+			Assert.Equal(1f, DraculaLevel.myCharacterRunSpeedCoeff);
+			Game.run("click 740 486", "wait 3");
+			Assert.Equal("run0", worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator.getCurrentSequenceName().String);
+			Assert.True(worker.getComponent<TransformDataComponent>(TransformDataComponent.index).x > x + 2);
+			Assert.NotEqual(1f, DraculaLevel.myCharacterRunSpeedCoeff);
+		}
+
+		[Fact]
+		public void theWellCreatesAnEnlargedCoinThatAClickPicksUp()
+		{
+			startLevel3();
+			Assert.Contains("MA: housebuildready", Game.run("screen"));
+
+			Assert.Contains("MA: gold [BaseObjectHolder] 933,187 80x80", Game.run("click MA: house", "wait 1", "screen"));
+			Assert.Equal(10, variable("gold"));
+			Assert.DoesNotContain("MA: gold [", Game.run("click MA: gold", "wait 1", "screen"));
+			Assert.Equal(11, variable("gold"));
+		}
+
+		[Fact]
+		public void theTorchLightsUnderTheMouseAndTheIdolWakesRenamedThenWinsTheLevel()
+		{
+			startLevel3();
+			Game.run("move 1040 267", "wait 1");
+			Assert.Equal("idle1", animator("torch").getCurrentSequenceName().String);
+			Game.run("move 640 600", "wait 1");
+			Assert.Equal("idle0", animator("torch").getCurrentSequenceName().String);
+
+			Game.run("click 973 486", "wait 1");
+			Entity idol = NameComponent.findEntity(Str.create("idol2"));
+			Assert.Contains(Str.create("awake"), idol.getComponent<LabelComponent>(LabelComponent.index).myLabels);
+			Assert.Equal("idle1", animator("idol2").getCurrentSequenceName().String);
+			Assert.Contains("\"Level completed!\"", Game.run("click 973 486", "wait 4", "screen"));
+		}
+
+		/// <summary>From the main menu through the map to level 3 and its first click.</summary>
+		private static void startLevel3()
+		{
+			Game.toMainMenu();
+			Game.run("click PlayButton", "wait 2", "click Level3Button", "wait 3", "click 640 400", "wait 1");
+		}
+
+		private static int variable(string name)
+		{
+			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+		}
+
+		private static MeshAnimator animator(string objName)
+		{
+			Entity entity = NameComponent.findEntity(Str.create(objName));
+			return entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator;
+		}
+	}
+}
