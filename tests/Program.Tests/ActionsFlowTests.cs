@@ -18,7 +18,7 @@ namespace Program.Tests
 	public class ActionsFlowTests
 	{
 		[Fact]
-		public void theGateBlocksTheSawmillsPathUntilAClickUnblocksItsSpotAndHidesIt()
+		public void theGateBlocksTheMillsPathUntilAClickUnblocksItsSpotAndHidesItAndTheMillsClickChangesItsDescription()
 		{
 			startLevel3();
 			Assert.Contains("MA: wrongpoint", Game.run("click MA: sawmill", "frames 5", "screen"));
@@ -26,10 +26,12 @@ namespace Program.Tests
 			string opened = Game.run("click MA: stone", "wait 1", "click MA: sawmill", "frames 5", "screen");
 			Assert.DoesNotContain("MA: stone [", opened);
 			Assert.Contains("MA: arrowapply", opened);
+			// The mill's click also changed its description in the info popup.
+			Assert.Contains("\"The mill has work.\"", Game.run("move 573 263", "wait 2", "screen"));
 		}
 
 		[Fact]
-		public void theBellGlowsOnATimerAndItsClickSendsTheWorkerToTheWellAndStartsARunSpeedBooster()
+		public void theBellGlowsOnATimerAndItsOneClickSendsTheWorkerToTheWellAndStartsARunSpeedBooster()
 		{
 			startLevel3();
 			Assert.Equal("idle0", animator("bell").getCurrentSequenceName().String);
@@ -44,6 +46,8 @@ namespace Program.Tests
 			Assert.Equal("run0", worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator.getCurrentSequenceName().String);
 			Assert.True(worker.getComponent<TransformDataComponent>(TransformDataComponent.index).x > x + 2);
 			Assert.NotEqual(1f, DraculaLevel.myCharacterRunSpeedCoeff);
+			// The bell unbound itself: it rings once.
+			Assert.Empty(Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("bell")));
 		}
 
 		[Fact]
@@ -59,13 +63,17 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void theTorchLightsUnderTheMouseAndTheIdolWakesRenamedThenWinsTheLevel()
+		public void theTorchLightsUnderTheMouseTheGhoulRunsToTheWellAndTheIdolWakesRenamedThenWinsTheLevel()
 		{
 			startLevel3();
 			Game.run("move 1040 267", "wait 1");
 			Assert.Equal("idle1", animator("torch").getCurrentSequenceName().String);
 			Game.run("move 640 600", "wait 1");
 			Assert.Equal("idle0", animator("torch").getCurrentSequenceName().String);
+
+			float x = position("ghoul");
+			Game.run("click 740 260", "wait 2");
+			Assert.True(position("ghoul") > x + 1);
 
 			Game.run("click 973 486", "wait 1");
 			Entity idol = NameComponent.findEntity(Str.create("idol2"));
@@ -84,6 +92,11 @@ namespace Program.Tests
 		private static int variable(string name)
 		{
 			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+		}
+
+		private static float position(string objName)
+		{
+			return NameComponent.findEntity(Str.create(objName)).getComponent<TransformDataComponent>(TransformDataComponent.index).x;
 		}
 
 		private static MeshAnimator animator(string objName)
