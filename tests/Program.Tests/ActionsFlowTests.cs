@@ -37,6 +37,8 @@ namespace Program.Tests
 			Assert.Equal("idle0", animator("bell").getCurrentSequenceName().String);
 			Game.run("wait 2");
 			Assert.Equal("idle1", animator("bell").getCurrentSequenceName().String);
+			// Lit, it was bound again by its new sequence: to the bellLit descriptor, whose click rings.
+			Assert.Single(Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("bellLit")));
 
 			Game.run("click MA: stone", "wait 1", "click MA: sawmill", "wait 2");
 			Entity worker = Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("worker"))[0];
@@ -46,8 +48,8 @@ namespace Program.Tests
 			Assert.Equal("run0", worker.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator.getCurrentSequenceName().String);
 			Assert.True(worker.getComponent<TransformDataComponent>(TransformDataComponent.index).x > x + 2);
 			Assert.NotEqual(1f, DraculaLevel.myCharacterRunSpeedCoeff);
-			// The bell unbound itself: it rings once.
-			Assert.Empty(Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("bell")));
+			// The lit bell unbound itself: it rings once.
+			Assert.Empty(Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("bellLit")));
 		}
 
 		[Fact]
@@ -57,7 +59,7 @@ namespace Program.Tests
 			Assert.Contains("MA: housebuildready", Game.run("screen"));
 
 			Assert.Contains("MA: gold [BaseObjectHolder] 933,187 80x80", Game.run("click MA: house", "wait 1", "screen"));
-			Assert.Equal(10, variable("gold"));
+			Assert.Equal(9, variable("gold"));
 			Assert.DoesNotContain("MA: gold [", Game.run("click MA: gold", "wait 1", "screen"));
 			Assert.Equal(11, variable("gold"));
 		}
