@@ -65,7 +65,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void theTorchLightsUnderTheMouseTheGhoulRunsToTheWellAndTheIdolWakesRenamedThenWinsTheLevel()
+		public void theTorchLightsUnderTheMouseTheGhoulRunsToTheWellOnceAndTheIdolWakesRenamedAndGrownThenWinsTheLevel()
 		{
 			startLevel3();
 			Game.run("move 1040 267", "wait 1");
@@ -76,8 +76,11 @@ namespace Program.Tests
 			float x = position("ghoul");
 			Game.run("click 740 260", "wait 2");
 			Assert.True(position("ghoul") > x + 1);
+			// Its click feature unbound itself: the ghoul goes once.
+			Assert.Equal("unbinded", NameComponent.findEntity(Str.create("ghoul")).getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard[Str.create("go.unbinded")]);
 
-			Game.run("click 973 486", "wait 1");
+			// Rebound as idol2, its autorun feature grows it by half.
+			Assert.Contains("MA: sign [BaseObjectHolder] 943,460 60x80", Game.run("click 973 486", "wait 2", "screen"));
 			Entity idol = NameComponent.findEntity(Str.create("idol2"));
 			Assert.Contains(Str.create("awake"), idol.getComponent<LabelComponent>(LabelComponent.index).myLabels);
 			Assert.Equal("idle1", animator("idol2").getCurrentSequenceName().String);
