@@ -121,7 +121,7 @@ namespace ni.game.logic.features {
 				initWorkerEntity(entity, AIEngine.getBTree(str_idle));
 
 				GameObjectDescriptorComponent desc = entity.getComponent<GameObjectDescriptorComponent>(GameObjectDescriptorComponent.index);
-				Core.gameObjectDescriptorManager.getRoleTypeHandler(desc.myGameObjectDescriptor.getRoleType())(entity, desc.myGameObjectDescriptor.getRoleType());
+				Core.gameObjectDescriptorManager.getRoleTypeHandler(desc.myGameObjectDescriptor.getRoleType())(entity, desc.myGameObjectDescriptor.getRole());
 
 				TransformDataComponent _tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
 				Dot dot = DotsComponent.getDotForEntity(entity, Dot.strPivot);
