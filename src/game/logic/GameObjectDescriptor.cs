@@ -428,8 +428,8 @@ namespace ni.game.logic
             }
             NameComponent nameComponent = entity.getComponent<NameComponent>(NameComponent.index);
             utils.str.Str entityName = meshAnimatorComponent.meshAnimator.getName();
-            // Lookup goes from most to least specific: name#sequence$objName, then name#sequence,
-            // then the bare name.
+            // Lookup goes from most to least specific: name#sequence$objName, then name#sequence or
+            // name$objName, then the bare name.
             string name1 = entityName.String + "#" + meshAnimatorComponent.meshAnimator.getCurrentSequenceName();
             string name = name1 + "$" + nameComponent.Name;
             GameObjectDescriptor gameObjectDescriptor = myBindings[utils.str.Str.create(name)];
@@ -437,7 +437,7 @@ namespace ni.game.logic
             // added.
             if (gameObjectDescriptor == null)
             {
-                gameObjectDescriptor = myBindings[utils.str.Str.create(name1)];
+                gameObjectDescriptor = myBindings[utils.str.Str.create(name1)] ?? myBindings[utils.str.Str.create(entityName.String + "$" + nameComponent.Name)];
                 if (gameObjectDescriptor == null)
                 {
                     gameObjectDescriptor = myBindings[entityName];
