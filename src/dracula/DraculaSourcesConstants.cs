@@ -40,7 +40,10 @@ namespace dracula
 
 		public const float booster_runspeed_amulet = 1.5f;
 		public const float booster_jobspeed_amulet = 1.5f;
-		public const float booster_productionspeed_amulet = 1.5f;
+		/// <summary>
+		/// Multiplies the production timers' length, so below 1 is faster.
+		/// </summary>
+		public const float booster_productionspeed_amulet = 0.5f;
 		public const float booster_worker_runspeed_amulet = 1.5f;
 		public const float booster_worker_jobspeed_amulet = 1.5f;
 		/// <summary>

@@ -854,11 +854,11 @@ namespace dracula.ui
 				case "booster.productionspeed.amulet":
 					return str_icobonushouse;
 				case "booster.worker.runspeed.amulet":
-					return str_icobonusworkerplus;
+					return str_icobonusfastrun;
 				case "booster.worker.jobspeed.amulet":
 					return str_icobonusfastwork;
 				case "booster.worker.add.amulet":
-					return str_icobonusfastrun;
+					return str_icobonusworkerplus;
 			}
 			// Unknown names fall back to the work icon.
 			return str_icobonuswork;
