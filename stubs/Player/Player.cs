@@ -103,6 +103,10 @@ namespace Player
 					frames(1);
 					press(KeyCode.Return);
 					break;
+				case "focus":
+					Engine.focus(rest != "off");
+					frames(1);
+					break;
 				case "screen":
 					myOut.Write(TextRenderer.describe());
 					break;

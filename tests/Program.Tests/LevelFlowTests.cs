@@ -74,6 +74,18 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void losingTheFocusInARunningLevelOpensThePauseWindow()
+		{
+			playLevel1();
+			Game.run("click 640 400", "wait 1");
+			string paused = Game.run("focus off", "wait 1", "focus on", "screen");
+			Assert.Contains("\"Pause\"", paused);
+			Assert.True(TimeManager.isPaused);
+			Game.run("click ContinueButton", "wait 1");
+			Assert.False(TimeManager.isPaused);
+		}
+
+		[Fact]
 		public void twentyWoodWinsTheLevelAndSavesItsStars()
 		{
 			playLevel1();
