@@ -1,40 +1,22 @@
-using System;
-using ni.utils.math;
-
 namespace ni.utils.calc
 {
 	/// <summary>
-	/// The difference left - right: an int when both sides are ints, else a float. The value is also
-	/// stored in the result variable.
+	/// The difference left - right (see <see cref="BinaryExpression"/>).
 	/// </summary>
-	public class MinusExpression : ICalcVarExpression
+	public class MinusExpression : BinaryExpression
 	{
-		private CalcVarBase myResult;
-		private VariableExpression myLeft;
-		private VariableExpression myRight;
-
-		public MinusExpression(CalcVarBase result, VariableExpression left, VariableExpression right)
+		public MinusExpression(CalcVarBase result, VariableExpression left, VariableExpression right) : base(result, left, right)
 		{
-			myResult = result;
-			myLeft = left;
-			myRight = right;
 		}
 
-		public IComparable evaluate()
+		protected override int apply(int left, int right)
 		{
-			IComparable left = myLeft.evaluate();
-			IComparable right = myRight.evaluate();
-			IComparable value;
-			if (left is int && right is int)
-			{
-				value = (int)left - (int)right;
-			}
-			else
-			{
-				value = TypeConvert.asFloat(left) - TypeConvert.asFloat(right);
-			}
-			myResult.setValue(value);
-			return value;
+			return left - right;
+		}
+
+		protected override float apply(float left, float right)
+		{
+			return left - right;
 		}
 	}
 }
