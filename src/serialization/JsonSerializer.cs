@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.Encodings.Web;
@@ -162,6 +163,17 @@ namespace ni.serialization
 		////////////////////////////////////////
 		// getters
 		////////////////////////////////////////
+
+		/// <summary>The keys, in their order.</summary>
+		public List<string> getKeys()
+		{
+			List<string> keys = new List<string>(myObject.Count);
+			foreach (KeyValuePair<string, JsonNode> entry in myObject)
+			{
+				keys.Add(entry.Key);
+			}
+			return keys;
+		}
 
 		/// <summary>The value of key, or null when there is none.</summary>
 		public JSONNode getJSONNode(string key)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text.Json.Nodes;
 using ni.serialization;
 
 namespace ni.utils.calc
@@ -80,19 +79,14 @@ namespace ni.utils.calc
 			}
 		}
 
-		/// <summary>
-		/// The serializer gives values by key only, so its object is read back from its own text
-		/// to list the keys.
-		/// </summary>
 		public void unSerialize(JsonSerializer serializer)
 		{
 			myVariables.Clear();
-			JsonObject jsonObject = JsonNode.Parse(serializer.serializeWithoutIndent()).AsObject();
-			foreach (KeyValuePair<string, JsonNode> entry in jsonObject)
+			foreach (string key in serializer.getKeys())
 			{
-				string text = serializer.getString(entry.Key);
+				string text = serializer.getString(key);
 				IComparable value = text;
-				if (entry.Value != null && entry.Value.GetValueKind() == System.Text.Json.JsonValueKind.Number)
+				if (serializer.getJSONNode(key).IsNumber)
 				{
 					int intValue;
 					if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out intValue))
@@ -104,7 +98,7 @@ namespace ni.utils.calc
 						value = float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
 					}
 				}
-				myVariables.Add(new Variable(entry.Key, value));
+				myVariables.Add(new Variable(key, value));
 			}
 		}
 	}

@@ -21,6 +21,12 @@ namespace ni.utils.json
 			get { return textOf(myNode); }
 		}
 
+		/// <summary>Whether the value is written as a number.</summary>
+		public bool IsNumber
+		{
+			get { return myNode != null && myNode.GetValueKind() == JsonValueKind.Number; }
+		}
+
 		/// <summary>The text of a node, as <see cref="Value"/> gives it.</summary>
 		public static string textOf(JsonNode node)
 		{
