@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using ni.@async;
-using ni.animation.mesh;
 using ni.game.based;
 using ni.game.briefings;
 using ni.game.logic;
@@ -124,9 +123,6 @@ namespace ni.core
 			myGameDataModel = createDataModel();
 			myGameDataModel.load();
 			onProcessDataModel(myGameDataModel);
-
-			MeshAnimator.loadRegistry();
-			MeshAnimator.loadObjectsData();
 
 			showDebugStats(SystemConstants.ShowFPS);
 
