@@ -130,7 +130,7 @@ namespace Program.Tests
 			Assert.Contains("[LevelEditorMainPanel]", sandbox);
 			Assert.Contains("\"spot0\"", sandbox);
 
-			Assert.Contains("\"Dracula\"", Game.run("key Escape", "wait 3", "screen"));
+			Assert.Contains("\"Program\"", Game.run("key Escape", "wait 3", "screen"));
 			Assert.False(Core.EDITOR_MODE);
 		}
 

@@ -18,7 +18,7 @@ namespace Program.Tests
 		{
 			Game.toMainMenu();
 			string screen = Game.run("screen");
-			Assert.Contains("\"Dracula\"", screen);
+			Assert.Contains("\"Program\"", screen);
 			Assert.Matches("UserName .* \"Player\"", screen);
 			Assert.Contains("\"Change player\"", screen);
 		}
