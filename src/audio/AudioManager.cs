@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ni.resources;
 using ni.time;
+using ni.user;
 using ni.utils.str;
 using UnityEngine;
 
@@ -11,15 +12,21 @@ namespace ni.audio
 	/// which sources play what; a sound that does not loop is destroyed after its clip's length.
 	/// Background music comes from scripts; every looping sound counts as music for stopMusic.
 	/// Pausable sounds belong to gameplay: their sources are disabled while gameplay is paused.
+	/// Sounds and music are switched on and off apart (SystemConstants.PlaySound and PlayMusic
+	/// unless the player's profile says otherwise); a switched-off source plays muted.
 	/// </summary>
 	public class AudioManager
 	{
 		private const string SOUNDS_FOLDER = "Sounds/";
+		private const string PLAY_SOUND_KEY = "PlaySound";
+		private const string PLAY_MUSIC_KEY = "PlayMusic";
 
 		private GameObject myHolder;
 
 		private List<Sound> mySounds = new List<Sound>();
 		private List<AudioSource> myBackgroundMusic = new List<AudioSource>();
+		private bool myIsSoundOn = SystemConstants.PlaySound;
+		private bool myIsMusicOn = SystemConstants.PlayMusic;
 
 		private class Sound
 		{
@@ -32,6 +39,36 @@ namespace ni.audio
 		public AudioManager()
 		{
 			Core.eventRouter.registerListener<GameplayPauseEvent>(onGameplayPause);
+			Core.eventRouter.registerListener<ChangePlayerEvent>(onChangePlayer);
+		}
+
+		public bool isSoundOn()
+		{
+			return myIsSoundOn;
+		}
+
+		public bool isMusicOn()
+		{
+			return myIsMusicOn;
+		}
+
+		/// <summary>
+		/// Kept in the current player's profile.
+		/// </summary>
+		public void setSoundOn(bool isOn)
+		{
+			myIsSoundOn = isOn;
+			Core.userProfile.setBool(PLAY_SOUND_KEY, isOn);
+			Core.userProfile.save();
+			updateMute();
+		}
+
+		public void setMusicOn(bool isOn)
+		{
+			myIsMusicOn = isOn;
+			Core.userProfile.setBool(PLAY_MUSIC_KEY, isOn);
+			Core.userProfile.save();
+			updateMute();
 		}
 
 		/// <summary>
@@ -57,6 +94,7 @@ namespace ni.audio
 			AudioSource source = getHolder().AddComponent<AudioSource>();
 			source.clip = clip;
 			source.enabled = !(isPausable && TimeManager.isPaused);
+			source.mute = !(loop ? myIsMusicOn : myIsSoundOn);
 			mySounds.Add(new Sound { myName = name, mySource = source, myIsLooped = loop, myIsPausable = isPausable });
 			if (!loop)
 			{
@@ -84,6 +122,7 @@ namespace ni.audio
 
 			AudioSource source = getHolder().AddComponent<AudioSource>();
 			source.clip = clip;
+			source.mute = !myIsMusicOn;
 			myBackgroundMusic.Add(source);
 			if (!loop)
 			{
@@ -133,6 +172,31 @@ namespace ni.audio
 				if (sound.myIsPausable && sound.mySource != null)
 				{
 					sound.mySource.enabled = !evt.myPaused;
+				}
+			}
+		}
+
+		private void onChangePlayer(ChangePlayerEvent evt)
+		{
+			myIsSoundOn = Core.userProfile.getBool(PLAY_SOUND_KEY, SystemConstants.PlaySound);
+			myIsMusicOn = Core.userProfile.getBool(PLAY_MUSIC_KEY, SystemConstants.PlayMusic);
+			updateMute();
+		}
+
+		private void updateMute()
+		{
+			foreach (Sound sound in mySounds)
+			{
+				if (sound.mySource != null)
+				{
+					sound.mySource.mute = !(sound.myIsLooped ? myIsMusicOn : myIsSoundOn);
+				}
+			}
+			foreach (AudioSource source in myBackgroundMusic)
+			{
+				if (source != null)
+				{
+					source.mute = !myIsMusicOn;
 				}
 			}
 		}

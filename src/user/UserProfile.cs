@@ -225,9 +225,17 @@ namespace ni.user
 
 		public bool getBool(string key)
 		{
+			return getBool(key, false);
+		}
+
+		/// <summary>
+		/// defaultValue when the player has no such key.
+		/// </summary>
+		public bool getBool(string key, bool defaultValue)
+		{
 			lock (myLock)
 			{
-				return myPlayer.getBool(key, false);
+				return myPlayer.getBool(key, defaultValue);
 			}
 		}
 

@@ -5,6 +5,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
+		public bool mute { get; set; }
 	}
 
 	public class AudioClip : Object

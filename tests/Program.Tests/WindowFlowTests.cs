@@ -56,6 +56,22 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void theOptionsCheckboxesSwitchTheSoundsAndTheMusicAndThePlayerKeepsThem()
+		{
+			Game.toMainMenu();
+			Game.run("click OptionsButton", "wait 1", "click SoundCheckbox", "wait 1", "click MusicCheckbox", "wait 1");
+			Assert.False(Core.audioManager.isSoundOn());
+			Assert.True(Core.audioManager.playSound("button_click", false).mute);
+			Assert.True(Core.audioManager.playSound("button_click", true).mute);
+
+			// The player's profile keeps them: choosing the player again, as the menu does at start.
+			ni.core.BaseBootManager.tryToChangePlayer(Core.userProfile.getCurrentPlayerIndex());
+			Assert.False(Core.audioManager.isMusicOn());
+			Game.run("click SoundCheckbox", "wait 1", "click MusicCheckbox", "wait 1", "click BackButton", "wait 1");
+			Assert.True(Core.audioManager.isSoundOn() && Core.audioManager.isMusicOn());
+		}
+
+		[Fact]
 		public void aPlayerIsCreatedSelectedAndDeletedButTheLastOneStays()
 		{
 			Game.toMainMenu();
