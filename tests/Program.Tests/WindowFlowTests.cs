@@ -1,6 +1,8 @@
+using System.Text.RegularExpressions;
 using ni;
 using ni.game.based.ui;
 using ni.ui;
+using UnityEngine;
 using Xunit;
 
 namespace Program.Tests
@@ -69,6 +71,36 @@ namespace Program.Tests
 			Assert.False(Core.audioManager.isMusicOn());
 			Game.run("click SoundCheckbox", "wait 1", "click MusicCheckbox", "wait 1", "click BackButton", "wait 1");
 			Assert.True(Core.audioManager.isSoundOn() && Core.audioManager.isMusicOn());
+		}
+
+		[Fact]
+		public void fivePlayersListInsideTheChangePlayerWindowsArea()
+		{
+			Game.toMainMenu();
+			for (int i = 1; i < 5; i++)
+			{
+				Core.userProfile.createPlayer("P" + i);
+			}
+			string screen = Game.run("click ChangePlayerButton", "wait 1", "screen", "click BackButton", "wait 1");
+			for (int i = 4; i > 0; i--)
+			{
+				Core.userProfile.deletePlayer(i);
+			}
+
+			Rect area = rect(Regex.Match(screen, "NISlideArea \\[NISlideArea\\] (\\S+ \\S+)"));
+			MatchCollection rows = Regex.Matches(screen, "PlayerButton \\[NIButton\\] (\\S+ \\S+)");
+			Assert.Equal(5, rows.Count);
+			foreach (Match row in rows)
+			{
+				Assert.True(area.Contains(rect(row).min) && area.Contains(rect(row).max), row.Value);
+			}
+		}
+
+		/// <summary>A listed rectangle, "X,Y WxH" in screen pixels.</summary>
+		private static Rect rect(Match listed)
+		{
+			string[] parts = listed.Groups[1].Value.Split(' ', ',', 'x');
+			return new Rect(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
 		}
 
 		[Fact]

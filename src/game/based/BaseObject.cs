@@ -496,7 +496,7 @@ namespace ni.game.based
 
 		public virtual float getWindowY()
 		{
-			return -transform.localPosition.y;
+			return getParentWindowTop() - transform.localPosition.y;
 		}
 
 		public virtual void setWindowX(float x)
@@ -508,7 +508,21 @@ namespace ni.game.based
 		public virtual void setWindowY(float y)
 		{
 			Vector3 position = transform.localPosition;
-			transform.localPosition = new Vector3(position.x, -y, position.z);
+			transform.localPosition = new Vector3(position.x, getParentWindowTop() - y, position.z);
+		}
+
+		/// <summary>
+		/// The local y of this window's top edge, where its children's window y is 0.
+		/// </summary>
+		protected virtual float getWindowTop()
+		{
+			return 0;
+		}
+
+		private float getParentWindowTop()
+		{
+			BaseObject parent = transform.parent == null ? null : transform.parent.GetComponent<BaseObject>();
+			return parent == null ? 0 : parent.getWindowTop();
 		}
 
 		public virtual float getWindowWidth()

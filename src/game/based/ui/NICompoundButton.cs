@@ -67,5 +67,13 @@ namespace ni.game.based.ui
 		{
 			return myColliderHeight;
 		}
+
+		/// <summary>
+		/// The box is centred on the button, so its children's window y 0 is half its height up.
+		/// </summary>
+		protected override float getWindowTop()
+		{
+			return myColliderHeight / 2;
+		}
 	}
 }
