@@ -3,6 +3,7 @@ using ni;
 using ni.animation.mesh;
 using ni.ee;
 using ni.ee.components;
+using ni.game.based;
 using ni.utils.math;
 using ni.utils.str;
 using Xunit;
@@ -56,9 +57,12 @@ namespace Program.Tests
 		public void theWellCreatesAnEnlargedCoinThatAClickPicksUp()
 		{
 			startLevel3();
-			Assert.Contains("MA: housebuildready", Game.run("screen"));
+			string level = Game.run("screen");
+			Assert.Contains("MA: housebuildready", level);
+			Assert.Contains("TaskText0 [TextObjectTMP] 140,691 121x19 \"Wake the idol\"", level);
 
 			Assert.Contains("MA: gold [BaseObjectHolder] 933,187 80x80", Game.run("click MA: house", "wait 1", "screen"));
+			Assert.Contains("\"Gold\"", Game.run("move 973 227", "wait 2", "screen"));
 			Assert.Equal(9, variable("gold"));
 			Assert.DoesNotContain("MA: gold [", Game.run("click MA: gold", "wait 1", "screen"));
 			Assert.Equal(11, variable("gold"));
@@ -84,7 +88,12 @@ namespace Program.Tests
 			Entity idol = NameComponent.findEntity(Str.create("idol2"));
 			Assert.Contains(Str.create("awake"), idol.getComponent<LabelComponent>(LabelComponent.index).myLabels);
 			Assert.Equal("idle1", animator("idol2").getCurrentSequenceName().String);
+			Assert.True(((EELevelObject)LevelObject.getLevelObject()).getTask(0).isComplete());
 			Assert.Contains("\"Level completed!\"", Game.run("click 973 486", "wait 4", "screen"));
+
+			// The last level's Next leads to the main menu, whose map shows the level's stars.
+			Assert.Contains("\"Program\"", Game.run("click NextButton", "wait 3", "screen"));
+			Assert.Contains("MA: uistar [BaseObjectHolder] 930,397 33x33", Game.run("click PlayButton", "wait 2", "screen"));
 		}
 
 		/// <summary>From the main menu through the map to level 3 and its first click.</summary>

@@ -12,7 +12,7 @@ namespace Program.Tests
 			Assert.True(SystemConstants.DebugMode);
 			Assert.True(SystemConstants.CheatMode);
 			Assert.Equal("en", SystemConstants.Locale);
-			Assert.Equal(50, SystemConstants.LevelsNumber);
+			Assert.Equal(3, SystemConstants.LevelsNumber);
 			Assert.Equal(0.5f, SystemConstants.TwoStarsTimeRatio);
 			Assert.Equal(-0.5f, SystemConstants.DarkenHSLALightness);
 		}
