@@ -267,11 +267,13 @@ namespace ni.core
 
 		/// <summary>
 		/// A level left during its briefing stops the briefing's timer, so the briefing neither
-		/// comes back over the next scene nor ends (and calls onDone) there.
+		/// comes back over the next scene nor ends (and calls onDone) there. With the debug setting
+		/// "ShowComicsAndDialogs" off, onDone runs at once.
 		/// </summary>
 		private static void processBriefing(LevelObject level, Comics comics, Dialog dialog, VoidDelegate onDone)
 		{
-			if (comics != null)
+			bool isShown = DebugConfig.getBool("ShowComicsAndDialogs", true);
+			if (isShown && comics != null)
 			{
 				comics.onComplete(delegate
 				{
@@ -282,7 +284,7 @@ namespace ni.core
 				comics.start();
 				level.addDestroyHandler(new HookHandler(() => comics.cancelJob()));
 			}
-			else if (dialog != null)
+			else if (isShown && dialog != null)
 			{
 				// A dialog destroys itself after its last frame.
 				dialog.addHandler(new HookHandler(() => onDone()));

@@ -9,6 +9,7 @@ using ni.game.based;
 using ni.game.gameresources.events;
 using ni.game.spots;
 using ni.leveleditor;
+using ni.utils.debug;
 using ni.utils.math;
 using ni.utils.str;
 using UnityEngine;
@@ -33,6 +34,7 @@ namespace Program.Tests
 		/// <summary>Only the sawmill is drawn here (a house covers its middle).</summary>
 		private const string SAWMILL = "925 290";
 		private const string DOTS = "Assets/Resources/Common/Config/dotsConfig.txt";
+		private const string DEBUG = "Assets/Resources/Common/Config/debugConfig.txt";
 
 		private readonly byte[] myLevel = File.ReadAllBytes(LEVEL);
 		private readonly byte[] myConfig = File.ReadAllBytes(CONFIG);
@@ -155,6 +157,37 @@ namespace Program.Tests
 			Assert.Null(CheatManager.getEditor());
 			Assert.Contains("TasksBack", played);
 			Assert.Equal(-3f, x(workerbase()), 2);
+		}
+
+		[Fact]
+		public void theEditorSelectsAnObjectOfLevelThreeToo()
+		{
+			Game.toMainMenu();
+			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_3"));
+			Game.run("wait 2", "key F5", "wait 3", "click MA: house", "wait 1");
+			Assert.Contains(CheatManager.getEditor().getSelectedEntity(), entities("house"));
+		}
+
+		[Fact]
+		public void aNumberFieldTakesATypedValue()
+		{
+			enterEditor();
+			// The first click opens the x field, the second gives it the focus.
+			Game.run("click " + BASE, "wait 1", "click 1123 617", "wait 1", "click 1123 617", "type 2", "wait 1");
+			Assert.Equal(2f, x(workerbase()), 2);
+		}
+
+		[Fact]
+		public void theDebugSettingsComicsAndDialogsOffSkipsLevelTwosForeword()
+		{
+			playLevel1();
+			Game.run("key alt+F1", "wait 1", "click ShowComicsAndDialogsCheckbox", "wait 1", "click BackButton", "wait 1");
+			Game.toMainMenu();
+			string level = Game.run("click PlayButton", "wait 2", "click Level2Button", "wait 3", "screen");
+			DebugConfig.setBool("ShowComicsAndDialogs", true);
+			File.Delete(DEBUG);
+			Assert.DoesNotContain("\"The shops need planks.\"", level);
+			Assert.Contains("\"Click to continue\"", level);
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 // Stand-in for TextMeshPro's input field: it keeps its text and shows it in its text component; it takes
 // the focus when selected or clicked while active and enabled (OnPointerClick, or the left mouse button going down inside its screen
-// rectangle) and gives it up at a click outside, at Return or when disabled. While focused, each frame's typed characters
+// rectangle) and gives it up at a click outside, at Return or when disabled. Taking the focus selects the whole text, which
+// the first typed character replaces (Unity's onFocusSelectAll). While focused, each frame's typed characters
 // (Input.inputString, "\b" removing the last one) change the text, up to characterLimit (0: no limit).
 // onValueChanged is raised at every change of the text, onEndEdit when the focus is given up.
 using UnityEngine;
@@ -14,6 +15,7 @@ namespace TMPro
 	{
 		private string myText = "";
 		private bool myFocused;
+		private bool mySelectedAll;
 
 		public UnityEvent<string> onValueChanged { get; } = new UnityEvent<string>();
 		public UnityEvent<string> onEndEdit { get; } = new UnityEvent<string>();
@@ -54,11 +56,17 @@ namespace TMPro
 		/// <summary>Takes the focus; a field that is not active and enabled takes none, as Unity's.</summary>
 		public void OnSelect(BaseEventData eventData)
 		{
-			myFocused = isActiveAndEnabled;
+			focus();
 		}
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
+			focus();
+		}
+
+		private void focus()
+		{
+			mySelectedAll = !myFocused && isActiveAndEnabled;
 			myFocused = isActiveAndEnabled;
 		}
 
@@ -84,7 +92,7 @@ namespace TMPro
 				bool inside = screenRect().Contains(Input.mousePosition);
 				if (inside)
 				{
-					myFocused = true;
+					focus();
 				}
 				else if (myFocused)
 				{
@@ -102,7 +110,9 @@ namespace TMPro
 					endEdit();
 					return;
 				}
-				text = c == '\b' ? (myText.Length > 0 ? myText.Substring(0, myText.Length - 1) : myText) : myText + c;
+				string kept = mySelectedAll ? "" : myText;
+				mySelectedAll = false;
+				text = c == '\b' ? (kept.Length > 0 ? kept.Substring(0, kept.Length - 1) : kept) : kept + c;
 			}
 		}
 
