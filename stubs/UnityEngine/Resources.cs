@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
 // other asset types come back as blank placeholders of their type where a file of that name exists (a
-// texture or sprite with the size of its PNG, a prefab as an empty GameObject in no scene), and null where
-// none does, as in Unity. The folders of a path match whatever their case, as in Unity's Resources.Load.
+// texture or sprite from an image file only, with the size of its PNG, a prefab as an empty GameObject in no
+// scene), and null where none does, as in Unity. The folders of a path match whatever their case, as in
+// Unity's Resources.Load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		private static readonly string[] ourTextExtensions = { ".txt", ".json", ".bytes" };
+		private static readonly string[] myImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
 
 		public static Object Load(string path)
 		{
@@ -43,11 +45,15 @@ namespace UnityEngine
 			}
 			string dir = Path.GetDirectoryName(basePath);
 			string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(basePath) + ".*") : new string[0];
+			Type type = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(Texture) ? typeof(Texture2D) : systemTypeInstance;
+			if (type == typeof(Texture2D) || type == typeof(Sprite))
+			{
+				files = Array.FindAll(files, f => Array.IndexOf(myImageExtensions, Path.GetExtension(f).ToLowerInvariant()) >= 0);
+			}
 			if (files.Length == 0)
 			{
 				return null;
 			}
-			Type type = systemTypeInstance == typeof(Object) ? typeof(Texture2D) : systemTypeInstance;
 			if (type == typeof(GameObject))
 			{
 				GameObject prefab = new GameObject(Path.GetFileName(path));
