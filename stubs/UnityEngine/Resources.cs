@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
 // other asset types come back as blank placeholders of their type where a file of that name exists (a
-// texture or sprite from an image file only, with the size of its PNG, a prefab as an empty GameObject in no
-// scene), and null where none does, as in Unity. The folders of a path match whatever their case, as in
-// Unity's Resources.Load.
+// texture or sprite from an image file only, decoded, a prefab as an empty GameObject in no scene), and null
+// where none does, as in Unity. The folders of a path match whatever their case, as in Unity's Resources.Load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,14 +61,14 @@ namespace UnityEngine
 			}
 			Object placeholder = type == typeof(Material) ? new Material((Shader)null) : (Object)Activator.CreateInstance(type, true);
 			placeholder.name = Path.GetFileName(path);
-			if (placeholder is Texture texture)
+			if (placeholder is Texture2D texture)
 			{
-				texture.readSize(files[0]);
+				texture.load(files[0]);
 			}
 			else if (placeholder is Sprite sprite)
 			{
 				sprite.myTexture = new Texture2D();
-				sprite.myTexture.readSize(files[0]);
+				sprite.myTexture.load(files[0]);
 			}
 			return placeholder;
 		}

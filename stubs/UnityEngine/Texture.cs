@@ -1,9 +1,10 @@
-// Stand-in for the Unity engine's textures: blank placeholders that keep their size and draw nothing. A
-// texture loaded from a PNG under Assets/Resources takes the PNG's size; PackTextures lays the textures out
-// in rows and gives their places, as Unity's does.
+// Stand-in for the Unity engine's textures: they keep their size and pixels and draw nothing. A texture
+// loaded from an image under Assets/Resources holds the decoded image (StbImageSharp); PackTextures lays the
+// textures out in rows, copies their pixels there and gives their places, as Unity's does.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -11,25 +12,13 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; } = 1;
 		public virtual int height { get; set; } = 1;
-
-		/// <summary>Takes the size from a PNG file's header, if the file is a PNG.</summary>
-		internal void readSize(string file)
-		{
-			byte[] head = new byte[24];
-			using (FileStream stream = File.OpenRead(file))
-			{
-				if (stream.Read(head, 0, 24) < 24 || head[1] != 'P' || head[2] != 'N' || head[3] != 'G')
-				{
-					return;
-				}
-			}
-			width = (head[16] << 24) | (head[17] << 16) | (head[18] << 8) | head[19];
-			height = (head[20] << 24) | (head[21] << 16) | (head[22] << 8) | head[23];
-		}
 	}
 
 	public class Texture2D : Texture
 	{
+		/// <summary>RGBA, 4 bytes a pixel, rows from the bottom up (GetPixel(0, 0) is the bottom left).</summary>
+		internal byte[] myPixels = new byte[4];
+
 		public Texture2D()
 		{
 		}
@@ -38,10 +27,26 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
+			myPixels = new byte[width * height * 4];
+		}
+
+		/// <summary>Decodes an image file, whose rows run from the top.</summary>
+		internal void load(string file)
+		{
+			ImageResult image = ImageResult.FromMemory(File.ReadAllBytes(file), ColorComponents.RedGreenBlueAlpha);
+			width = image.Width;
+			height = image.Height;
+			myPixels = ImageConversion.flipRows(image.Data, width, height);
 		}
 
 		public void SetPixel(int x, int y, Color color)
 		{
+			Color32 c = color;
+			int at = (y * width + x) * 4;
+			myPixels[at] = c.r;
+			myPixels[at + 1] = c.g;
+			myPixels[at + 2] = c.b;
+			myPixels[at + 3] = c.a;
 		}
 
 		public void Apply()
@@ -49,7 +54,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>Places the textures in rows no wider than maximumAtlasSize, resizes this texture to hold
-		/// them (powers of two) and returns each one's place in it, in 0..1 units, in the input order.</summary>
+		/// them (powers of two), copies their pixels in and returns each one's place in it, in 0..1 units, in
+		/// the input order.</summary>
 		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize)
 		{
 			List<Rect> places = new List<Rect>();
@@ -72,6 +78,15 @@ namespace UnityEngine
 			}
 			width = powerOfTwo(usedWidth);
 			height = powerOfTwo(y + rowHeight);
+			myPixels = new byte[width * height * 4];
+			for (int i = 0; i < textures.Length; i++)
+			{
+				int w = textures[i].width;
+				for (int row = 0; row < textures[i].height; row++)
+				{
+					Array.Copy(textures[i].myPixels, row * w * 4, myPixels, (((int)places[i].y + row) * width + (int)places[i].x) * 4, w * 4);
+				}
+			}
 			return places.ConvertAll(r => new Rect(r.x / width, r.y / height, r.width / width, r.height / height)).ToArray();
 		}
 
