@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's Resources: a TextAsset from Assets/Resources/<path>.txt (.json, .bytes);
 // other asset types come back as blank placeholders of their type where a file of that name exists (a
-// texture or sprite from an image file only, decoded, a prefab as an empty GameObject in no scene), and null
-// where none does, as in Unity. The folders of a path match whatever their case, as in Unity's Resources.Load.
+// texture or sprite from an image file only, decoded, an audio clip with the length of its WAV file, a prefab
+// as an empty GameObject in no scene), and null where none does, as in Unity. The folders of a path match
+// whatever their case, as in Unity's Resources.Load.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +70,10 @@ namespace UnityEngine
 			{
 				sprite.myTexture = new Texture2D();
 				sprite.myTexture.load(files[0]);
+			}
+			else if (placeholder is AudioClip clip)
+			{
+				clip.readLength(files[0]);
 			}
 			return placeholder;
 		}
