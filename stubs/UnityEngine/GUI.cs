@@ -1,17 +1,34 @@
 // Stand-in for the Unity engine's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUIUtility):
-// draws nothing; buttons are never pressed and toggles keep their state.
+// draws nothing; GUI.Label and GUI.DrawTexture keep what they would draw in the frame for the text renderer;
+// buttons are never pressed and toggles keep their state.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class GUI
 	{
+		/// <summary>What OnGUI drew in the frame, cleared before it runs.</summary>
+		internal static readonly List<StandIn.TextRenderer.Item> myDrawn = new List<StandIn.TextRenderer.Item>();
+
 		public static Color color { get; set; } = Color.white;
 
 		public static void Label(Rect position, string text)
 		{
+			draw(position, text);
 		}
 
 		public static void DrawTexture(Rect position, Texture image)
 		{
+			draw(position, null);
+		}
+
+		/// <summary>Kept under the behaviour whose OnGUI draws, the rect turned from GUI pixels (origin top
+		/// left) to the list's screen pixels (origin bottom left).</summary>
+		private static void draw(Rect position, string text)
+		{
+			MonoBehaviour drawer = StandIn.Engine.myCurrent;
+			Rect rect = new Rect(position.x, Screen.height - position.yMax, position.width, position.height);
+			myDrawn.Add(new StandIn.TextRenderer.Item { gameObject = drawer.gameObject, className = drawer.GetType().Name, rect = rect, text = text });
 		}
 	}
 

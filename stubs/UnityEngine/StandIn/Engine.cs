@@ -1,7 +1,8 @@
 // Part of the Unity engine stand-in, with no Unity counterpart: the frame loop that Unity's player runs.
 // One call to step() runs one frame of 1/60 s: the input fed since the last frame (InputFeed), Start for
 // new behaviours, FixedUpdate (0.02 s steps of game time), Update, LateUpdate, the overlay canvases fitted
-// to the screen, OnGUI, then the destroys asked for during the frame.
+// to the screen, OnGUI (what it draws kept for the text renderer), then the destroys asked for during the
+// frame.
 using System.Collections.Generic;
 
 namespace UnityEngine.StandIn
@@ -11,6 +12,9 @@ namespace UnityEngine.StandIn
 		private static readonly List<MonoBehaviour> ourBehaviours = new List<MonoBehaviour>();
 		private static readonly List<KeyValuePair<Object, float>> ourDestroys = new List<KeyValuePair<Object, float>>();
 		private static bool ourQuit;
+
+		/// <summary>The behaviour the frame loop is sending a message to.</summary>
+		internal static MonoBehaviour myCurrent;
 
 		public static bool isQuitting
 		{
@@ -60,6 +64,7 @@ namespace UnityEngine.StandIn
 			sendAll("Update");
 			sendAll("LateUpdate");
 			Canvas.fitScreens();
+			GUI.myDrawn.Clear();
 			sendAll("OnGUI");
 			processDestroys();
 			Input.endFrame();
@@ -71,6 +76,7 @@ namespace UnityEngine.StandIn
 			{
 				if (b.myStarted && !b.myIsDestroyed && b.isActiveAndEnabled)
 				{
+					myCurrent = b;
 					b.send(message, args);
 				}
 			}

@@ -2,7 +2,9 @@
 // current frame would show: every active object with an enabled renderer, UI graphic, text or collider, in
 // hierarchy order (the loaded scenes, then the DontDestroyOnLoad objects), with its name, its class (the
 // first game script on it, else the first engine script or component), its rectangle in screen pixels
-// (origin bottom left; world objects through Camera.main, UI on an overlay canvas as laid out) and its text.
+// (origin bottom left; world objects through Camera.main, UI on an overlay canvas as laid out) and its text;
+// then what the frame's OnGUI drew (GUI.Label's text and rect, GUI.DrawTexture's rect) under the object and
+// class of the behaviour that drew it.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -44,6 +46,7 @@ namespace UnityEngine.StandIn
 					collect(root.transform, items);
 				}
 			}
+			items.AddRange(GUI.myDrawn);
 			return items;
 		}
 
