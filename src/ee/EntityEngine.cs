@@ -143,10 +143,6 @@ namespace ni.ee {
 			}
 		}
 
-		public T getSystem<T>() where T : EntitySystem {
-			return (T)getSystem(typeof(T));
-		}
-
 		private EntitySystem getSystem(Type type) {
 			for (int i = 0; i < mySystems.Count; i++) {
 				if (mySystems[i].GetType() == type) {
@@ -171,15 +167,6 @@ namespace ni.ee {
 			data.listener = listener;
 			myListeners.Insert(index, data);
 			myListenerGroups.Insert(index, group);
-		}
-
-		public void removeEntityListener(EntityListener listener) {
-			for (int i = myListeners.Count - 1; i >= 0; i--) {
-				if (myListeners[i].listener == listener) {
-					myListeners.RemoveAt(i);
-					myListenerGroups.RemoveAt(i);
-				}
-			}
 		}
 
 		/// <summary>

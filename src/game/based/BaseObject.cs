@@ -680,11 +680,6 @@ namespace ni.game.based
 			myRaycastLeaveDelegates += handler;
 		}
 
-		public void removeOnRaycastLeaveDelegate(VoidDelegate handler)
-		{
-			myRaycastLeaveDelegates -= handler;
-		}
-
 		/// <summary>
 		/// The hover collider comes under the pointer (whatever lies above it): the hover and
 		/// raycast-enter delegates run after onHoverEnter.
