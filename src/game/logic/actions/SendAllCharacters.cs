@@ -85,7 +85,7 @@ namespace ni.game.logic.actions
                 BrainComponent brainComponent = character.getComponent<BrainComponent>(BrainComponent.index);
                 // A fresh blackboard replaces the old brain state, so earlier AI memory is dropped
                 // before the idle tree is installed.
-                brainComponent.myBrain = new Blackboard(character, null);
+                brainComponent.myBrain = new Blackboard(character);
                 brainComponent.myBrain.setRootTask(AIEngine.getBTree(str_idle));
                 MeshAnimatorComponent mac = character.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
 

@@ -61,7 +61,7 @@ namespace ni.game.logic.actions
             UnitsManager.sendCharacterToFollowTarget(entity, target);
             BrainComponent brainComponent = entity.getComponent<BrainComponent>(BrainComponent.index);
             // The old brain state is discarded, and the character idles while following.
-            brainComponent.myBrain = new Blackboard(entity, null);
+            brainComponent.myBrain = new Blackboard(entity);
             brainComponent.myBrain.setRootTask(AIEngine.getBTree(str_idle));
             MeshAnimatorComponent mac = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
 
