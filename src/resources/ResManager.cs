@@ -11,7 +11,7 @@ namespace ni.resources
 	/// </summary>
 	public class ResManager
 	{
-		private static readonly string ourCommon = "Common/";
+		private static readonly string myCommon = "Common/";
 
 		private Dictionary<string, Object> myResources = new Dictionary<string, Object>();
 
@@ -28,12 +28,12 @@ namespace ni.resources
 					return new Resource<T>(localized);
 				}
 			}
-			return new Resource<T>(load<T>(ourCommon + path.String));
+			return new Resource<T>(load<T>(myCommon + path.String));
 		}
 
 		public Resource<T> getCommonResource<T>(Str path) where T : Object
 		{
-			return new Resource<T>(load<T>(ourCommon + path.String));
+			return new Resource<T>(load<T>(myCommon + path.String));
 		}
 
 		/// <summary>

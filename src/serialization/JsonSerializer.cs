@@ -19,13 +19,13 @@ namespace ni.serialization
 	/// </summary>
 	public class JsonSerializer
 	{
-		private static readonly JsonDocumentOptions ourReadOptions = new JsonDocumentOptions
+		private static readonly JsonDocumentOptions myReadOptions = new JsonDocumentOptions
 		{
 			AllowTrailingCommas = true,
 			CommentHandling = JsonCommentHandling.Skip
 		};
 
-		private static readonly JsonSerializerOptions ourIndented = new JsonSerializerOptions
+		private static readonly JsonSerializerOptions myIndented = new JsonSerializerOptions
 		{
 			WriteIndented = true,
 			IndentCharacter = '\t',
@@ -33,12 +33,12 @@ namespace ni.serialization
 			Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
 		};
 
-		private static readonly JsonSerializerOptions ourCompact = new JsonSerializerOptions
+		private static readonly JsonSerializerOptions myCompact = new JsonSerializerOptions
 		{
 			Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
 		};
 
-		private static readonly Str ourCommon = Str.create("Common");
+		private static readonly Str myCommon = Str.create("Common");
 
 		private JsonObject myObject;
 		private bool myValid = true;
@@ -93,7 +93,7 @@ namespace ni.serialization
 		/// </summary>
 		public static JsonSerializer createFromTextFile(Str path, bool required)
 		{
-			return createFromTextFile(ourCommon, path, required);
+			return createFromTextFile(myCommon, path, required);
 		}
 
 		/// <summary>
@@ -127,7 +127,7 @@ namespace ni.serialization
 		{
 			try
 			{
-				myObject = JsonNode.Parse(text.Trim().TrimStart('\uFEFF'), null, ourReadOptions).AsObject();
+				myObject = JsonNode.Parse(text.Trim().TrimStart('\uFEFF'), null, myReadOptions).AsObject();
 				myValid = true;
 			}
 			catch (System.Exception e)
@@ -152,12 +152,12 @@ namespace ni.serialization
 
 		public string serialize()
 		{
-			return myObject.ToJsonString(ourIndented);
+			return myObject.ToJsonString(myIndented);
 		}
 
 		public string serializeWithoutIndent()
 		{
-			return myObject.ToJsonString(ourCompact);
+			return myObject.ToJsonString(myCompact);
 		}
 
 		////////////////////////////////////////

@@ -28,8 +28,8 @@ namespace ni.ui
         /// The layers from the bottom up, indexed by WindowType: depth (each window 2 nearer than
         /// the one below it) and whether an active window there blocks the layers below.
         /// </summary>
-        private static readonly float[] ourLayerZOffsets = { 900f, 500f, 300f, 9f, 5f, 1f, -7f };
-        private static readonly bool[] ourModalLayers = { false, false, true, true, true, false, false };
+        private static readonly float[] myLayerZOffsets = { 900f, 500f, 300f, 9f, 5f, 1f, -7f };
+        private static readonly bool[] myModalLayers = { false, false, true, true, true, false, false };
 
         /// <summary>
         /// Large enough to cover the screen at any camera size.
@@ -52,13 +52,13 @@ namespace ni.ui
         private bool myIsDragging;
         private Vector3 myLastMousePoint;
 
-        private static KeyCode[] ourKeys;
+        private static KeyCode[] myKeys;
 
         public WindowManager()
         {
             foreach (WindowType type in Enum.GetValues(typeof(WindowType)))
             {
-                myLayers.Add(new WindowsLayer(this, ourLayerZOffsets[(int)type], ourModalLayers[(int)type], false));
+                myLayers.Add(new WindowsLayer(this, myLayerZOffsets[(int)type], myModalLayers[(int)type], false));
             }
 
             Core.eventRouter.registerListener<WindowEvent>(onWindowEvent);
@@ -497,7 +497,7 @@ namespace ni.ui
         /// </summary>
         public void _onGUI()
         {
-            if (ourKeys == null)
+            if (myKeys == null)
             {
                 List<KeyCode> keys = new List<KeyCode>();
                 foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
@@ -507,14 +507,14 @@ namespace ni.ui
                         keys.Add(key);
                     }
                 }
-                ourKeys = keys.ToArray();
+                myKeys = keys.ToArray();
             }
 
             if (!Input.anyKeyDown)
             {
                 return;
             }
-            foreach (KeyCode key in ourKeys)
+            foreach (KeyCode key in myKeys)
             {
                 if (Input.GetKeyDown(key))
                 {

@@ -11,21 +11,21 @@ namespace Program.Tests
 	/// </summary>
 	public static class Game
 	{
-		private static Player.Player ourPlayer;
-		private static readonly StringWriter ourTranscript = new StringWriter();
+		private static Player.Player myPlayer;
+		private static readonly StringWriter myTranscript = new StringWriter();
 
 		public static Player.Player player
 		{
 			get
 			{
-				if (ourPlayer == null)
+				if (myPlayer == null)
 				{
 					UnityEngine.Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "program-tests-saves-" + System.Guid.NewGuid());
-					ourPlayer = new Player.Player(ourTranscript);
-					ourPlayer.boot();
-					ourPlayer.frames(120);
+					myPlayer = new Player.Player(myTranscript);
+					myPlayer.boot();
+					myPlayer.frames(120);
 				}
-				return ourPlayer;
+				return myPlayer;
 			}
 		}
 
@@ -33,12 +33,12 @@ namespace Program.Tests
 		public static string run(params string[] commands)
 		{
 			Player.Player p = player;
-			int start = ourTranscript.GetStringBuilder().Length;
+			int start = myTranscript.GetStringBuilder().Length;
 			foreach (string command in commands)
 			{
 				p.execute(command);
 			}
-			return ourTranscript.ToString().Substring(start);
+			return myTranscript.ToString().Substring(start);
 		}
 
 		/// <summary>Back to the main menu, as its button's action does, and lets the load finish.</summary>

@@ -17,7 +17,7 @@ namespace Program.Tests
 {
 	public class LogicTests
 	{
-		private static readonly Str ourTag = Str.create("logicTest");
+		private static readonly Str myTag = Str.create("logicTest");
 
 		public LogicTests()
 		{
@@ -34,7 +34,7 @@ namespace Program.Tests
 
 		private static CalcVarBase intVar(string name, int value)
 		{
-			return Core.logicManager.addVariableInt(Str.create(name), ourTag, value);
+			return Core.logicManager.addVariableInt(Str.create(name), myTag, value);
 		}
 
 		/// <summary>
@@ -82,7 +82,7 @@ namespace Program.Tests
 		public void featureCostIsRefusedWhenShortSpentWhenNotAndRefunded()
 		{
 			CalcVarBase stone = intVar("logicTest.stone", 3);
-			CalcVarBase iron = Core.logicManager.addVariableFloat(Str.create("logicTest.iron"), ourTag, 2f);
+			CalcVarBase iron = Core.logicManager.addVariableFloat(Str.create("logicTest.iron"), myTag, 2f);
 			FeatureBase feature = FeatureFabric.loadFromJson(json("{'name':'logicTestBuild','cost':'logicTest.stone=5;logicTest.iron=1.5'}"));
 
 			// Stone is short, so nothing is spent, iron neither.
@@ -128,7 +128,7 @@ namespace Program.Tests
 		{
 			CalcVarBase a = intVar("logicTest.a", 2);
 			CalcVarBase b = intVar("logicTest.b", 5);
-			CalcVarBase c = Core.logicManager.addVariableFloat(Str.create("logicTest.c"), ourTag, 1.5f);
+			CalcVarBase c = Core.logicManager.addVariableFloat(Str.create("logicTest.c"), myTag, 1.5f);
 			ChangeVariablesAction action = (ChangeVariablesAction)ActionFabric.loadFromJson(
 				json("{'action':'changeVariables','variables':'logicTest.a+$logicTest.b;logicTest.c*$logicTest.a'}"));
 

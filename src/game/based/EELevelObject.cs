@@ -63,7 +63,7 @@ namespace ni.game.based {
         /// The index is the spot type. Spot types 3 and 4 are not listed: the editor colours the
         /// selection and the dots with them.
         /// </summary>
-        private static readonly List<Str> ourSpotTypeNames = new List<Str> { Str.create("spot0"), Str.create("spot1"), Str.create("spot2") };
+        private static readonly List<Str> mySpotTypeNames = new List<Str> { Str.create("spot0"), Str.create("spot1"), Str.create("spot2") };
 
         private List<Entity>[] myEntities = new List<Entity>[LAYERS_COUNT];
         private AutoArray<Entity> mySpots = new AutoArray<Entity>(32);
@@ -77,7 +77,7 @@ namespace ni.game.based {
         }
 
         public static List<Str> getSpotTypeNames() {
-            return ourSpotTypeNames;
+            return mySpotTypeNames;
         }
 
         /// <summary>

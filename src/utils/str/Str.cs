@@ -9,7 +9,7 @@ namespace ni.utils.str
 	/// </summary>
 	public sealed class Str : IComparable, IComparable<Str>
 	{
-		private static readonly Dictionary<string, Str> ourPool = new Dictionary<string, Str>();
+		private static readonly Dictionary<string, Str> myPool = new Dictionary<string, Str>();
 
 		public static readonly Str Empty = create("");
 
@@ -27,13 +27,13 @@ namespace ni.utils.str
 			{
 				return null;
 			}
-			lock (ourPool)
+			lock (myPool)
 			{
 				Str str;
-				if (!ourPool.TryGetValue(text, out str))
+				if (!myPool.TryGetValue(text, out str))
 				{
 					str = new Str(text);
-					ourPool.Add(text, str);
+					myPool.Add(text, str);
 				}
 				return str;
 			}
@@ -46,10 +46,10 @@ namespace ni.utils.str
 			{
 				return null;
 			}
-			lock (ourPool)
+			lock (myPool)
 			{
 				Str str;
-				return ourPool.TryGetValue(text, out str) ? str : null;
+				return myPool.TryGetValue(text, out str) ? str : null;
 			}
 		}
 
