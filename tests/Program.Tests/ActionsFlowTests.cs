@@ -21,7 +21,7 @@ namespace Program.Tests
 		[Fact]
 		public void theGateBlocksTheMillsPathUntilAClickUnblocksItsSpotAndHidesItAndTheMillsClickChangesItsDescription()
 		{
-			startLevel3();
+			Game.startLevel3();
 			Assert.Contains("MA: wrongpoint", Game.run("click MA: sawmill", "frames 5", "screen"));
 
 			string opened = Game.run("click MA: stone", "wait 1", "click MA: sawmill", "frames 5", "screen");
@@ -34,10 +34,10 @@ namespace Program.Tests
 		[Fact]
 		public void theBellGlowsOnATimerAndItsOneClickSendsTheWorkerToTheWellAndStartsARunSpeedBooster()
 		{
-			startLevel3();
-			Assert.Equal("idle0", animator("bell").getCurrentSequenceName().String);
+			Game.startLevel3();
+			Assert.Equal("idle0", Game.animator("bell").getCurrentSequenceName().String);
 			Game.run("wait 2");
-			Assert.Equal("idle1", animator("bell").getCurrentSequenceName().String);
+			Assert.Equal("idle1", Game.animator("bell").getCurrentSequenceName().String);
 			// Lit, it was bound again by its new sequence: to the bellLit descriptor, whose click rings.
 			Assert.Single(Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("bellLit")));
 
@@ -56,26 +56,26 @@ namespace Program.Tests
 		[Fact]
 		public void theWellCreatesAnEnlargedCoinThatAClickPicksUp()
 		{
-			startLevel3();
+			Game.startLevel3();
 			string level = Game.run("screen");
 			Assert.Contains("MA: housebuildready", level);
 			Assert.Contains("TaskText0 [TextObjectTMP] 140,691 121x19 \"Wake the idol\"", level);
 
 			Assert.Contains("MA: gold [BaseObjectHolder] 933,187 80x80", Game.run("click MA: house", "wait 1", "screen"));
 			Assert.Contains("\"Gold\"", Game.run("move 973 227", "wait 2", "screen"));
-			Assert.Equal(9, variable("gold"));
+			Assert.Equal(9, Game.variable("gold"));
 			Assert.DoesNotContain("MA: gold [", Game.run("click MA: gold", "wait 1", "screen"));
-			Assert.Equal(11, variable("gold"));
+			Assert.Equal(11, Game.variable("gold"));
 		}
 
 		[Fact]
 		public void theTorchLightsUnderTheMouseTheGhoulRunsToTheWellOnceAndTheIdolWakesRenamedAndGrownThenWinsTheLevel()
 		{
-			startLevel3();
+			Game.startLevel3();
 			Game.run("move 1040 267", "wait 1");
-			Assert.Equal("idle1", animator("torch").getCurrentSequenceName().String);
+			Assert.Equal("idle1", Game.animator("torch").getCurrentSequenceName().String);
 			Game.run("move 640 600", "wait 1");
-			Assert.Equal("idle0", animator("torch").getCurrentSequenceName().String);
+			Assert.Equal("idle0", Game.animator("torch").getCurrentSequenceName().String);
 
 			float x = position("ghoul");
 			Game.run("click 740 260", "wait 2");
@@ -87,7 +87,7 @@ namespace Program.Tests
 			Assert.Contains("MA: sign [BaseObjectHolder] 943,460 60x80", Game.run("click 973 486", "wait 2", "screen"));
 			Entity idol = NameComponent.findEntity(Str.create("idol2"));
 			Assert.Contains(Str.create("awake"), idol.getComponent<LabelComponent>(LabelComponent.index).myLabels);
-			Assert.Equal("idle1", animator("idol2").getCurrentSequenceName().String);
+			Assert.Equal("idle1", Game.animator("idol2").getCurrentSequenceName().String);
 			Assert.True(((EELevelObject)LevelObject.getLevelObject()).getTask(0).isComplete());
 			Assert.Contains("\"Level completed!\"", Game.run("click 973 486", "wait 4", "screen"));
 
@@ -96,27 +96,9 @@ namespace Program.Tests
 			Assert.Contains("MA: uistar [BaseObjectHolder] 930,397 33x33", Game.run("click PlayButton", "wait 2", "screen"));
 		}
 
-		/// <summary>From the main menu through the map to level 3 and its first click.</summary>
-		private static void startLevel3()
-		{
-			Game.toMainMenu();
-			Game.run("click PlayButton", "wait 2", "click Level3Button", "wait 3", "click 640 400", "wait 1");
-		}
-
-		private static int variable(string name)
-		{
-			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
-		}
-
 		private static float position(string objName)
 		{
 			return NameComponent.findEntity(Str.create(objName)).getComponent<TransformDataComponent>(TransformDataComponent.index).x;
-		}
-
-		private static MeshAnimator animator(string objName)
-		{
-			Entity entity = NameComponent.findEntity(Str.create(objName));
-			return entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator;
 		}
 	}
 }

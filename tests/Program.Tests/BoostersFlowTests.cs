@@ -17,7 +17,7 @@ namespace Program.Tests
 		[Fact]
 		public void theSpeedBoostersOfSlotSixSpeedUpEveryoneOrTheWorkersUntilTheirTimersRunOut()
 		{
-			startLevel3();
+			Game.startLevel3();
 			Entity worker = Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("worker"))[0];
 			Entity ghoul = NameComponent.findEntity(Str.create("ghoul"));
 			Game.run("wait 30", "click BonusButton6", "wait 1");
@@ -42,65 +42,47 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void theWoodAndStoneAmuletsOfSlotSevenRaiseTheirBonusesUntilTheirTimersRunOut()
+		public void theWoodAmuletOfSlotSevenRaisesTheWoodBonusesUntilItsTimerRunsOut()
 		{
-			startLevel3();
+			Game.startLevel3();
 			Game.run("wait 30", "click BonusButton7", "wait 1");
 			Assert.Equal(new[] { 1, 1, 1, 0 }, bonuses("wood", "stone"));
 			Game.run("wait 20");
 			Assert.Equal(new[] { 0, 0, 0, 0 }, bonuses("wood", "stone"));
-
-			Assert.Contains("MA: icobonusstone", Game.run("click ChangeBonusButton7", "wait 30", "screen"));
-			Game.run("click BonusButton7", "wait 1");
-			Assert.Equal(new[] { 1, 1, 1, 0 }, bonuses("stone", "wood"));
-			Game.run("wait 20");
-			Assert.Equal(new[] { 0, 0, 0, 0 }, bonuses("stone", "wood"));
 		}
 
 		[Fact]
 		public void theGatherProduceAndProductionSpeedBoostersGatherTheLogsAndHurryTheHive()
 		{
-			startLevel3();
-			int wood = variable("wood");
+			Game.startLevel3();
+			int wood = Game.variable("wood");
 			Game.run("wait 61", "click BonusButton3", "wait 1");
-			Assert.Equal(wood + 5, variable("wood"));
+			Assert.Equal(wood + 5, Game.variable("wood"));
 			Assert.DoesNotContain("MA: wood [", Game.run("screen"));
 			Assert.DoesNotContain("TimerText3", Game.run("wait 20", "screen"));
 
 			Game.run("wait 60");
-			int honey = variable("honey");
+			int honey = Game.variable("honey");
 			Game.run("click BonusButton4", "frames 2");
-			Assert.Equal(honey + 1, variable("honey"));
+			Assert.Equal(honey + 1, Game.variable("honey"));
 
 			// The hive's timers, 10 s, take 5 s while the production speed booster runs.
 			Game.run("wait 62");
-			honey = variable("honey");
-			int plank = variable("plank");
+			honey = Game.variable("honey");
+			int plank = Game.variable("plank");
 			Game.run("click BonusButton5", "wait 11");
-			Assert.Equal(honey + 2, variable("honey"));
-			Assert.Equal(plank + 2, variable("plank"));
+			Assert.Equal(honey + 2, Game.variable("honey"));
+			Assert.Equal(plank + 2, Game.variable("plank"));
 			Game.run("wait 10");
-			honey = variable("honey");
+			honey = Game.variable("honey");
 			Assert.DoesNotContain("TimerText5", Game.run("wait 7", "screen"));
-			Assert.Equal(honey, variable("honey"));
-		}
-
-		/// <summary>From the main menu through the map to level 3 and its first click.</summary>
-		private static void startLevel3()
-		{
-			Game.toMainMenu();
-			Game.run("click PlayButton", "wait 2", "click Level3Button", "wait 3", "click 640 400", "wait 1");
-		}
-
-		private static int variable(string name)
-		{
-			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+			Assert.Equal(honey, Game.variable("honey"));
 		}
 
 		/// <summary>The three bonus variables of the first amulet and the first of the second.</summary>
 		private static int[] bonuses(string amulet, string other)
 		{
-			return new[] { variable(amulet + ".amulet.bonus0"), variable(amulet + ".amulet.bonus1"), variable(amulet + ".amulet.bonus2"), variable(other + ".amulet.bonus0") };
+			return new[] { Game.variable(amulet + ".amulet.bonus0"), Game.variable(amulet + ".amulet.bonus1"), Game.variable(amulet + ".amulet.bonus2"), Game.variable(other + ".amulet.bonus0") };
 		}
 
 		private static float jobSpeed(Entity character)

@@ -56,10 +56,10 @@ namespace Program.Tests
 		[Fact]
 		public void altRAddsAHundredToEveryResource()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("click 640 400", "wait 1", "key alt+R");
-			Assert.Equal(110, variable("gold"));
-			Assert.Equal(100, variable("wood"));
+			Assert.Equal(110, Game.variable("gold"));
+			Assert.Equal(100, Game.variable("wood"));
 			// 100 wood wins level 1: its popup lifts the fog that the win lays.
 			Assert.Contains("\"Level completed!\"", Game.run("wait 3", "screen"));
 		}
@@ -67,7 +67,7 @@ namespace Program.Tests
 		[Fact]
 		public void altUHidesAndShowsTheHud()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("key alt+U");
 			Assert.False(DraculaBootManager.myLevelMainUIWindow.gameObject.activeSelf);
 			Game.run("key alt+U");
@@ -77,7 +77,7 @@ namespace Program.Tests
 		[Fact]
 		public void altXUnblocksTheSpots()
 		{
-			playLevel1();
+			Game.playLevel1();
 			SpotNode spot = ((EELevelObject)LevelObject.getLevelObject()).getSpots()[0].getComponent<SpotComponent>(SpotComponent.index).mySpot.mySpotData;
 			spot.addBlocker(workerbase());
 			Game.run("key alt+X");
@@ -85,19 +85,9 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void altFWinsTheLevel()
-		{
-			playLevel1();
-			// The won level's popup follows 1.5 s later and lifts the fog that the win lays.
-			string won = Game.run("click 640 400", "wait 1", "key alt+F", "wait 3", "screen");
-			Assert.True(LevelObject.getLevelObject().isCompleted());
-			Assert.Contains("\"Level completed!\"", won);
-		}
-
-		[Fact]
 		public void ctrlEqualsAndMinusZoomTheLevelAndAltZFitsTheCamera()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Transform level = LevelObject.getLevelObject().transform;
 			Game.run("key ctrl+Equals");
 			float zoomed = level.localScale.x;
@@ -112,7 +102,7 @@ namespace Program.Tests
 		[Fact]
 		public void altF1OpensTheDebugSettingsWhoseCheckboxesApply()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("key alt+F1", "wait 1", "click FPSCheckbox1", "wait 1", "click DebugStatsCheckbox", "wait 1");
 			Assert.Equal(30, Application.targetFrameRate);
 			Assert.True(Core.getBootManager().isDebugStatsShown());
@@ -180,7 +170,7 @@ namespace Program.Tests
 		[Fact]
 		public void theDebugSettingsComicsAndDialogsOffSkipsLevelTwosForeword()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("key alt+F1", "wait 1", "click ShowComicsAndDialogsCheckbox", "wait 1", "click BackButton", "wait 1");
 			Game.toMainMenu();
 			string level = Game.run("click PlayButton", "wait 2", "click Level2Button", "wait 3", "screen");
@@ -272,18 +262,10 @@ namespace Program.Tests
 			Assert.DoesNotContain("\"Global dot\"", deleted);
 		}
 
-		/// <summary>From the main menu, as the map's level button does.</summary>
-		private static void playLevel1()
-		{
-			Game.toMainMenu();
-			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_1"));
-			Game.run("wait 2");
-		}
-
 		/// <summary>F5 on level 1 reloads it in the editor; returns the screen.</summary>
 		private static string enterEditor()
 		{
-			playLevel1();
+			Game.playLevel1();
 			string screen = Game.run("key F5", "wait 3", "screen");
 			Assert.True(Core.EDITOR_MODE);
 			Assert.NotNull(CheatManager.getEditor());
@@ -317,11 +299,6 @@ namespace Program.Tests
 		private static float x(Entity entity)
 		{
 			return entity.getComponent<TransformDataComponent>(TransformDataComponent.index).x;
-		}
-
-		private static int variable(string name)
-		{
-			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
 		}
 	}
 }

@@ -1,6 +1,11 @@
 using System.IO;
 using ni;
+using ni.animation.mesh;
+using ni.ee;
+using ni.ee.components;
 using ni.game.gameresources.events;
+using ni.utils.math;
+using ni.utils.str;
 using Xunit;
 
 namespace Program.Tests
@@ -47,6 +52,33 @@ namespace Program.Tests
 			Player.Player p = player;
 			Core.eventRouter.fireEvent(new ActionEvent("GOTO_MENU"));
 			p.frames(120);
+		}
+
+		/// <summary>From the main menu, as the map's level button does; 2 s later the level waits for its first click.</summary>
+		public static void playLevel1()
+		{
+			toMainMenu();
+			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_1"));
+			run("wait 2");
+		}
+
+		/// <summary>From the main menu through the map to level 3 and its first click.</summary>
+		public static void startLevel3()
+		{
+			toMainMenu();
+			run("click PlayButton", "wait 2", "click Level3Button", "wait 3", "click 640 400", "wait 1");
+		}
+
+		public static int variable(string name)
+		{
+			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+		}
+
+		/// <summary>The mesh animator of the level's entity of that object name.</summary>
+		public static MeshAnimator animator(string objName)
+		{
+			Entity entity = NameComponent.findEntity(Str.create(objName));
+			return entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator;
 		}
 	}
 

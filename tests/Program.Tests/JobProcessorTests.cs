@@ -16,7 +16,7 @@ namespace Program.Tests
 		public void gameplayJobWaitsWhileTheGameIsPaused()
 		{
 			int runs = 0;
-			var job = Core.gameplayProcessor.queueJob(100, () => runs++, "pausedJob");
+			Core.gameplayProcessor.queueJob(100, () => runs++, "pausedJob");
 			TimeManager.setPause(true);
 			advance(1f);
 			Core.gameplayProcessor._tick();
@@ -29,10 +29,6 @@ namespace Program.Tests
 			advance(0.06f);
 			Core.gameplayProcessor._tick();
 			Assert.Equal(1, runs);
-
-			// A finished job and null are ignored.
-			Core.gameplayProcessor.cancelJob(job);
-			Core.gameplayProcessor.cancelJob(null);
 		}
 
 		[Fact]

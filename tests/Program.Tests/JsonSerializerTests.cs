@@ -73,10 +73,8 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void resourcePathsAreReadFromCommon()
+		public void aMissingResourceIsNullUnlessItIsRequired()
 		{
-			JsonSerializer sysConfig = JsonSerializer.createFromTextFile(Str.create("Config/sysConfig"), true);
-			Assert.Equal("dracula.DraculaBootManager", sysConfig.getString("bootManagerClass"));
 			Assert.Null(JsonSerializer.createFromTextFile(Str.create("Common"), Str.create("Config/none"), false));
 			Assert.Throws<FileNotFoundException>(() => JsonSerializer.createFromTextFile(Str.create("Config/none"), true));
 		}

@@ -27,7 +27,7 @@ namespace Program.Tests
 		[Fact]
 		public void theLevelLoadsPausedUntilTheFirstClick()
 		{
-			playLevel1();
+			Game.playLevel1();
 
 			Assert.True(LevelObject.getLevelObject() is DraculaLevel);
 			Assert.True(DraculaBootManager.myWaitForFirstClick);
@@ -42,14 +42,14 @@ namespace Program.Tests
 		[Fact]
 		public void aClickOnTheSawmillSendsTheWorkerWhoBringsTheWoodBack()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("click 640 400", "wait 1");
-			Assert.Equal(10, variable("gold"));
+			Assert.Equal(10, Game.variable("gold"));
 
 			Game.run("click MA: sawmill", "wait 1");
 			// The cost is paid when the work is queued, the wood only when the worker is back.
-			Assert.Equal(5, variable("gold"));
-			Assert.Equal(0, variable("wood"));
+			Assert.Equal(5, Game.variable("gold"));
+			Assert.Equal(0, Game.variable("wood"));
 			Assert.Contains("MA: arrowapply", Game.run("screen"));
 
 			// At work: the sawmill shows the worker's progress bar.
@@ -58,25 +58,25 @@ namespace Program.Tests
 			ProgressBarControl bar = sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard[Str.create("workProgressBar")] as ProgressBarControl;
 			Assert.True(bar != null && bar.gameObject.activeInHierarchy);
 			Game.run("wait 8");
-			Assert.Equal(10, variable("wood"));
+			Assert.Equal(10, Game.variable("wood"));
 		}
 
 		[Fact]
 		public void aRightClickOnQueuedWorkCancelsItAndRefundsItsCost()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("click 640 400", "wait 1", "click MA: sawmill");
-			Assert.Equal(5, variable("gold"));
+			Assert.Equal(5, Game.variable("gold"));
 
 			Game.run("rclick MA: sawmill", TRIP);
-			Assert.Equal(10, variable("gold"));
-			Assert.Equal(0, variable("wood"));
+			Assert.Equal(10, Game.variable("gold"));
+			Assert.Equal(0, Game.variable("wood"));
 		}
 
 		[Fact]
 		public void losingTheFocusInARunningLevelOpensThePauseWindow()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("click 640 400", "wait 1");
 			string paused = Game.run("focus off", "wait 1", "focus on", "screen");
 			Assert.Contains("\"Pause\"", paused);
@@ -88,9 +88,9 @@ namespace Program.Tests
 		[Fact]
 		public void twentyWoodWinsTheLevelAndSavesItsStars()
 		{
-			playLevel1();
+			Game.playLevel1();
 			Game.run("click 640 400", "wait 1", "click MA: sawmill", TRIP, "click MA: sawmill", TRIP);
-			Assert.Equal(20, variable("wood"));
+			Assert.Equal(20, Game.variable("wood"));
 			Assert.True(LevelObject.getLevelObject().isCompleted());
 			Assert.True(((EELevelObject)LevelObject.getLevelObject()).getTask(0).isComplete());
 
@@ -107,20 +107,7 @@ namespace Program.Tests
 				}
 			}
 			Assert.True(saved);
-			Assert.Equal(3, variable("lastLevelStars"));
-		}
-
-		/// <summary>From the main menu, as the map's level button does; 2 s later the level waits for its first click.</summary>
-		private static void playLevel1()
-		{
-			Game.toMainMenu();
-			Core.eventRouter.fireEvent(new ActionEvent("PLAY_LEVEL_1"));
-			Game.run("wait 2");
-		}
-
-		private static int variable(string name)
-		{
-			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
+			Assert.Equal(3, Game.variable("lastLevelStars"));
 		}
 	}
 }

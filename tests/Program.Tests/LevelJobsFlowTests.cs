@@ -41,14 +41,14 @@ namespace Program.Tests
 		{
 			startLevel2();
 			Assert.Contains("MA: tutorialarrow", Game.run("screen"));
-			Assert.Equal(SystemConstants.DarkenHSLALightness, animator("sawmill").getHSLA().z);
+			Assert.Equal(SystemConstants.DarkenHSLALightness, Game.animator("sawmill").getHSLA().z);
 
 			Game.run("click MA: stone", "wait 1");
 			string cleared = Game.run("screen");
 			Assert.DoesNotContain("MA: tutorialarrow", cleared);
 			Assert.DoesNotContain("MA: stone", cleared);
-			Assert.NotEqual(SystemConstants.DarkenHSLALightness, animator("sawmill").getHSLA().z);
-			Assert.Equal(15, variable("gold"));
+			Assert.NotEqual(SystemConstants.DarkenHSLALightness, Game.animator("sawmill").getHSLA().z);
+			Assert.Equal(15, Game.variable("gold"));
 			// The stone's setSelectorByName marks the three shops.
 			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(cleared, "MA: selectareaSmall").Count);
 		}
@@ -69,17 +69,17 @@ namespace Program.Tests
 			playLevel2();
 			startLevel2();
 			Game.run("click MA: sawmill", "wait 17");
-			Assert.Equal(10, variable("wood"));
+			Assert.Equal(10, Game.variable("wood"));
 			Assert.Matches("CraftText .* \"Plank\"", Game.run("screen"));
-			Assert.Equal("idle0", animator("sign").getCurrentSequenceName().String);
+			Assert.Equal("idle0", Game.animator("sign").getCurrentSequenceName().String);
 
 			int errors = Core.errorManager.getAllExceptions().Count;
 			string made = Game.run("click CraftButton", "wait 1", "screen");
 			Assert.DoesNotContain("\"Plank\"", made);
-			Assert.Equal(1, variable("plank"));
-			Assert.Equal(5, variable("wood"));
+			Assert.Equal(1, Game.variable("plank"));
+			Assert.Equal(5, Game.variable("wood"));
 			// The sign's autoCheckCost: a plank in stock lights it.
-			Assert.Equal("idle1", animator("sign").getCurrentSequenceName().String);
+			Assert.Equal("idle1", Game.animator("sign").getCurrentSequenceName().String);
 			Assert.Equal(errors, Core.errorManager.getAllExceptions().Count);
 		}
 
@@ -93,8 +93,8 @@ namespace Program.Tests
 			Assert.Equal("idle1", indicator("shop3").getCurrentSequenceName().String);
 
 			Game.run("click MA: sawmillshop", "wait 12");
-			Assert.Equal("idle1", animator("shop3").getCurrentSequenceName().String);
-			Assert.Equal(1, variable("shops"));
+			Assert.Equal("idle1", Game.animator("shop3").getCurrentSequenceName().String);
+			Assert.Equal(1, Game.variable("shops"));
 			Assert.Contains("MA: houseupgradeready", Game.run("screen"));
 		}
 
@@ -121,7 +121,7 @@ namespace Program.Tests
 			Game.run("click PlayButton", "wait 2", "click Level2Button", "wait 7", "click 640 450", "wait 31");
 
 			string popup = Game.run("click BonusButton7", "wait 3", "screen");
-			Assert.Equal(3, variable("shops"));
+			Assert.Equal(3, Game.variable("shops"));
 			Assert.Contains("\"Builder\"", popup);
 			Assert.Contains("\"Collected: 1/2\"", popup);
 
@@ -157,25 +157,13 @@ namespace Program.Tests
 			Game.run("wait 5", "click 640 450", "wait 1");
 		}
 
-		private static int variable(string name)
-		{
-			return TypeConvert.asInt(Core.logicManager.getVariable(Str.create(name)).getValue());
-		}
-
-		/// <summary>The mesh animator of the level's entity of that object name.</summary>
-		private static MeshAnimator animator(string objName)
-		{
-			Entity entity = NameComponent.findEntity(Str.create(objName));
-			return entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator;
-		}
-
 		/// <summary>Runs frames until the lamp plays that sequence, for at most that many seconds.</summary>
 		private static bool lampShows(string sequence, int seconds)
 		{
 			for (int i = 0; i < seconds * 60; i++)
 			{
 				Game.player.frames(1);
-				if (animator("lamp").getCurrentSequenceName().String == sequence)
+				if (Game.animator("lamp").getCurrentSequenceName().String == sequence)
 				{
 					return true;
 				}
@@ -185,7 +173,7 @@ namespace Program.Tests
 
 		private static MeshAnimator indicator(string objName)
 		{
-			return animator(objName).getReferencePart(Str.create("buildingIndicator"));
+			return Game.animator(objName).getReferencePart(Str.create("buildingIndicator"));
 		}
 	}
 }
