@@ -58,15 +58,18 @@ namespace ni.audio
 		public void setSoundOn(bool isOn)
 		{
 			myIsSoundOn = isOn;
-			Core.userProfile.setBool(PLAY_SOUND_KEY, isOn);
-			Core.userProfile.save();
-			updateMute();
+			keep(PLAY_SOUND_KEY, isOn);
 		}
 
 		public void setMusicOn(bool isOn)
 		{
 			myIsMusicOn = isOn;
-			Core.userProfile.setBool(PLAY_MUSIC_KEY, isOn);
+			keep(PLAY_MUSIC_KEY, isOn);
+		}
+
+		private void keep(string key, bool isOn)
+		{
+			Core.userProfile.setBool(key, isOn);
 			Core.userProfile.save();
 			updateMute();
 		}
