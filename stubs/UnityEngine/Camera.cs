@@ -1,14 +1,13 @@
 // Stand-in for the Unity engine's Camera: renders nothing, but converts between screen, viewport and
-// world space through its projection (orthographic or perspective) and its transform, as Unity does.
+// world space through its projection and its transform, as Unity does. The projection is orthographic, as
+// every camera of the game is.
 // Camera.main is the first enabled camera tagged MainCamera; when there is none, one is made as the first
 // scene's "Main Camera" would be: orthographic, half height 5.4, at z -10, kept across scene loads.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private bool myOrthographic;
 		private float myOrthographicSize = 5f;
-		private float myFieldOfView = 60f;
 		private float myNear = 0.3f;
 		private float myFar = 1000f;
 		private bool myHasCustomProjection;
@@ -39,11 +38,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool orthographic
-		{
-			get { return myOrthographic; }
-			set { myOrthographic = value; }
-		}
+		public bool orthographic { get; set; }
 
 		/// <summary>Half the height of the view in world units.</summary>
 		public float orthographicSize
@@ -99,23 +94,11 @@ namespace UnityEngine
 		{
 			Matrix4x4 m = Matrix4x4.zero;
 			float depth = myFar - myNear;
-			if (myOrthographic)
-			{
-				m.m00 = 1f / (myOrthographicSize * aspect);
-				m.m11 = 1f / myOrthographicSize;
-				m.m22 = -2f / depth;
-				m.m23 = -(myFar + myNear) / depth;
-				m.m33 = 1f;
-			}
-			else
-			{
-				float cot = 1f / (float)System.Math.Tan(myFieldOfView * Mathf.Deg2Rad / 2f);
-				m.m00 = cot / aspect;
-				m.m11 = cot;
-				m.m22 = -(myFar + myNear) / depth;
-				m.m23 = -2f * myFar * myNear / depth;
-				m.m32 = -1f;
-			}
+			m.m00 = 1f / (myOrthographicSize * aspect);
+			m.m11 = 1f / myOrthographicSize;
+			m.m22 = -2f / depth;
+			m.m23 = -(myFar + myNear) / depth;
+			m.m33 = 1f;
 			return m;
 		}
 
@@ -152,11 +135,6 @@ namespace UnityEngine
 		public Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 position)

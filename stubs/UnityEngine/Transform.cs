@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Transform: the hierarchy and local/world position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> childrenList = new List<Transform>();
 		private Transform myParent;
@@ -31,78 +30,6 @@ namespace UnityEngine
 		public Transform GetChild(int index)
 		{
 			return childrenList[index];
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return childrenList.ToArray().GetEnumerator();
-		}
-
-		public Transform Find(string path)
-		{
-			Transform current = this;
-			foreach (string part in path.Split('/'))
-			{
-				Transform found = null;
-				foreach (Transform child in current.childrenList)
-				{
-					if (child.name == part)
-					{
-						found = child;
-						break;
-					}
-				}
-				if (found == null)
-				{
-					return null;
-				}
-				current = found;
-			}
-			return current;
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.myParent)
-			{
-				if (t == other)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return myParent == null ? 0 : myParent.childrenList.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (myParent != null)
-			{
-				myParent.childrenList.Remove(this);
-				myParent.childrenList.Insert(Mathf.Clamp(index, 0, myParent.childrenList.Count), this);
-			}
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in childrenList.ToArray())
-			{
-				child.SetParent(null, true);
-			}
 		}
 
 		public void SetParent(Transform p)
@@ -257,16 +184,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			return localToWorldMatrix.MultiplyPoint3x4(p);
@@ -275,26 +192,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(p);
-		}
-
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += TransformDirection(translation);
-		}
-
-		public void Rotate(Vector3 eulers)
-		{
-			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
 	}
 }
