@@ -171,11 +171,6 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
 		/// <summary>Applies rhs first, then lhs.</summary>
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
 		{
@@ -206,10 +201,6 @@ namespace UnityEngine
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
 		}
-
-		/// <summary>Unity's rule: equal when the dot product is above 1 - 1e-6.</summary>
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Quaternion other)
 		{

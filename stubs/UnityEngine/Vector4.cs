@@ -19,18 +19,6 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		/// <summary>Unity's approximate equality: the squared distance is below 1e-10.</summary>
-		public static bool operator ==(Vector4 lhs, Vector4 rhs)
-		{
-			float dx = lhs.x - rhs.x;
-			float dy = lhs.y - rhs.y;
-			float dz = lhs.z - rhs.z;
-			float dw = lhs.w - rhs.w;
-			return dx * dx + dy * dy + dz * dz + dw * dw < 9.99999944E-11f;
-		}
-
-		public static bool operator !=(Vector4 lhs, Vector4 rhs) { return !(lhs == rhs); }
-
 		public bool Equals(Vector4 other)
 		{
 			return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
