@@ -50,34 +50,12 @@ namespace UnityEngine
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		/// <summary>Grows the size by amount along each axis.</summary>
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			myExtents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount)
-		{
-			myExtents += amount * 0.5f;
-		}
-
 		/// <summary>True when the point lies inside or on the box.</summary>
 		public bool Contains(Vector3 point)
 		{
 			Vector3 lo = min;
 			Vector3 hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		/// <summary>True when the boxes overlap or touch.</summary>
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			Vector3 otherLo = bounds.min;
-			Vector3 otherHi = bounds.max;
-			return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
 		}
 
 		public bool Equals(Bounds other) { return myCenter.Equals(other.myCenter) && myExtents.Equals(other.myExtents); }

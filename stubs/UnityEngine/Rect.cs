@@ -38,12 +38,6 @@ namespace UnityEngine
 		public float width { get { return myWidth; } set { myWidth = value; } }
 		public float height { get { return myHeight; } set { myHeight = value; } }
 
-		public Vector2 position
-		{
-			get { return new Vector2(myXMin, myYMin); }
-			set { myXMin = value.x; myYMin = value.y; }
-		}
-
 		public Vector2 size
 		{
 			get { return new Vector2(myWidth, myHeight); }
@@ -104,11 +98,6 @@ namespace UnityEngine
 		public bool Contains(Vector3 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public bool Equals(Rect other)
