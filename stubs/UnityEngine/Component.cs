@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's Component: belongs to a GameObject and forwards its lookups.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -34,12 +32,6 @@ namespace UnityEngine
 			set { if (myGameObject != null) myGameObject.name = value; }
 		}
 
-		public string tag
-		{
-			get { return myGameObject.tag; }
-			set { myGameObject.tag = value; }
-		}
-
 		public bool CompareTag(string value)
 		{
 			return myGameObject.CompareTag(value);
@@ -48,11 +40,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return myGameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return myGameObject.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -68,11 +55,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return myGameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return myGameObject.GetComponentInParent<T>();
 		}
 
 		internal override void destroyNow()

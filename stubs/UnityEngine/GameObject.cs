@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object")
 		{
@@ -55,11 +54,6 @@ namespace UnityEngine
 		public GameObject gameObject
 		{
 			get { return this; }
-		}
-
-		public Scene scene
-		{
-			get { return transform.root.gameObject.myScene; }
 		}
 
 		internal void moveToDontDestroyScene()

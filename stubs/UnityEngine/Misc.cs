@@ -37,8 +37,5 @@ namespace UnityEngine
 	/// <summary>Thrown by Unity when a destroyed object is used.</summary>
 	public class MissingReferenceException : Exception
 	{
-		public MissingReferenceException(string message) : base(message)
-		{
-		}
 	}
 }

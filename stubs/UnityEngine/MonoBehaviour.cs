@@ -15,8 +15,6 @@ namespace UnityEngine
 		private bool myOnEnableSent;
 		internal bool myStarted;
 
-		public bool useGUILayout { get; set; } = true;
-
 		internal void resetState()
 		{
 			myAwoken = false;
@@ -62,11 +60,6 @@ namespace UnityEngine
 			{
 				send("OnDestroy");
 			}
-		}
-
-		internal bool hasMessage(string message)
-		{
-			return findMessage(GetType(), message) != null;
 		}
 
 		internal void send(string message, params object[] args)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Object: names, instance ids, lifetime (Destroy at the end of the frame,
+// Stand-in for the Unity engine's Object: names, lifetime (Destroy at the end of the frame,
 // DestroyImmediate, Instantiate, DontDestroyOnLoad) and Unity's rule that a destroyed object == null.
 using System;
 using System.Collections.Generic;
@@ -17,13 +17,6 @@ namespace UnityEngine
 		{
 			get { return myName; }
 			set { myName = value; }
-		}
-
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID()
-		{
-			return myId;
 		}
 
 		public override string ToString()
@@ -98,14 +91,6 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			T copy = Instantiate(original);
-			GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-			go?.transform.SetParent(parent, false);
-			return copy;
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject go)
@@ -125,12 +110,6 @@ namespace UnityEngine
 			Object copy = (Object)MemberwiseClone();
 			copy.myIsDestroyed = false;
 			return copy;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -161,19 +140,5 @@ namespace UnityEngine
 			}
 			return result.ToArray();
 		}
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
 	}
 }
