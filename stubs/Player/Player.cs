@@ -23,11 +23,6 @@ namespace Player
 			myOut = output;
 		}
 
-		public bool isQuit
-		{
-			get { return myQuit; }
-		}
-
 		/// <summary>The first scene: a GameObject holding the boot class that sysConfig names.</summary>
 		public MonoBehaviour boot()
 		{

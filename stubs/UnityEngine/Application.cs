@@ -11,12 +11,6 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isPlaying { get; internal set; } = true;
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-		public static bool isFocused { get; internal set; } = true;
-		public static bool runInBackground { get; set; }
 		public static RuntimePlatform platform
 		{
 			get { return RuntimePlatform.LinuxPlayer; }
@@ -25,11 +19,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Debug.Log("OpenURL " + url);
-		}
-
-		public static void Quit()
-		{
-			StandIn.Engine.quit();
 		}
 	}
 

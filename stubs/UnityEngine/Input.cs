@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's Input: mouse, keys, typed text and scroll, fed by the player stand-in
-// through StandIn.InputFeed. What is fed is applied when the next frame starts; the Down/Up states, the
-// typed text and the scroll last that one frame.
+// Stand-in for the Unity engine's Input: mouse, keys and typed text, fed by the player stand-in through
+// StandIn.InputFeed. What is fed is applied when the next frame starts; the Down/Up states and the typed
+// text last that one frame. The mouse wheel never turns.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace UnityEngine
 		private static readonly HashSet<KeyCode> ourUp = new HashSet<KeyCode>();
 		private static string ourInputString = "";
 		private static Vector3 ourMousePosition;
-		private static Vector2 ourScroll;
 
 		/// <summary>In screen pixels, origin at the bottom left.</summary>
 		public static Vector3 mousePosition
@@ -30,13 +29,7 @@ namespace UnityEngine
 
 		public static Vector2 mouseScrollDelta
 		{
-			get { return ourScroll; }
-		}
-
-		/// <summary>A key or mouse button is held.</summary>
-		public static bool anyKey
-		{
-			get { return ourHeld.Count > 0; }
+			get { return Vector2.zero; }
 		}
 
 		/// <summary>A key or mouse button went down this frame.</summary>
@@ -111,11 +104,6 @@ namespace UnityEngine
 			ourInputString += text;
 		}
 
-		internal static void scroll(float delta)
-		{
-			ourScroll.y += delta;
-		}
-
 		/// <summary>Applies what was fed since the last frame.</summary>
 		internal static void beginFrame()
 		{
@@ -131,7 +119,6 @@ namespace UnityEngine
 			ourDown.Clear();
 			ourUp.Clear();
 			ourInputString = "";
-			ourScroll = Vector2.zero;
 		}
 	}
 }

@@ -7,9 +7,7 @@ namespace UnityEngine
 		public const float FRAME = 1f / 60f;
 
 		public static float deltaTime { get; internal set; } = FRAME;
-		public static float unscaledDeltaTime { get; internal set; } = FRAME;
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float fixedTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;

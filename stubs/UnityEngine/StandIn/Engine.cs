@@ -16,11 +16,6 @@ namespace UnityEngine.StandIn
 		/// <summary>The behaviour the frame loop is sending a message to.</summary>
 		internal static MonoBehaviour myCurrent;
 
-		public static bool isQuitting
-		{
-			get { return ourQuit; }
-		}
-
 		internal static void register(MonoBehaviour behaviour)
 		{
 			ourBehaviours.Add(behaviour);
@@ -41,9 +36,7 @@ namespace UnityEngine.StandIn
 		public static void step()
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = Time.FRAME;
 			Time.deltaTime = Time.FRAME * Time.timeScale;
-			Time.unscaledTime += Time.FRAME;
 			Time.realtimeSinceStartup += Time.FRAME;
 			Time.time += Time.deltaTime;
 			Input.beginFrame();
@@ -98,7 +91,6 @@ namespace UnityEngine.StandIn
 		/// <summary>Tells every behaviour that the application gained or lost the focus.</summary>
 		public static void focus(bool hasFocus)
 		{
-			Application.isFocused = hasFocus;
 			sendAll("OnApplicationFocus", hasFocus);
 		}
 

@@ -27,11 +27,5 @@ namespace UnityEngine.StandIn
 		{
 			Input.enqueue(() => Input.type(text));
 		}
-
-		/// <summary>Turns the mouse wheel: positive is up.</summary>
-		public static void scroll(float delta)
-		{
-			Input.enqueue(() => Input.scroll(delta));
-		}
 	}
 }
