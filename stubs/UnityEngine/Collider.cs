@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's colliders: the shapes that Physics' rays meet, in world space. A box is
 // tested in its object's local space (so it turns and scales with it) and, when added, fits what its object
 // draws; a MeshCollider is the box of its
-// shared mesh's bounds (the mesh of its object's MeshFilter when added, as Unity takes it); a sphere grows
-// with the largest scale axis.
+// shared mesh's bounds (the mesh of its object's MeshFilter when added, as Unity takes it).
 using System;
 
 namespace UnityEngine
@@ -129,39 +128,6 @@ namespace UnityEngine
 		{
 			box = sharedMesh != null ? sharedMesh.bounds : default(Bounds);
 			return sharedMesh != null;
-		}
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-
-		internal override bool localBox(out Bounds box)
-		{
-			box = new Bounds(center, Vector3.one * radius * 2f);
-			return true;
-		}
-
-		internal override bool intersect(Ray ray, out float distance)
-		{
-			distance = 0f;
-			Vector3 scale = transform.lossyScale;
-			float r = radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-			Vector3 toCenter = transform.TransformPoint(center) - ray.origin;
-			float along = Vector3.Dot(toCenter, ray.direction);
-			float apart = toCenter.sqrMagnitude - along * along;
-			if (apart > r * r)
-			{
-				return false;
-			}
-			float half = (float)Math.Sqrt(r * r - apart);
-			if (along + half < 0f)
-			{
-				return false;
-			}
-			distance = Math.Max(along - half, 0f);
-			return true;
 		}
 	}
 }

@@ -20,41 +20,18 @@ namespace UnityEngine
 			get { return myDirection; }
 			set { myDirection = value.normalized; }
 		}
-
-		public Vector3 GetPoint(float distance)
-		{
-			return origin + myDirection * distance;
-		}
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
 	}
 
 	public static class Physics
 	{
 		/// <summary>Every layer but "Ignore Raycast".</summary>
 		public const int DefaultRaycastLayers = ~(1 << 2);
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
-			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-			return hits.Length > 0;
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray, out RaycastHit hit, maxDistance, layerMask);
-		}
 
 		/// <summary>Every collider the ray meets within maxDistance, nearest first.</summary>
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -64,7 +41,7 @@ namespace UnityEngine
 			{
 				if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 && collider.intersect(ray, out float distance) && distance <= maxDistance)
 				{
-					hits.Add(new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) });
+					hits.Add(new RaycastHit { collider = collider, distance = distance });
 				}
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));

@@ -184,11 +184,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.right; }
 		}
 
-		public Vector3 TransformPoint(Vector3 p)
-		{
-			return localToWorldMatrix.MultiplyPoint3x4(p);
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(p);
