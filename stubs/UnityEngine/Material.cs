@@ -65,11 +65,6 @@ namespace UnityEngine
 			myFloats[name] = value;
 		}
 
-		public float GetFloat(string name)
-		{
-			return myFloats.TryGetValue(name, out float f) ? f : 0f;
-		}
-
 		public void SetTexture(string name, Texture value)
 		{
 			myTextures[name] = value;

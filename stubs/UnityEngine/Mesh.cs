@@ -10,7 +10,6 @@ namespace UnityEngine
 		private Vector3[] myVertices = new Vector3[0];
 		private Vector2[] myUv = new Vector2[0];
 		private Vector3[] myNormals = new Vector3[0];
-		private Color[] myColors = new Color[0];
 		private int[] myTriangles = new int[0];
 		private Bounds myBounds;
 
@@ -42,12 +41,6 @@ namespace UnityEngine
 			set { myNormals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
 		}
 
-		public Color[] colors
-		{
-			get { return (Color[])myColors.Clone(); }
-			set { myColors = (Color[])(value ?? new Color[0]).Clone(); }
-		}
-
 		/// <summary>Setting the triangles recomputes the bounds, as in Unity.</summary>
 		public int[] triangles
 		{
@@ -75,7 +68,6 @@ namespace UnityEngine
 			myVertices = new Vector3[0];
 			myUv = new Vector2[0];
 			myNormals = new Vector3[0];
-			myColors = new Color[0];
 			myTriangles = new int[0];
 			myBounds = default(Bounds);
 		}

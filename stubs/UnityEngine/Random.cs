@@ -12,12 +12,6 @@ namespace UnityEngine
 			get { return myRandom.Next(0, 16777217) / 16777216f; }
 		}
 
-		/// <summary>A float in [min, max], both ends included.</summary>
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
-		}
-
 		/// <summary>An int in [min, max), the upper bound excluded; min when max is not above min.</summary>
 		public static int Range(int min, int max)
 		{

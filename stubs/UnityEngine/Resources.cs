@@ -4,7 +4,6 @@
 // as an empty GameObject in no scene), and null where none does, as in Unity. The folders of a path match
 // whatever their case, as in Unity's Resources.Load.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -104,33 +103,11 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> result = new List<T>();
-			string dir = Path.Combine(Application.dataPath, "Resources", path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string file in Directory.GetFiles(dir))
-				{
-					T asset = Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(file)));
-					if (asset != null)
-					{
-						result.Add(asset);
-					}
-				}
-			}
-			return result.ToArray();
-		}
-
 		public static Object GetBuiltinResource(Type type, string path)
 		{
 			Object asset = (Object)Activator.CreateInstance(type, true);
 			asset.name = path;
 			return asset;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
 		}
 	}
 }

@@ -29,14 +29,11 @@ namespace UnityEngine
 		ForceSoftware = 1
 	}
 
-	/// <summary>Stand-in for the Unity engine's Cursor: keeps the texture it is given and draws nothing.</summary>
+	/// <summary>Stand-in for the Unity engine's Cursor: draws nothing.</summary>
 	public static class Cursor
 	{
-		public static Texture2D texture { get; private set; }
-
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{
-			Cursor.texture = texture;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's TextAsset: the text and bytes of a file under Assets/Resources.
+// Stand-in for the Unity engine's TextAsset: the text of a file under Assets/Resources.
 using System.Text;
 
 namespace UnityEngine
@@ -7,19 +7,9 @@ namespace UnityEngine
 	{
 		private readonly byte[] myBytes;
 
-		public TextAsset(string text)
-		{
-			myBytes = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			myBytes = bytes;
-		}
-
-		public byte[] bytes
-		{
-			get { return myBytes; }
 		}
 
 		/// <summary>The file's text, decoded as Unity does: UTF-8 unless a byte-order mark says otherwise.</summary>

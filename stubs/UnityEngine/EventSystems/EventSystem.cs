@@ -50,11 +50,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject
-		{
-			get { return mySelected; }
-		}
-
 		/// <summary>Tells the old selection it is deselected and the new one it is selected.</summary>
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
 		{

@@ -19,16 +19,6 @@ namespace UnityEngine.SceneManagement
 			get { return data != null && data.loaded; }
 		}
 
-		public bool IsValid()
-		{
-			return data != null;
-		}
-
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
 		public GameObject[] GetRootGameObjects()
 		{
 			List<GameObject> roots = new List<GameObject>();
@@ -166,15 +156,6 @@ namespace UnityEngine.SceneManagement
 			if (ourActive == scene)
 			{
 				ourActive = ourScenes.Count > 0 ? ourScenes[0] : default(Scene);
-			}
-		}
-
-		/// <summary>Moves a root object into the scene.</summary>
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			if (go.transform.parent == null && scene.isLoaded)
-			{
-				go.myScene = scene;
 			}
 		}
 	}
