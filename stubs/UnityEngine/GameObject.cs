@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public sealed class GameObject : Object
 	{
-		private static readonly List<GameObject> ourObjects = new List<GameObject>();
+		private static readonly List<GameObject> myObjects = new List<GameObject>();
 
 		internal readonly List<Component> componentsList = new List<Component>();
 		private bool myActiveSelf = true;
@@ -25,7 +25,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			myScene = SceneManager.GetActiveScene();
-			ourObjects.Add(this);
+			myObjects.Add(this);
 			componentsList.Add(new Transform().attach(this));
 			foreach (Type type in components)
 			{
@@ -35,15 +35,15 @@ namespace UnityEngine
 
 		internal static List<GameObject> allObjects()
 		{
-			ourObjects.RemoveAll(o => o.myIsDestroyed);
-			return new List<GameObject>(ourObjects);
+			myObjects.RemoveAll(o => o.myIsDestroyed);
+			return new List<GameObject>(myObjects);
 		}
 
 		/// <summary>Makes this a loaded asset (a prefab): in no scene, found by no search, copied by Instantiate.</summary>
 		internal void makeAsset()
 		{
 			myScene = default(Scene);
-			ourObjects.Remove(this);
+			myObjects.Remove(this);
 		}
 
 		public Transform transform
@@ -288,7 +288,7 @@ namespace UnityEngine
 			transform.setParentRaw(null);
 			transform.myIsDestroyed = true;
 			base.destroyNow();
-			ourObjects.Remove(this);
+			myObjects.Remove(this);
 		}
 
 		internal GameObject cloneDeep(Transform parent)

@@ -8,23 +8,23 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		private static readonly List<Action> ourQueue = new List<Action>();
-		private static readonly HashSet<KeyCode> ourHeld = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> ourDown = new HashSet<KeyCode>();
-		private static readonly HashSet<KeyCode> ourUp = new HashSet<KeyCode>();
-		private static string ourInputString = "";
-		private static Vector3 ourMousePosition;
+		private static readonly List<Action> myQueue = new List<Action>();
+		private static readonly HashSet<KeyCode> myHeld = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> myDown = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> myUp = new HashSet<KeyCode>();
+		private static string myInputString = "";
+		private static Vector3 myMousePosition;
 
 		/// <summary>In screen pixels, origin at the bottom left.</summary>
 		public static Vector3 mousePosition
 		{
-			get { return ourMousePosition; }
+			get { return myMousePosition; }
 		}
 
 		/// <summary>The characters typed this frame: "\b" for Backspace, "\n" for Return.</summary>
 		public static string inputString
 		{
-			get { return ourInputString; }
+			get { return myInputString; }
 		}
 
 		public static Vector2 mouseScrollDelta
@@ -35,22 +35,22 @@ namespace UnityEngine
 		/// <summary>A key or mouse button went down this frame.</summary>
 		public static bool anyKeyDown
 		{
-			get { return ourDown.Count > 0; }
+			get { return myDown.Count > 0; }
 		}
 
 		public static bool GetKey(KeyCode key)
 		{
-			return ourHeld.Contains(key);
+			return myHeld.Contains(key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
-			return ourDown.Contains(key);
+			return myDown.Contains(key);
 		}
 
 		public static bool GetKeyUp(KeyCode key)
 		{
-			return ourUp.Contains(key);
+			return myUp.Contains(key);
 		}
 
 		/// <summary>0 left, 1 right, 2 middle.</summary>
@@ -71,54 +71,54 @@ namespace UnityEngine
 
 		internal static void enqueue(Action change)
 		{
-			ourQueue.Add(change);
+			myQueue.Add(change);
 		}
 
 		internal static void setMousePosition(Vector3 position)
 		{
-			ourMousePosition = position;
+			myMousePosition = position;
 		}
 
 		internal static void setKey(KeyCode key, bool down)
 		{
-			if (down && ourHeld.Add(key))
+			if (down && myHeld.Add(key))
 			{
-				ourDown.Add(key);
+				myDown.Add(key);
 				if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
 				{
-					ourInputString += "\n";
+					myInputString += "\n";
 				}
 				else if (key == KeyCode.Backspace)
 				{
-					ourInputString += "\b";
+					myInputString += "\b";
 				}
 			}
-			else if (!down && ourHeld.Remove(key))
+			else if (!down && myHeld.Remove(key))
 			{
-				ourUp.Add(key);
+				myUp.Add(key);
 			}
 		}
 
 		internal static void type(string text)
 		{
-			ourInputString += text;
+			myInputString += text;
 		}
 
 		/// <summary>Applies what was fed since the last frame.</summary>
 		internal static void beginFrame()
 		{
-			foreach (Action change in ourQueue.ToArray())
+			foreach (Action change in myQueue.ToArray())
 			{
 				change();
 			}
-			ourQueue.Clear();
+			myQueue.Clear();
 		}
 
 		internal static void endFrame()
 		{
-			ourDown.Clear();
-			ourUp.Clear();
-			ourInputString = "";
+			myDown.Clear();
+			myUp.Clear();
+			myInputString = "";
 		}
 	}
 }

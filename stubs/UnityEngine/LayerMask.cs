@@ -4,7 +4,7 @@ namespace UnityEngine
 {
 	public struct LayerMask
 	{
-		private static readonly string[] ourLayers =
+		private static readonly string[] myLayers =
 		{
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
 			"Offscreen", "Offscreen1", "CompoundButton", "SlideArea"
@@ -13,7 +13,7 @@ namespace UnityEngine
 		/// <summary>The layer's index, -1 for a name that is no layer.</summary>
 		public static int NameToLayer(string layerName)
 		{
-			return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(ourLayers, layerName);
+			return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(myLayers, layerName);
 		}
 	}
 }

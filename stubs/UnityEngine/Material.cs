@@ -89,7 +89,7 @@ namespace UnityEngine
 	/// <summary>A shader is its name; Find gives the same shader for the same name.</summary>
 	public sealed class Shader : Object
 	{
-		private static readonly Dictionary<string, Shader> ourShaders = new Dictionary<string, Shader>();
+		private static readonly Dictionary<string, Shader> myShaders = new Dictionary<string, Shader>();
 
 		private Shader()
 		{
@@ -97,10 +97,10 @@ namespace UnityEngine
 
 		public static Shader Find(string name)
 		{
-			if (!ourShaders.TryGetValue(name, out Shader shader))
+			if (!myShaders.TryGetValue(name, out Shader shader))
 			{
 				shader = new Shader { name = name };
-				ourShaders[name] = shader;
+				myShaders[name] = shader;
 			}
 			return shader;
 		}

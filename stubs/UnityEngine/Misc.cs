@@ -16,17 +16,17 @@ namespace UnityEngine
 
 	public static class JsonUtility
 	{
-		private static readonly JsonSerializerOptions ourOptions = new JsonSerializerOptions { IncludeFields = true };
-		private static readonly JsonSerializerOptions ourPrettyOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+		private static readonly JsonSerializerOptions myOptions = new JsonSerializerOptions { IncludeFields = true };
+		private static readonly JsonSerializerOptions myPrettyOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
 		public static T FromJson<T>(string json)
 		{
-			return JsonSerializer.Deserialize<T>(json, ourOptions);
+			return JsonSerializer.Deserialize<T>(json, myOptions);
 		}
 
 		public static string ToJson(object obj, bool prettyPrint)
 		{
-			return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? ourPrettyOptions : ourOptions);
+			return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? myPrettyOptions : myOptions);
 		}
 	}
 

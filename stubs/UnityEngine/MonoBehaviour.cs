@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		private static readonly Dictionary<string, Dictionary<Type, MethodInfo>> ourMessages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
+		private static readonly Dictionary<string, Dictionary<Type, MethodInfo>> myMessages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
 
 		private bool myAwoken;
 		private bool myOnEnableSent;
@@ -81,10 +81,10 @@ namespace UnityEngine
 
 		private static MethodInfo findMessage(Type type, string message)
 		{
-			if (!ourMessages.TryGetValue(message, out Dictionary<Type, MethodInfo> byType))
+			if (!myMessages.TryGetValue(message, out Dictionary<Type, MethodInfo> byType))
 			{
 				byType = new Dictionary<Type, MethodInfo>();
-				ourMessages[message] = byType;
+				myMessages[message] = byType;
 			}
 			if (!byType.TryGetValue(type, out MethodInfo method))
 			{

@@ -8,8 +8,8 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		private static int ourNextId = 1;
-		private readonly int myId = ourNextId++;
+		private static int myNextId = 1;
+		private readonly int myId = myNextId++;
 		private string myName;
 		internal bool myIsDestroyed;
 

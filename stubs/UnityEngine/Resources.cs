@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		private static readonly string[] ourTextExtensions = { ".txt", ".json", ".bytes" };
+		private static readonly string[] myTextExtensions = { ".txt", ".json", ".bytes" };
 		private static readonly string[] myImageExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif" };
 
 		public static Object Load(string path)
@@ -28,7 +28,7 @@ namespace UnityEngine
 			string basePath = matchCase(Path.Combine(Application.dataPath, "Resources"), path);
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset))
 			{
-				foreach (string ext in ourTextExtensions)
+				foreach (string ext in myTextExtensions)
 				{
 					if (File.Exists(basePath + ext))
 					{

@@ -33,20 +33,20 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : UIBehaviour
 	{
-		private static EventSystem ourCurrent;
+		private static EventSystem myCurrent;
 		private GameObject mySelected;
 
 		public static EventSystem current
 		{
 			get
 			{
-				if (ourCurrent == null)
+				if (myCurrent == null)
 				{
 					GameObject go = new GameObject("EventSystem");
 					DontDestroyOnLoad(go);
-					ourCurrent = go.AddComponent<EventSystem>();
+					myCurrent = go.AddComponent<EventSystem>();
 				}
-				return ourCurrent;
+				return myCurrent;
 			}
 		}
 

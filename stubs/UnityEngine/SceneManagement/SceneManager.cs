@@ -67,34 +67,34 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		private static readonly List<Scene> ourScenes = new List<Scene>();
-		private static Scene ourActive;
+		private static readonly List<Scene> myScenes = new List<Scene>();
+		private static Scene myActive;
 		internal static readonly Scene dontDestroyOnLoadScene = new Scene { data = new SceneData { name = "DontDestroyOnLoad" } };
 
 		/// <summary>The number of loaded scenes.</summary>
 		public static int sceneCount
 		{
-			get { return ourScenes.Count; }
+			get { return myScenes.Count; }
 		}
 
 		public static Scene GetSceneAt(int index)
 		{
-			return ourScenes[index];
+			return myScenes[index];
 		}
 
 		/// <summary>A loaded scene of that name, or an invalid scene.</summary>
 		public static Scene GetSceneByName(string name)
 		{
-			return ourScenes.Find(s => s.name == name);
+			return myScenes.Find(s => s.name == name);
 		}
 
 		public static Scene GetActiveScene()
 		{
-			if (ourActive.data == null)
+			if (myActive.data == null)
 			{
-				ourActive = CreateScene("SampleScene");
+				myActive = CreateScene("SampleScene");
 			}
-			return ourActive;
+			return myActive;
 		}
 
 		public static bool SetActiveScene(Scene scene)
@@ -103,14 +103,14 @@ namespace UnityEngine.SceneManagement
 			{
 				return false;
 			}
-			ourActive = scene;
+			myActive = scene;
 			return true;
 		}
 
 		public static Scene CreateScene(string sceneName)
 		{
 			Scene scene = new Scene { data = new SceneData { name = sceneName } };
-			ourScenes.Add(scene);
+			myScenes.Add(scene);
 			return scene;
 		}
 
@@ -120,23 +120,23 @@ namespace UnityEngine.SceneManagement
 		{
 			if (mode == LoadSceneMode.Single)
 			{
-				foreach (Scene scene in ourScenes.ToArray())
+				foreach (Scene scene in myScenes.ToArray())
 				{
 					unload(scene);
 				}
 			}
-			ourActive = CreateScene(sceneName);
+			myActive = CreateScene(sceneName);
 		}
 
 		/// <summary>The scene's objects are destroyed at the end of the frame; those given to DontDestroyOnLoad
 		/// are not in it. As in Unity, the last loaded scene is not unloaded (null is returned).</summary>
 		public static AsyncOperation UnloadSceneAsync(Scene scene)
 		{
-			if (!scene.isLoaded || !ourScenes.Contains(scene))
+			if (!scene.isLoaded || !myScenes.Contains(scene))
 			{
 				return null;
 			}
-			if (ourScenes.Count == 1)
+			if (myScenes.Count == 1)
 			{
 				Debug.LogWarning("Unloading the last loaded scene " + scene.name + " is not supported");
 				return null;
@@ -152,10 +152,10 @@ namespace UnityEngine.SceneManagement
 				Object.Destroy(root);
 			}
 			scene.data.loaded = false;
-			ourScenes.Remove(scene);
-			if (ourActive == scene)
+			myScenes.Remove(scene);
+			if (myActive == scene)
 			{
-				ourActive = ourScenes.Count > 0 ? ourScenes[0] : default(Scene);
+				myActive = myScenes.Count > 0 ? myScenes[0] : default(Scene);
 			}
 		}
 	}

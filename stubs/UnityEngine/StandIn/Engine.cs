@@ -9,27 +9,27 @@ namespace UnityEngine.StandIn
 {
 	public static class Engine
 	{
-		private static readonly List<MonoBehaviour> ourBehaviours = new List<MonoBehaviour>();
-		private static readonly List<KeyValuePair<Object, float>> ourDestroys = new List<KeyValuePair<Object, float>>();
-		private static bool ourQuit;
+		private static readonly List<MonoBehaviour> myBehaviours = new List<MonoBehaviour>();
+		private static readonly List<KeyValuePair<Object, float>> myDestroys = new List<KeyValuePair<Object, float>>();
+		private static bool myQuit;
 
 		/// <summary>The behaviour the frame loop is sending a message to.</summary>
 		internal static MonoBehaviour myCurrent;
 
 		internal static void register(MonoBehaviour behaviour)
 		{
-			ourBehaviours.Add(behaviour);
+			myBehaviours.Add(behaviour);
 		}
 
 		internal static void scheduleDestroy(Object obj, float delay)
 		{
-			ourDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+			myDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
 		private static List<MonoBehaviour> alive()
 		{
-			ourBehaviours.RemoveAll(b => b.myIsDestroyed);
-			return new List<MonoBehaviour>(ourBehaviours);
+			myBehaviours.RemoveAll(b => b.myIsDestroyed);
+			return new List<MonoBehaviour>(myBehaviours);
 		}
 
 		/// <summary>Runs one frame.</summary>
@@ -77,8 +77,8 @@ namespace UnityEngine.StandIn
 
 		private static void processDestroys()
 		{
-			List<KeyValuePair<Object, float>> due = ourDestroys.FindAll(d => d.Value <= Time.time);
-			ourDestroys.RemoveAll(d => d.Value <= Time.time);
+			List<KeyValuePair<Object, float>> due = myDestroys.FindAll(d => d.Value <= Time.time);
+			myDestroys.RemoveAll(d => d.Value <= Time.time);
 			foreach (KeyValuePair<Object, float> d in due)
 			{
 				if (d.Key)
@@ -97,9 +97,9 @@ namespace UnityEngine.StandIn
 		/// <summary>Ends the run: OnApplicationQuit to every behaviour.</summary>
 		public static void quit()
 		{
-			if (!ourQuit)
+			if (!myQuit)
 			{
-				ourQuit = true;
+				myQuit = true;
 				sendAll("OnApplicationQuit");
 			}
 		}

@@ -13,7 +13,7 @@ namespace TMPro
 {
 	public abstract class TMP_Text : MaskableGraphic
 	{
-		private static Material ourDefaultMaterial;
+		private static Material myDefaultMaterial;
 
 		private Material mySharedMaterial;
 
@@ -40,7 +40,7 @@ namespace TMPro
 				{
 					return font.material;
 				}
-				return ourDefaultMaterial ?? (ourDefaultMaterial = new Material((Shader)null) { name = "TMP default material" });
+				return myDefaultMaterial ?? (myDefaultMaterial = new Material((Shader)null) { name = "TMP default material" });
 			}
 			set { mySharedMaterial = value; }
 		}
