@@ -9,13 +9,11 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		private static readonly Dictionary<string, Dictionary<Type, MethodInfo>> ourMessages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
+		private static readonly Dictionary<string, Dictionary<Type, MethodInfo>> myMessages = new Dictionary<string, Dictionary<Type, MethodInfo>>();
 
 		private bool myAwoken;
 		private bool myOnEnableSent;
 		internal bool myStarted;
-
-		public bool useGUILayout { get; set; } = true;
 
 		internal void resetState()
 		{
@@ -64,11 +62,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool hasMessage(string message)
-		{
-			return findMessage(GetType(), message) != null;
-		}
-
 		internal void send(string message, params object[] args)
 		{
 			MethodInfo method = findMessage(GetType(), message);
@@ -88,10 +81,10 @@ namespace UnityEngine
 
 		private static MethodInfo findMessage(Type type, string message)
 		{
-			if (!ourMessages.TryGetValue(message, out Dictionary<Type, MethodInfo> byType))
+			if (!myMessages.TryGetValue(message, out Dictionary<Type, MethodInfo> byType))
 			{
 				byType = new Dictionary<Type, MethodInfo>();
-				ourMessages[message] = byType;
+				myMessages[message] = byType;
 			}
 			if (!byType.TryGetValue(type, out MethodInfo method))
 			{

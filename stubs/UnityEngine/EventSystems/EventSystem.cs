@@ -33,26 +33,21 @@ namespace UnityEngine.EventSystems
 
 	public class EventSystem : UIBehaviour
 	{
-		private static EventSystem ourCurrent;
+		private static EventSystem myCurrent;
 		private GameObject mySelected;
 
 		public static EventSystem current
 		{
 			get
 			{
-				if (ourCurrent == null)
+				if (myCurrent == null)
 				{
 					GameObject go = new GameObject("EventSystem");
 					DontDestroyOnLoad(go);
-					ourCurrent = go.AddComponent<EventSystem>();
+					myCurrent = go.AddComponent<EventSystem>();
 				}
-				return ourCurrent;
+				return myCurrent;
 			}
-		}
-
-		public GameObject currentSelectedGameObject
-		{
-			get { return mySelected; }
 		}
 
 		/// <summary>Tells the old selection it is deselected and the new one it is selected.</summary>
