@@ -48,7 +48,7 @@ public class PolygonReducer {
 
 		// Splits at the farthest point. Both halves contain it, so the last point of a is dropped
 		// to avoid listing it twice.
-		if ( dmax >= tolerance ) {
+		if ( index > 0 && dmax >= tolerance ) {
 			Polygon2 a = simplify ( points.slice ( 0, index + 1 ) );
 			Polygon2 b = simplify ( points.slice ( index, points.pointsCount ( ) ) );
 			list.addFrom ( a, 0, a.pointsCount ( ) - 1 );
