@@ -1,5 +1,6 @@
 using dracula.ai;
 using ni.ai.b3;
+using ni.ai.b3.nodes;
 using ni.ee;
 using ni.ee.components;
 using ni.ee.systems;
@@ -34,6 +35,26 @@ namespace Program.Tests
 			work.myIsCancelled = true;
 			engine.update(0f);
 			Assert.Same(AIEngine.getBTree(Str.create("returnToBaseSwitch")), brain.getRootTask());
+		}
+
+		/// <summary>Ticks the tree until it sets "done", for at most 20 ticks; returns the ticks taken.</summary>
+		private static int ticksUntilDone(Node tree)
+		{
+			Blackboard brain = new Blackboard(new Entity());
+			brain.setRootTask(new Sequence("", new Node[]{tree, new SetBoolVar(Str.create("done"), true)}));
+			int ticks = 0;
+			while (ticks < 20 && !brain.getBoolVar(Str.create("done")))
+			{
+				brain.think();
+				ticks++;
+			}
+			return ticks;
+		}
+
+		[Fact]
+		public void ifThenElseEndsWhenItsBranchFinishesOnALaterTick()
+		{
+			Assert.Equal(2, ticksUntilDone(new IfThenElse(new IdleNode(), new Counter(1), new IdleNode(), null)));
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace ni.ai.b3 {
 
 		override public NodeResult doJob(Entity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running) {
 
-			// se.myNode records that the condition has already been started, so a resumed tick
+			// se.myNode records which child has already been started, so a resumed tick
 			// does not run it twice.
 			Blackboard.StackEntry se = blackboard.getCurrentNode();
 			if (childResult != NodeResult.Running && se.myNode != myCondition) {
@@ -43,6 +43,7 @@ namespace ni.ai.b3 {
 
 			if (se.myNode != null) {
 				if (childResult == NodeResult.Success) {
+					se.myNode = myThen;
 					blackboard.pushStackEntry(myThen);
 					childResult = myThen.doJob (entity, blackboard);
 					if (childResult == NodeResult.Running) {
@@ -51,6 +52,7 @@ namespace ni.ai.b3 {
 
 					blackboard.popStackEntry(myThen);
 				} else {
+					se.myNode = myElse;
 					blackboard.pushStackEntry(myElse);
 					childResult = myElse.doJob (entity, blackboard);
 					if (childResult == NodeResult.Running) {
