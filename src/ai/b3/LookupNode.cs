@@ -22,7 +22,7 @@ namespace ni.ai.b3 {
 			if (node != null) {
 				// The target runs without its own stack entry, so it shares the caller's current
 				// entry.
-				return node.doJob (entity, blackboard, NodeResult.Running);
+				return node.doJob (entity, blackboard, childResult);
 			}
 
 		
