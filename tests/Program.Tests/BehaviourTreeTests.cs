@@ -56,5 +56,12 @@ namespace Program.Tests
 		{
 			Assert.Equal(2, ticksUntilDone(new IfThenElse(new IdleNode(), new Counter(1), new IdleNode(), null)));
 		}
+
+		[Fact]
+		public void repeaterCountsAContentThatFinishesOnALaterTick()
+		{
+			// Each run of the content takes two ticks, and the next run starts on the tick after.
+			Assert.Equal(4, ticksUntilDone(new Repeater(new Counter(1), 2)));
+		}
 	}
 }

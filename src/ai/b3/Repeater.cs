@@ -18,14 +18,19 @@ namespace ni.ai.b3 {
 		override public NodeResult doJob(Entity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running) {
 
 			Blackboard.StackEntry se = blackboard.getCurrentNode();
-			blackboard.pushStackEntry(myContent);
-			NodeResult result = myContent.doJob(entity, blackboard, NodeResult.Running);
+			NodeResult result = childResult;
+			if (childResult == NodeResult.Running) {
+				blackboard.pushStackEntry(myContent);
+				result = myContent.doJob(entity, blackboard, NodeResult.Running);
+			}
 			if (myCount == -1) {
 				return NodeResult.Running;
 			}
 			if (result != NodeResult.Running) {
 				se.myInt ++;
-				blackboard.popStackEntry(myContent);
+				if (childResult == NodeResult.Running) {
+					blackboard.popStackEntry(myContent);
+				}
 			}
 
 			// Compares with ==, so a count of 0 never reaches equality and keeps returning
