@@ -15,7 +15,7 @@ namespace ni.ai.b3.nodes {
 
 		override public NodeResult doJob(Entity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running) {
 
-			if (myContent != null) {
+			if (myContent != null && childResult == NodeResult.Running) {
 				blackboard.pushStackEntry(myContent);
 				childResult = myContent.doJob (entity, blackboard);
 				if (childResult == NodeResult.Running) {
