@@ -16,7 +16,7 @@ namespace ni.ai.b3.nodes {
 
 		override public NodeResult doJob(Entity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running) {
 
-			NodeResult result = myNode.doJob (entity, blackboard);
+			NodeResult result = myNode.doJob (entity, blackboard, childResult);
 			if (result == NodeResult.Success) {
 				return NodeResult.Failure;
 			} else if (result == NodeResult.Failure) {
