@@ -53,9 +53,9 @@ namespace ni.animation {
 				for ( int i = 0; i < lines.Length; i++ ) {
 					string line = lines[i].Trim();
 					if ( line.StartsWith( BEGIN_SEQUENCE ) ) {
-						// The sequence reader returns the index after the block it consumed, and
-						// the loop's i++ then skips one more line.
-						i = importMeshAnimatorSequenceFromLua( sequences, lines, i );
+						// The sequence reader returns the index after the block it consumed, so one
+						// is taken off to let the loop's i++ land on that line.
+						i = importMeshAnimatorSequenceFromLua( sequences, lines, i ) - 1;
 					}
 				}
 
@@ -67,16 +67,18 @@ namespace ni.animation {
 
 		/// <summary>
 		/// Reads the number after key up to the nearer of the next comma or space. If neither
-		/// follows, IndexOf returns -1 and Substring throws. With scale 100, "dx=250," gives 2.5.
+		/// follows, the value runs to the end of the line. With scale 100, "dx=250," gives 2.5.
 		/// </summary>
 		private static float getValueFromLua( string line, string key, float scale = 1.0f ) {
 			int start = line.IndexOf( key ) + key.Length;
 			int end1 = line.IndexOf( ",", start );
 			int end2 = line.IndexOf( " ", start );
-			// Takes the nearer terminator, but a missing comma (-1) is never chosen over a space,
-			// so the value ends at the space.
-			if ( end1 > end2 )
+			// Takes the nearer terminator; a missing one (-1) is never chosen over one that is
+			// found.
+			if ( end1 < 0 || ( end2 >= 0 && end2 < end1 ) )
 				end1 = end2;
+			if ( end1 < 0 )
+				end1 = line.Length;
 
 			return line.Substring( start, end1 - start ).ParseToFloat() / scale;
 		}
@@ -484,7 +486,7 @@ namespace ni.animation {
 			if ( File.Exists( outFile ) )
 				File.Delete( outFile );
 
-			string path = dir.Replace( localePath + "/", string.Empty );
+			string path = dir.Replace( "\\", "/" ).Replace( localePath + "/", string.Empty );
 			// The texture must be a loadable common resource under the same relative path and name
 			// as the XML file; its size is needed for the UVs.
 			Texture2D tex = Core.resourceManager.getCommonResource<Texture2D>( Str.create( path + "/" + name ) ).resObject;
@@ -587,10 +589,9 @@ namespace ni.animation {
 		private const string FRAMES = "frames, ";
 
 		private static int importMeshAnimatorSequenceFromLua( JsonSerializer.Array sequences, string[] lines, int index ) {
-			string line = lines[index];
-			// Drops the prefix and the trailing three characters after the name, which assumes the
-			// line ends exactly in "')" plus one more character (for example '\r').
-			string name = line.Substring( BEGIN_SEQUENCE.Length, line.Length - BEGIN_SEQUENCE.Length - 3 );
+			string line = lines[index].Trim();
+			// Drops the prefix and takes the name up to the closing quote.
+			string name = line.Substring( BEGIN_SEQUENCE.Length, line.IndexOf( '\'', BEGIN_SEQUENCE.Length ) - BEGIN_SEQUENCE.Length );
 			JsonSerializer serializerSequence = sequences.addItem();
 			serializerSequence.add( "name", name );
 

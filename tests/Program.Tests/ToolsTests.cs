@@ -51,6 +51,27 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void luaSequencesWrittenBackToBackWithLfEndsAllImportUnderTheirNames()
+		{
+			inScratch(() =>
+			{
+				Directory.CreateDirectory("Assets/Resources/en/Animation");
+				// The last frame of a block has no comma after it.
+				string block = "texinfo = createTextureInfoEx('{0}')\n  {{dx=40, dy=10, w=80, h=120, u=0, v=0.5, cu=0.5, cv=0.5 }}\naddTextureInfoExNodes(texinfo, frames, 8)\n";
+				png("Assets/Resources/Common/Animation/lua/lamp.png", 1, 1, new byte[4]);
+				// Text files are read as UTF-16.
+				File.WriteAllText("Assets/Resources/Common/Animation/lua/lamp.lua", string.Format(block, "idle0") + string.Format(block, "run0"), System.Text.Encoding.Unicode);
+
+				AnimatorImporter.importAnimation();
+				MeshAnimator.loadObjectsData();
+
+				MeshAnimator lamp = MeshAnimator.createFromResource(Str.create("lamp"));
+				Assert.Equal(new[] { "idle0", "run0" }, new[] { lamp.getSequences()[0].String, lamp.getSequences()[1].String });
+			});
+			MeshAnimator.loadObjectsData();
+		}
+
+		[Fact]
 		public void atlasPackerCopiesEachPngToThePlaceItsUvEntryGives()
 		{
 			// a: 2x1, red and green; b: 1x2, blue above white (rows from the top, as in the file).
