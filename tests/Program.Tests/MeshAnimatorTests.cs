@@ -1,5 +1,6 @@
 using ni;
 using ni.animation.mesh;
+using ni.serialization;
 using ni.utils.str;
 using Xunit;
 
@@ -32,6 +33,33 @@ namespace Program.Tests
 			Assert.True(stopped);
 			animator.update(0f, frameTime * 2f);
 			Assert.Equal(idle.myFrames[0].uv[0], animator.getMesh().uv[0]);
+		}
+
+		[Fact]
+		public void animatorWithCameraVariantAndPartsLoadsStopsAfterItsIntroAndOutroAndTiles()
+		{
+			Game.run();
+			string frames = "\"fps\": 10, \"frames\": [{\"w\": 1, \"h\": 1, \"cu\": 1, \"cv\": 1}, {\"w\": 1, \"h\": 1, \"cu\": 1, \"cv\": 1}]}";
+			JsonSerializer json = new JsonSerializer();
+			// A camera variant right after its plain sequence, intro and outro parts, and a part
+			// whose sequence has no frames of its own.
+			json.unSerialize("{\"format\": \"meshAnimator\", \"name\": \"door\", \"atlas\": \"Animation/objects/objects\", \"sequences\": [{\"name\": \"idle0\", " + frames +
+				", {\"name\": \"idle0/3\", " + frames + ", {\"name\": \"idle0In\", " + frames + ", {\"name\": \"idle0Out\", " + frames + ", {\"name\": \"run0Left\", " + frames + "]}");
+			MeshAnimatorImpl animator = (MeshAnimatorImpl)MeshAnimator.createFromJson(json, false);
+			Assert.Equal("door", animator.getName().String);
+			animator.setSequence(Str.create("idle0"), false);
+			// Asked during the intro, the stop runs once the intro is over and plays the outro.
+			animator.stop();
+			for (int i = 0; i < 20; i++)
+			{
+				animator.update(0.05f, 0.05f);
+			}
+
+			bool stopped = false;
+			animator.stop(() => stopped = true);
+			Assert.True(stopped);
+			animator.tiling(150, 180);
+			animator.resetTiling();
 		}
 	}
 }

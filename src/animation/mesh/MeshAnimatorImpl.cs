@@ -261,9 +261,9 @@ namespace ni.animation.mesh {
         private void createOutAnimation(Sequence sequence, VoidDelegate endOfAnimation) {
             int count = 0;
             VoidDelegate @return = () => {
+                base.stop();
+                isStopping = false;
                 if (endOfAnimation != null) {
-                    base.stop();
-                    isStopping = false;
                     endOfAnimation();
                 }
             };
@@ -299,6 +299,9 @@ namespace ni.animation.mesh {
         private void createInAnimation(Sequence sequence, int sequenceIndex) {
             int count = 0;
             VoidDelegate @return = () => {
+                // Cleared first, so the switch below does not cancel this intro and its queued
+                // stop.
+                meshAnimatorIn = null;
                 _setSequence(sequenceIndex, false, true);
                 for (int i = 0; i < sequence.myInSequenceParts.Count; i++) {
                     var sequencePart = sequence.myInSequenceParts[i];
@@ -306,7 +309,6 @@ namespace ni.animation.mesh {
                     meshAnimator.myCurFrameIndex = 0;
                     meshAnimator.setEnabled(false);
                 }
-                meshAnimatorIn = null;
                 if (myInAnimationHook != null) {
                     myInAnimationHook();
                     myInAnimationHook = null;
@@ -343,6 +345,7 @@ namespace ni.animation.mesh {
                 meshAnimator.setEnabled(false);
             }
             meshAnimatorIn = null;
+            myInAnimationHook = null;
         }
 
         /// <summary>
@@ -1127,6 +1130,9 @@ namespace ni.animation.mesh {
                             Sequence defaultSequence = mySequencesMap[sequenceName];
                             if (defaultSequence != null) {
                                 sequence.myIndex = defaultSequence.myIndex;
+                                if (defaultSequence.myCameras == null) {
+                                    defaultSequence.myCameras = new AutoArray<Sequence>(8);
+                                }
                                 defaultSequence.myCameras[cameraSequenceIndex] = sequence;
                                 readFrames(sequence, sequenceData);
                                 readFPS(sequenceName, sequence, sequenceData);
@@ -1340,7 +1346,7 @@ namespace ni.animation.mesh {
                         // camera variants.
                         numTiles = prepareFrameData(frame, width, height, scaleX, scaleY);
                     }
-                } else {
+                } else if (sequence.myCameras != null) {
                     numTiles = tilingSequence(sequence.myCameras, width, height, scaleX, scaleY);
                 }
             }
@@ -1356,7 +1362,7 @@ namespace ni.animation.mesh {
                         Frame frame = frames[j];
                         prepareFrameData(frame);
                     }
-                } else {
+                } else if (sequence.myCameras != null) {
                     resetTilingSequence(sequence.myCameras);
                 }
             }
