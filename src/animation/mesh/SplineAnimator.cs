@@ -373,11 +373,12 @@ namespace ni.animation.mesh
                 filter.mesh = myMesh;
 
                 collider = getBaseObject().addComponent<MeshCollider>();
-                // Setting the mesh to null first makes Unity rebuild the collider from the new
-                // mesh.
-                collider.sharedMesh = null;
-                collider.sharedMesh = myMesh;
             }
+
+            // Setting the mesh to null first makes Unity rebuild the collider from the new
+            // mesh.
+            collider.sharedMesh = null;
+            collider.sharedMesh = myMesh;
 
             return collider;
         }
@@ -430,9 +431,10 @@ namespace ni.animation.mesh
 
             myMesh.Clear();
             myMesh.CombineMeshes(combineInstances);
+            myMesh.RecalculateBounds();
 
             transform.position = prevPosition;
-            myBounds = bounds;
+            myBounds = myMesh.bounds;
 
             return myBounds;
         }
