@@ -112,15 +112,22 @@ namespace ni.@async
                         mySlowStepReporter.start();
 
                         // execute
+                        object res = null;
+                        bool failed = false;
                         try
                         {
-                            object res = step.run(result, myBlackboard);
-                            performCompleted(res);
+                            res = step.run(result, myBlackboard);
                         }
                         catch (Exception exc)
                         {
                             UnityEngine.Debug.LogError(exc);
+                            failed = true;
                             errorOccurred(exc);
+                        }
+
+                        if (!failed)
+                        {
+                            performCompleted(res);
                         }
 
                         // Steps that take longer than 0.1 on the watcher are logged under the
@@ -182,6 +189,8 @@ namespace ni.@async
 
         bool myRunJobBody = true;
 
+        bool myJobBodySettled;
+
         TimeWatcher myWatcher = new TimeWatcher("JobTimeWatcher");
         float myTimeQuoteInMilliseconds = float.PositiveInfinity;
 
@@ -205,12 +214,14 @@ namespace ni.@async
 
         void acceptJobBody(object result)
         {
+            myJobBodySettled = true;
             myResult = result;
             iteration();
         }
 
         void rejectJobBody(object error)
         {
+            myJobBodySettled = true;
             setError(error);
             iteration();
         }
@@ -236,12 +247,18 @@ namespace ni.@async
                 // Cleared before the functor runs, so calling accept or reject moves on to the
                 // steps.
                 myRunJobBody = false;
+                myJobBodySettled = false;
 
                 myCurrentJob.myFunctor(_accept, _reject);
 
             }
             catch (Exception exc)
             {
+                if (myJobBodySettled)
+                {
+                    throw;
+                }
+
                 UnityEngine.Debug.LogError(exc);
                 rejectJobBody(exc);
             }
