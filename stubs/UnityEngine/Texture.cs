@@ -119,5 +119,9 @@ namespace UnityEngine
 		public static void ReleaseTemporary(RenderTexture temp)
 		{
 		}
+
+		public void Release()
+		{
+		}
 	}
 }

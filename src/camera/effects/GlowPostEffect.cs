@@ -48,17 +48,19 @@ namespace ni.camera.effects
 			Graphics.Blit(m_highlightRT, tempTexture, material);// apply blur options
 			m_highlightMaterial.SetTexture("_OccludeMap", m_highlightRT);
 			// blit our image back onto our buffer
-			Graphics.Blit(tempTexture, tempTexture, m_highlightMaterial, 0);
+			RenderTexture blurredTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 0);
+			Graphics.Blit(tempTexture, blurredTexture, m_highlightMaterial, 0);
 
 			// The second binding points _OccludeMap at the blurred result for the final composite
 			// pass.
-			m_highlightMaterial.SetTexture("_OccludeMap", tempTexture);
+			m_highlightMaterial.SetTexture("_OccludeMap", blurredTexture);
 
 			// cleanup
 			Graphics.Blit(src, dst, m_highlightMaterial, 1);
 			// Every GetTemporary needs a matching release, or a texture is left over on each
 			// frame.
 			RenderTexture.ReleaseTemporary(tempTexture);
+			RenderTexture.ReleaseTemporary(blurredTexture);
 		}
 
 
@@ -69,6 +71,19 @@ namespace ni.camera.effects
 			m_highlightRT = new RenderTexture(Screen.width, Screen.height, 0);
 			m_rtID = new RenderTargetIdentifier(m_highlightRT);
 			m_renderBuffer = new CommandBuffer();
+		}
+
+
+		protected override void onDestroyEvent()
+		{
+			base.onDestroyEvent();
+			if (m_highlightRT != null)
+			{
+				m_highlightRT.Release();
+				DestroyImmediate(m_highlightRT);
+			}
+			if (m_renderBuffer != null)
+				m_renderBuffer.Release();
 		}
 
 

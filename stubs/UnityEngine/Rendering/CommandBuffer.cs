@@ -19,5 +19,9 @@ namespace UnityEngine.Rendering
 		{
 			myTarget = rt;
 		}
+
+		public void Release()
+		{
+		}
 	}
 }
