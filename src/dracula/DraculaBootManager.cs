@@ -323,7 +323,7 @@ namespace dracula {
 					// Otherwise, only upgradeable buildings whose queueForWork feature has actions
 					// get the upgrade marker.
 					buildingIndicator = MeshAnimator.createFromResource(str_housebuildready);
-				} else if (isBuildingForUpgrade && fb.hasActions()) {
+				} else if (isBuildingForUpgrade && (fb != null) && fb.hasActions()) {
 					buildingIndicator = MeshAnimator.createFromResource(str_houseupgradeready);
 				}
 				if (buildingIndicator != null) {
