@@ -74,6 +74,15 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void theInfoPopupOfAnObjectWithoutDescriptionDropsThePreviousOne()
+		{
+			// Level 3's mill has a description; its lamp has none.
+			Game.startLevel3();
+			Assert.Contains("\"The mill waits for gold.\"", Game.run("move 573 263", "wait 2", "screen"));
+			Assert.DoesNotContain("The mill waits", Game.run("move 1040 267", "wait 2", "screen"));
+		}
+
+		[Fact]
 		public void losingTheFocusInARunningLevelOpensThePauseWindow()
 		{
 			Game.playLevel1();

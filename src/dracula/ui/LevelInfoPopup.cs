@@ -383,6 +383,8 @@ namespace dracula.ui
 				myLineContainers[i].setActive(false);
 			}
 
+			myDescriptionText.setText(string.Empty);
+
 			if (myLastEntity == null)
 			{
 				myInfoPopupLabel.setText("");
@@ -417,7 +419,7 @@ namespace dracula.ui
 					}
 
 					// The description comes only from the queueForWork feature; otherwise it is
-					// left as it was.
+					// left empty.
 					myDescriptionText.setText(featureQueueForWork.getDescription());
 				}
 
