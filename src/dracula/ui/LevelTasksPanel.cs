@@ -192,6 +192,24 @@ namespace dracula.ui
 			addDestroyHandler(delegate
 			{
 				cancelBonusInfoTooltipJobs();
+				for (int i = 1; i <= DraculaSourcesConstants.boostersCount; i++)
+				{
+					if (myBonusProgressJobs[i] != null)
+					{
+						gameplayProcessor.cancelJob(myBonusProgressJobs[i]);
+						myBonusProgressJobs[i] = null;
+					}
+					if (myBonusTimerJobs[i] != null)
+					{
+						gameplayProcessor.cancelJob(myBonusTimerJobs[i]);
+						myBonusTimerJobs[i] = null;
+					}
+					if (myBonusMultilineProgressJobs[i] != null)
+					{
+						gameplayProcessor.cancelJob(myBonusMultilineProgressJobs[i]);
+						myBonusMultilineProgressJobs[i] = null;
+					}
+				}
 			}, null);
 		}
 
