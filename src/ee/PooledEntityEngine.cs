@@ -50,7 +50,7 @@ namespace ni.ee
             base.removeEntityInternal(entity);
 
             EntityPool.PooledEntity pooledEntity = entity as EntityPool.PooledEntity;
-            if (pooledEntity.myOwnerPool == this.myEntityPool)
+            if (pooledEntity != null && pooledEntity.myOwnerPool == this.myEntityPool)
             {
                 this.myEntityPool.dispose(pooledEntity);
             }
