@@ -53,8 +53,8 @@ namespace ni.fonts
         }
 
         /// <summary>
-        /// Loaded styles are added to those already present. A missing fontStyles array adds
-        /// nothing.
+        /// Loaded styles are added to those already present, replacing any of the same name. A
+        /// missing fontStyles array adds nothing.
         /// </summary>
         public void unSerialize(JsonSerializer serializer)
         {
@@ -65,7 +65,7 @@ namespace ni.fonts
                 JsonSerializer jsonStyle = fontStyles.getItem(i);
                 NIFontStyle fs = new NIFontStyle();
                 fs.unSerialize(jsonStyle);
-                myFontStyles.Add(fs.myName, fs);
+                myFontStyles[fs.myName] = fs;
             }
         }
     }
