@@ -24,6 +24,7 @@ namespace ni.game.based {
         private bool myCompleted = false;
 
         private Trigger[] myTriggers;
+        private bool myTriggersStopHandlerAdded = false;
         private VariablesList myStartValues;
         private JsonSerializer mySerializer;
 
@@ -165,6 +166,12 @@ namespace ni.game.based {
             // timings are ready.
             base._unSerializeImpl(serializer, false);
 
+            if (myTriggers != null) {
+                for (int i = 0; i < myTriggers.Length; i++) {
+                    myTriggers[i].stopListen();
+                }
+            }
+
             JsonSerializer.Array triggersArray = serializer.getArray("triggers");
             if (triggersArray != null) {
                 myTriggers = new Trigger[triggersArray.size()];
@@ -177,11 +184,14 @@ namespace ni.game.based {
 
                 // Triggers start listening at once; this handler stops them when the level is
                 // destroyed.
-                addDestroyHandler(delegate() {
-                    for(int i = 0; i < myTriggers.Length; i++) {
-                        myTriggers[i].stopListen();
-                    }
-                });
+                if (!myTriggersStopHandlerAdded) {
+                    myTriggersStopHandlerAdded = true;
+                    addDestroyHandler(delegate() {
+                        for(int i = 0; i < myTriggers.Length; i++) {
+                            myTriggers[i].stopListen();
+                        }
+                    });
+                }
 
             } else {
                 myTriggers = new Trigger[0];
