@@ -68,5 +68,18 @@ namespace Program.Tests
 			window.destroy();
 			reloaded.destroy();
 		}
+
+		[Fact]
+		public void applyMeshShowsTheAnimatorNamedInTheList()
+		{
+			Core.locale.initialize(Str.create("en"));
+			UIWindowBaseObject window = new GameObject("ApplyMeshTest").AddComponent<UIWindowBaseObject>();
+			window.loadFromFile(Str.create("Data/Windows/objectTreeTest"));
+			MeshAnimatorObject icon = window.getChildByName<MeshAnimatorObject>("Icon");
+			icon.myAnimationObjectName.value = "lamp";
+			icon.applyMesh();
+			Assert.Equal("lamp", icon.myMeshAnimator.getName().String);
+			window.destroy();
+		}
 	}
 }

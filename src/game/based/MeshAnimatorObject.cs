@@ -127,10 +127,10 @@ namespace ni.game.based
 
         public void applyMesh()
         {
-            myResName = Str.create(myAnimationObjectName.value);
-            if (!Str.isNullOrEmpty(myResName))
+            Str resName = Str.create(myAnimationObjectName.value);
+            if (!Str.isNullOrEmpty(resName))
             {
-                setMesh(myResName);
+                setMesh(resName);
                 setSequence(sequence);
                 setFrame(frameIndex);
             }
