@@ -65,6 +65,17 @@ namespace ni.game.based {
         private const float sizeX = 12.8f;
         private const float sizeY= 5.4f;
         private Camera myCamera;
+        private Mesh myMesh;
+        private Material myMaterial;
+        private RenderTexture myTex;
+        private bool destroyHandlerAdded;
+
+        private void releaseResources() {
+            if (myMesh != null) { MeshUtils.freeMesh(myMesh); myMesh = null; }
+            if (myMaterial != null) { MaterialUtils.freeMaterialComplexTint(myMaterial); myMaterial = null; }
+            if (myCamera != null) { myCamera.targetTexture = null; }
+            if (myTex != null) { destroy(myTex, 0f); myTex = null; }
+        }
         /// <summary>
         /// Can run again on each modification; the camera is created only once, but the mesh and
         /// texture are rebuilt every call.
@@ -81,7 +92,9 @@ namespace ni.game.based {
             }
             //----------------------------------
             //-----------------------------
+            releaseResources();
             Mesh mesh = MeshUtils.getMesh();
+            myMesh = mesh;
             mesh.name = "OffscreenCameraTexture";
             // Half extents: the quad spans 2*mySizeX by 2*mySizeY at z 0.01.
             mesh.vertices = new Vector3[] {
@@ -111,23 +124,26 @@ namespace ni.game.based {
 
                 CameraUtils.includeLayer(myCamera, layerName);
             }
+            myCamera.orthographicSize = mySizeY;
             // Pixel size is the half extent times texels per unit; for example 12.8*100 by 5.4*100
             // gives 1280x540 with a 16-bit depth buffer.
             RenderTexture tex = new RenderTexture((int)(mySizeX* myTextureSizeX), (int)(mySizeY * myTextureSizeY), 16);
             tex.name = "tex.OffscreenCameraTexture";
+            myTex = tex;
             myCamera.targetTexture = tex;
             //-----
             //---
             meshRender.sharedMaterial = MaterialUtils.allocMaterialComplexTint("offscreen");
+            myMaterial = meshRender.sharedMaterial;
             meshRender.sharedMaterial.mainTexture = tex;
             // The destroy handler releases the mesh and material, and detaches the texture from
             // the camera before destroying it.
-            addDestroyHandler(delegate() {
-                MeshUtils.freeMesh(mesh);
-                MaterialUtils.freeMaterialComplexTint(meshRender.sharedMaterial);
-                myCamera.targetTexture=null;
-                destroy(tex, 0f);
-            }, null);
+            if (!destroyHandlerAdded) {
+                destroyHandlerAdded = true;
+                addDestroyHandler(delegate() {
+                    releaseResources();
+                }, null);
+            }
         }
 
         protected override void onApplyModifications() {
