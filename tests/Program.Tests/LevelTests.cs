@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json.Nodes;
 using dracula;
 using ni;
 using ni.algo.collection;
@@ -50,6 +51,32 @@ namespace Program.Tests
 					Assert.Equal(describe(level.getEntities(layer)), describe(again.getEntities(layer)));
 				}
 				Assert.Equal(8, again.getSpots().size());
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void aLevelWithOnlyComicsSavesThemToAFileThatLoadsThemAgain()
+		{
+			Game.run();
+			string path = "Assets/Resources/Common/Data/Levels/tempLevel.txt";
+			JsonNode json = JsonNode.Parse(File.ReadAllText("Assets/Resources/Common/Data/Levels/level002.txt"));
+			JsonArray scenarios = json["scenarios"].AsArray();
+			for (int i = scenarios.Count - 1; i >= 0; i--)
+			{
+				if ((string)scenarios[i]["name"] != "afterwordComics")
+				{
+					scenarios.RemoveAt(i);
+				}
+			}
+			try
+			{
+				File.WriteAllText(path, json.ToJsonString());
+				load("Data/Levels/tempLevel").save(path);
+				Assert.Equal(2, load("Data/Levels/tempLevel").getAfterwordComics().getFramesCount());
 			}
 			finally
 			{

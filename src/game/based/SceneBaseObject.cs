@@ -154,9 +154,8 @@ namespace ni.game.based {
             JsonSerializer foreground = serializer.addObject("foreground");
             myForeground.serialize(foreground);
 
-            // Comics are written only when at least one dialog or script exists, so a scene with
-            // only comics saves none of them.
-            if (myDialogs.Count > 0 || myScripts.Count > 0)
+            // Scenarios are written when at least one comics, dialog or script exists.
+            if (myDialogs.Count > 0 || myScripts.Count > 0 || myForewordComics != null || myAfterwordComics != null)
             {
                 JsonSerializer.Array eventWords = serializer.addArray("scenarios");
 
