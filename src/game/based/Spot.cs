@@ -55,9 +55,9 @@ namespace ni.game.based
         
         protected override void onCreated()
         {
-            // Spreads the types evenly over the texture width. With 5 types the step is 0.25, so
-            // the sample points are u = 0.02, 0.27, 0.52, 0.77 and 1.02.
-            var uvStep = (float)(1.0 / (TYPES_COUNT - 1));
+            // Spreads the types evenly over the texture width. With 5 types the step is 0.2, so
+            // the sample points are u = 0.02, 0.22, 0.42, 0.62 and 0.82.
+            var uvStep = (float)(1.0 / TYPES_COUNT);
             
             uvPoints = new Vector2[TYPES_COUNT];
             
