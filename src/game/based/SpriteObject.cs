@@ -212,7 +212,7 @@ namespace ni.game.based
         {
             var s = getRenderer().sprite;
 
-            return s.rect.size / s.pixelsPerUnit;
+            return s.rect.size;
         }
 
         protected override void setMaterialSettings(MaterialSettings settings)
