@@ -326,8 +326,8 @@ namespace ni.game.based.text
 
             if (myFitToWidth > 0)
             {
-                myTextMesh.enableWordWrapping = true;
-                myTextMesh.rectTransform.SetWidth(myFitToWidth/100f);
+                getTextMesh().enableWordWrapping = true;
+                getTextMesh().rectTransform.SetWidth(myFitToWidth/100f);
             }
 
             // Mesh update failures are reported and logged but not rethrown, so one bad text
