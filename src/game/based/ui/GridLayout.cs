@@ -122,9 +122,9 @@ namespace ni.game.based.ui
                 myRows.Add((int)j, new GridRow((int)j, myColumnCount, myColumnGap, myRowGap, myOnProvideView, this));
             }
 
-            // Raised to the full column count so every row slot is filled; horizontal
+            // Set to the full column count so every row slot is filled; horizontal
             // virtualization is never done.
-            if (myVisibleColumns < myColumnCount)
+            if (myVisibleColumns != myColumnCount)
             {
                 myVisibleColumns = myColumnCount;
             }
