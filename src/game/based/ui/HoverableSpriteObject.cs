@@ -73,8 +73,8 @@ namespace ni.game.based.ui
             {
                 var res = Core.resourceManager.getResource<Sprite>(Str.create(pathTo2StateImage + "_" + i));
 
-                // A missing frame is logged and stored as null. A null frame 0 makes setSprite and
-                // the sizing below throw.
+                // A missing frame is logged and stored as null. A null frame is not shown: it leaves
+                // the sprite and the collider size below unset, and hovering skips it.
                 mySprites[i] = res.resObject;
 
                 if (res.resObject == null)
@@ -86,11 +86,14 @@ namespace ni.game.based.ui
             setCollider(gameObject.GetOrCreate<BoxCollider>());
             
             myIsHovered = false;
-            setSprite(mySprites[0]);
+            if (mySprites[0] != null)
+            {
+                setSprite(mySprites[0]);
 
-            // The collider is sized to the normal-state frame, and the hovered frame is assumed to
-            // be the same size.
-            setColliderSize(mySprites[0].bounds.size.x, mySprites[0].bounds.size.y);
+                // The collider is sized to the normal-state frame, and the hovered frame is assumed to
+                // be the same size.
+                setColliderSize(mySprites[0].bounds.size.x, mySprites[0].bounds.size.y);
+            }
             registerHoverCollider(getCollider());
         }
 
@@ -114,13 +117,15 @@ namespace ni.game.based.ui
         protected override void onHoverEnter()
         {
             myIsHovered = true;
-            setSprite(mySprites[1]);
+            if (mySprites[1] != null)
+                setSprite(mySprites[1]);
         }
 
         protected override void onHoverLeave()
         {
             myIsHovered = false;
-            setSprite(mySprites[0]);
+            if (mySprites[0] != null)
+                setSprite(mySprites[0]);
         }
 
         [Button]
