@@ -247,7 +247,7 @@ namespace ni.game.based.ui
             
             // The style and font asset are looked up again only when the name changes. The values
             // are still applied on every call.
-            if (fontStyle != myOldFontStyle)
+            if (fontStyle != myOldFontStyle || myFontStyle == null)
             {
                 myOldFontStyle = fontStyle;
                 myFontStyle = Core.fontStyles.getFontStyle(Str.create(fontStyle));
