@@ -59,6 +59,23 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void levelTriggerParameterIsSavedWithTheLevel()
+		{
+			Game.run();
+			string path = "Assets/Resources/Common/Data/Levels/tempLevelTrigger.txt";
+			try
+			{
+				load("Data/Levels/level002").save(path);
+				// The craft.open trigger names its recipe in the parameter.
+				Assert.Equal("plank", load("Data/Levels/tempLevelTrigger").getTriggers()[0].getParameter());
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
 		public void aLevelWithOnlyComicsSavesThemToAFileThatLoadsThemAgain()
 		{
 			Game.run();

@@ -121,6 +121,10 @@ namespace ni.game.logic
             {
                 serializer.add("unlistenAfterCompleted", myUnlistenAfterCompleted);
             }
+            if (myParameter != null)
+            {
+                serializer.add("parameter", myParameter.ToString());
+            }
         }
 
         public void unSerialize(JsonSerializer serializer)
