@@ -144,5 +144,13 @@ namespace Program.Tests
 			runFrames(1);
 			Assert.Equal(9f, TypeConvert.asFloat(action.myVariables[0].getValue()));
 		}
+
+		[Fact]
+		public void changeVariablesAssignsANegativeLiteral()
+		{
+			CalcVarBase d = intVar("logicTest.d", 4);
+			ActionFabric.loadFromJson(json("{'action':'changeVariables','variables':'logicTest.d=-3'}")).process(null, null, () => { });
+			Assert.Equal(-3, (int)d.getValue());
+		}
 	}
 }

@@ -99,15 +99,15 @@ namespace ni.game.logic.actions
 
         /// <summary>
         /// Operators are checked in the fixed order +, -, =, *. An expression with no operator is
-        /// silently skipped. A "-" inside a value, such as a=-1, is therefore parsed as
-        /// subtraction.
+        /// silently skipped. A "-" in an expression that also has "=", such as a=-1, is parsed as
+        /// assignment.
         /// </summary>
         private void processOperation(string expression) {
             if (expression.Contains("+")) {
                 process(expression, '+', new OPDelegate(createAddOperation));
                 return;
             }
-            if (expression.Contains("-")) {
+            if (expression.Contains("-") && !expression.Contains("=")) {
                 process(expression, '-', createMinusOperation);
                 return;
             }
