@@ -136,8 +136,8 @@ namespace ni.game.logic.actions
                     if (key == myTag)
                     {
                         Core.eventRouter.fireEvent(new TagEvent(key, value));
-                        // Once a tag is found this returns without calling complete. Only the
-                        // not-found path completes the action.
+                        // Once a tag is found this completes the action and returns.
+                        complete();
                         return;
                     }
                 }
