@@ -113,6 +113,17 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void aWorkerStillOutWhenTheLevelUnloadsIsNotCountedAfterIt()
+		{
+			startLevel2();
+			Game.run("click MA: sawmill", "wait 2");
+			Assert.Equal(1, UnitWorkQueue.getWorkersOutOfBaseCount(Str.create("worker")));
+
+			Game.toMainMenu();
+			Assert.Equal(0, UnitWorkQueue.getWorkersOutOfBaseCount(Str.create("worker")));
+		}
+
+		[Fact]
 		public void theLevelUpBoosterUpgradesTheThreeShopsAndUnlocksTheBuilder()
 		{
 			// A new player, who has won no achievement yet.

@@ -236,6 +236,7 @@ namespace ni.game.logic.workqueue
             // a role whose workers are all out.
             if (workersToRemove > 0)
             {
+                getFreeWorkersSet(role).Remove(worker);
                 removeWorker(worker);
                 setWorkersToRemove(role, --workersToRemove);
             }
@@ -334,6 +335,7 @@ namespace ni.game.logic.workqueue
                 foreach (var worker in workers)
                 {
                     workers.Remove(worker);
+                    getFreeWorkersSet(role).Remove(worker);
                     removeWorker(worker);
                     break;
                 }
@@ -672,12 +674,15 @@ namespace ni.game.logic.workqueue
         }
 
         /// <summary>
-        /// Drops at-base sets, markers, jobs and queues without destroying marker entities. Free
-        /// and out-of-base sets, acceptors and removal counters survive.
+        /// Drops at-base, free and out-of-base sets, removal counters, markers, jobs and queues
+        /// without destroying marker entities. Acceptors survive.
         /// </summary>
         public static void clearQueue()
         {
             myWorkers.Clear();
+            myWorkersOutOfBase.Clear();
+            mFreeWorkers.Clear();
+            myWorkersRemove.Clear();
             mapCheckMarks.Clear();
             mapJobs.Clear();
             myWorkQueue.Clear();
