@@ -106,9 +106,11 @@ namespace ni.io.file
 			{
 				// Parent folders are created first, so write works for a path whose folders do not
 				// exist yet.
-				Directory.CreateDirectory(
-				    Path.GetDirectoryName( myPath )
-				    );
+				string folder = Path.GetDirectoryName( myPath );
+				if ( !string.IsNullOrEmpty( folder ) )
+				{
+					Directory.CreateDirectory( folder );
+				}
 
 				stream = new StreamWriter( myPath, false, myEncoding );
 				// WriteLine adds a newline after the text.
