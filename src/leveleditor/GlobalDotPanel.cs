@@ -50,11 +50,11 @@ namespace ni.leveleditor {
 
         public void initialize(Dot dot) {
             if (myLockDotMovingCheckbox != null) {
+                myLockDotMovingCheckbox.removeAllListeners();
                 myLockDotMovingCheckbox.setChecked(CommonSerializer.isDotMovingLocked(dot));
 
-                // This checkbox's listeners are not cleared first, so each call to initialize adds
-                // another handler; every handler writes the lock state of the dot it was created
-                // for.
+                // This checkbox's listeners are cleared first, so only the handler for the current
+                // dot writes its lock state.
                 myLockDotMovingCheckbox.addListener(delegate (NIButtonBase btn) {
                     CommonSerializer.setLockDotMoving(dot, myLockDotMovingCheckbox.isChecked());
                 });
