@@ -952,7 +952,7 @@ namespace ni.leveleditor
             if (lastItemId > 0)
             {
                 // The current snapshot moves onto the redo list before it is removed. Redo later
-                // takes index 0 of that list, not the last element.
+                // takes the last element of that list.
                 redoSnapshots.Add(undoSnapshots[lastItemId]);
                 undoSnapshots.RemoveAt(lastItemId);
 
@@ -987,11 +987,11 @@ namespace ni.leveleditor
         {
             if (redoSnapshots.Count > 0)
             {
-                // Redo takes index 0, the first id pushed by undo, rather than the last one. After
-                // two undos from [3,4,5], redo loads 5 before 4.
-                int lastItemId = redoSnapshots[0];
+                // Redo takes the last id pushed by undo. After two undos from [3,4,5], redo loads
+                // 4 before 5.
+                int lastItemId = redoSnapshots[redoSnapshots.Count - 1];
                 undoSnapshots.Add(lastItemId);
-                redoSnapshots.RemoveAt(0);
+                redoSnapshots.RemoveAt(redoSnapshots.Count - 1);
 
                 string path = Core.APPLICATION_SAVES_PATH + "/editor/tmpLvl/" + lastItemId;
                 path += "/level.txt";
@@ -1034,8 +1034,8 @@ namespace ni.leveleditor
                 file.write(s.serialize());
 
                 // The post-increment makes the stored id match the folder just written, then
-                // advances the static counter. The counter and both lists are static, so they are
-                // shared by every editor instance.
+                // advances the static counter. The counter and both lists are static; leaving the
+                // editor clears the lists.
                 undoSnapshots.Add(_idGenerator++);
             }
         }
@@ -1403,6 +1403,8 @@ namespace ni.leveleditor
                 levelEditorMainWindow.destroy();
                 Core.cursorManager.setCursor(0);
                 ManuscriptEngine.allowExecution(true);
+                undoSnapshots.Clear();
+                redoSnapshots.Clear();
 
                 destroy();
             }

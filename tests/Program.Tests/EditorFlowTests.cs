@@ -205,6 +205,20 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void redoAfterTwoUndosLoadsTheLastUndoneStateAndANewEditorKeepsNoOldHistory()
+		{
+			enterEditor();
+			Game.run("drag " + BASE + " 439 333", "wait 1", "drag 439 333 539 333", "wait 1", "drag 539 333 639 333", "wait 1");
+			Game.run("key ctrl+Z", "wait 2", "key ctrl+Z", "wait 2", "key ctrl+shift+Z", "wait 2");
+			Assert.Equal(-1.5f, x(workerbase()), 2);
+
+			// Left without saving, the level plays again from its file; its first edit has nothing to undo.
+			Game.run("click ExitButton", "wait 1", "click CancelButton", "wait 3", "key F5", "wait 3");
+			Game.run("drag " + BASE + " 439 333", "wait 1", "key ctrl+Z", "wait 2");
+			Assert.Equal(-3f, x(workerbase()), 2);
+		}
+
+		[Fact]
 		public void ctrlClickPlacesTheMeshTypePickedInTheToolbar()
 		{
 			enterEditor();
