@@ -95,6 +95,7 @@ namespace ni.locale
 			string[] ids = objectData.Split('\n');
 			string[] headers = ids[0].Split('\t');
 			List<Dictionary<Str, string>> dicts = new List<Dictionary<Str, string>>();
+			List<int> columns = new List<int>();
 			for (int i = 1; i < headers.Length; i++)
 			{
 				Str englishName = Str.create(headers[i]);
@@ -106,6 +107,7 @@ namespace ni.locale
 					Dictionary<Str, string> loc = new Dictionary<Str, string>();
 					myLocales.Add(localeRes, loc);
 					dicts.Add(loc);
+					columns.Add(i);
 					myLocalesMap.Add(englishName, localeRes);
 				}
 			}
@@ -117,9 +119,9 @@ namespace ni.locale
 					Str key = Str.create(data[0]).toLower();
 					// Short rows leave later languages without that key, and the first row with a
 					// key wins.
-					if (data.Length > j + 1 && !dicts[j].ContainsKey(key))
+					if (data.Length > columns[j] && !dicts[j].ContainsKey(key))
 					{
-						dicts[j].Add(key, data[j + 1]);
+						dicts[j].Add(key, data[columns[j]]);
 					}
 				}
 			}
