@@ -148,9 +148,11 @@ namespace ni
 		
 		public static void loadConfig()
 		{
-			// Loads from Resources, so a missing asset gives a null textAsset here and not a file
-			// exception.
+			// Loads from Resources, so a missing asset gives a null textAsset here, which is
+			// reported as a file not found.
 			TextAsset textAsset = Resources.Load<TextAsset>("Common/Config/loggerConfig");
+			if (textAsset == null)
+				throw new FileNotFoundException("Logger config asset not found", STDPath.LoggerConfigPath);
 			JsonSerializer jsonSerializer = new JsonSerializer();
 			jsonSerializer.unSerialize(textAsset.text);
 
