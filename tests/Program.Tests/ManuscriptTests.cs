@@ -43,5 +43,24 @@ namespace Program.Tests
 			Assert.Equal(saved.serialize(), savedAgain.serialize());
 			Assert.Equal("2", reloaded.getVar("a").getValue());
 		}
+
+		private static Manuscript script(string commands)
+		{
+			JsonSerializer json = new JsonSerializer();
+			json.unSerialize(("{'commands': [" + commands + "]}").Replace('\'', '"'));
+			Manuscript script = new Manuscript();
+			script.unSerialize(json);
+			return script;
+		}
+
+		[Fact]
+		public void allCompletedRunsItsCommandsSideBySide()
+		{
+			Manuscript s = script("{'cmd': 'allCompleted', 'commands': [{'cmd': 'delay', 'time': 500}, {'cmd': 'delay', 'time': 500}]}");
+			Assert.False(s.execute(0.25f));
+			Assert.False(s.execute(0.25f));
+			// Both delays fall below zero on the third step.
+			Assert.True(s.execute(0.25f));
+		}
 	}
 }

@@ -55,15 +55,20 @@ namespace ni.manuscript.expressions
 		
 		override public bool execute(Manuscript script, float deltaTime)
 		{
+			bool allDone = true;
 			for (int i = 0; i < myCommands.Length; i++) 
 			{
 				IManuscriptExpression command = myCommands[i];
 				if (!command.execute(script, deltaTime))
 				{
-					// Stops at the first command still running, so later commands wait and earlier
-					// ones run again on the next step.
-					return false;
+					// A command still running does not stop the later commands from running
+					// in this step; all commands run again on the next step.
+					allDone = false;
 				}
+			}
+			if (!allDone)
+			{
+				return false;
 			}
 			clear();
 			return true;

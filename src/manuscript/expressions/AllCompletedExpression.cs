@@ -62,18 +62,18 @@ namespace ni.manuscript.expressions
 		override public bool execute(Manuscript script, float deltaTime)
 		{
 			VarExpression result = script.getVar(myResultVarName); 
+			bool allDone = true;
 			for (int i = 0; i < myCommands.Length; i++) 
 			{
 				IManuscriptExpression command = myCommands[i];
 				if (!command.execute(script, deltaTime))
 				{
-					// Stops at the first unfinished command; the commands after it do not run this
-					// step.
-					result.setValue(false);
-					return true;
+					// A command still running does not stop the later commands from running
+					// in this step.
+					allDone = false;
 				}
 			}
-			result.setValue(true);
+			result.setValue(allDone);
 			return true;
 		}
 
