@@ -54,6 +54,15 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void addCalcVarOfAnUnknownGameVariableIsSkippedAndTheScriptGoesOn()
+		{
+			Manuscript s = script("{'cmd': 'var', 'name': 'id', 'value': 'manuscriptTest.none'},"
+				+ "{'cmd': 'addCalcVar', 'calcvar': 'id', 'operand1': '3', 'result': 'r'},"
+				+ "{'cmd': 'var', 'name': 'after', 'value': '1'}");
+			Assert.True(s.execute(0f));
+		}
+
+		[Fact]
 		public void allCompletedRunsItsCommandsSideBySide()
 		{
 			Manuscript s = script("{'cmd': 'allCompleted', 'commands': [{'cmd': 'delay', 'time': 500}, {'cmd': 'delay', 'time': 500}]}");

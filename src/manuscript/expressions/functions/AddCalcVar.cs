@@ -43,19 +43,19 @@ namespace ni.manuscript.expressions.functions
 			VarExpression calcVarExpression = script.getVar(myCalcVar);
 			Str id = Str.create(calcVarExpression.getValue());
 			// The level logic manager is searched first, then the global one.
-			CalcVarBase calcVar = Core.logicManager.getVariable(id);
+			CalcVarBase calcVar = Core.logicManager.tryGetVariable(id);
 			if (calcVar == null)
 			{
-				calcVar = Core.globalLogicManager.getVariable(id);
+				calcVar = Core.globalLogicManager.tryGetVariable(id);
 			}
 
 			if (calcVar == null)
 			{
 				Debug.LogError("Cannot find CalcVar:"+calcVarExpression.getValue());
+				return true;
 			}
 			VarExpression operand = script.getVar(myVar1);
-			// Even when no game variable is found, execution goes on past the error log to this
-			// line.
+			// Execution only reaches this line when a game variable has been found.
 			float newVal = TypeConvert.asFloat(calcVar.getValue()) + operand.getValueAsFloat();
 			VarExpression result = script.getVar(myResultVarName); 
 			result.setValue(newVal);
