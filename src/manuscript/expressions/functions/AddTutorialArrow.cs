@@ -103,9 +103,9 @@ namespace ni.manuscript.expressions.functions
             }
 
             Vector2 direction = fromPosition - toPosition;
-            // Scales the direction to length 1/myDistance, not myDistance. For example, with
-            // myDistance 0.5 and a raw length of 4, the result has length 2.
-            direction = direction / (direction.magnitude * myDistance);
+            // Scales the direction to length myDistance. For example, with
+            // myDistance 0.5 and a raw length of 4, the result has length 0.5.
+            direction = direction / direction.magnitude * myDistance;
 
             SteeringVelocityUtils.lookAtDirection(direction, arrow.transform, 360);
             Vector3 pos = fromPosition - direction;
