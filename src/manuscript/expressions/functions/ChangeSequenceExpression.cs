@@ -46,12 +46,15 @@ namespace ni.manuscript.expressions.functions
             if (entity != null)
             {
                 MeshAnimatorComponent meshAnimatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
-                // The new sequence is set in the stop callback, so it only starts after stop
-                // completes.
-                meshAnimatorComponent.meshAnimator.stop(() =>
+                if (meshAnimatorComponent != null)
                 {
-                    meshAnimatorComponent.meshAnimator.setSequence(mySequence, false);
-                });
+                    // The new sequence is set in the stop callback, so it only starts after stop
+                    // completes.
+                    meshAnimatorComponent.meshAnimator.stop(() =>
+                    {
+                        meshAnimatorComponent.meshAnimator.setSequence(mySequence, false);
+                    });
+                }
             }
 
             return true;
