@@ -73,11 +73,13 @@ namespace ni.manuscript.expressions.functions
                 if (meshAnimatorComponent == null)
                 {
                     // An entity without an animator is treated as already deleted.
+                    clear();
                     return true;
                 }
 
                 if (!meshAnimatorComponent.meshAnimator.getBaseObject().isAlive())
                 {
+                    clear();
                     return true;
                 }
             }
