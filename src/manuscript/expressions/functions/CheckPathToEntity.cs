@@ -95,6 +95,7 @@ namespace ni.manuscript.expressions.functions
                         // continues.
                         if (spots != null && WorkerBaseFeature.isPathPassable(spots))
                         {
+                            clear();
                             return true;
                         }
                     }
