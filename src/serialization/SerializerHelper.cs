@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ni.utils.str;
 using ni.utils.math;
 using UnityEngine;
@@ -133,13 +134,13 @@ namespace ni.serialization {
         }
 
         /// <summary>
-        /// The inverse of the array parsers. ToString uses the current culture, so floats written
-        /// on one machine may not parse the same way on another.
+        /// The inverse of the array parsers. Values are written with the invariant culture, so
+        /// floats use '.' as the decimal separator on every machine.
         /// </summary>
         public static string stringFromArray<TValue>(TValue[] array) {
             string[] str = new string[array.Length];
             for (int i = 0; i < str.Length; i++) {
-                str[i] = array[i].ToString();
+                str[i] = Convert.ToString(array[i], CultureInfo.InvariantCulture);
             }
             return string.Join(",", str);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using ni.io.file;
@@ -69,6 +70,21 @@ namespace Program.Tests
 			finally
 			{
 				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void floatArrayWrittenUnderACommaCultureParsesBack()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal(new[] { 1.5f, 2f }, SerializerHelper.floatArrayFromString(SerializerHelper.stringFromArray(new[] { 1.5f, 2f })));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
 			}
 		}
 
