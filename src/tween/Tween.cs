@@ -257,7 +257,7 @@ namespace ni.tween
                             TweenEaseFunc tweenFunction = null,
                             TweenSetter tweenSetter = null)
         {
-            myTweens.Add(this.nextTween(duration, finishValue, tweenFunction, tweenSetter));
+            this.nextTween(duration, finishValue, tweenFunction, tweenSetter);
             return this;
         }
 

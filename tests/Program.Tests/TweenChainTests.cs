@@ -26,5 +26,16 @@ namespace Program.Tests
 			Assert.Equal(1, completed);
 			Assert.Equal(0.5f, chain.remainingTime(), 4);
 		}
+
+		[Fact]
+		public void chainedSegmentPlaysOnceFromTheLastFinish()
+		{
+			List<float> values = new List<float>();
+			TweenChain chain = new TweenChain(new Tween(1f, 0f, 2f, null, value => values.Add((float)value))).chain(1f, 4f);
+			chain.update(1.5f);
+			chain.update(1f);
+			Assert.Equal(new[] { 2f, 3f, 4f }, values);
+			Assert.True(chain.isCompleted());
+		}
 	}
 }
