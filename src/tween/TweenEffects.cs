@@ -215,7 +215,7 @@ namespace ni.tween {
 					transformComp.setScaleY(scaleY0 * val);
 				}
 				if (tweenAlpha) {
-					float alpha = 1f - 0.95f * ((val - 0.6f) / 0.6f);
+					float alpha = 0.95f * ((val - 0.6f) / 0.6f);
 					Vector4 hsla = meshComp.meshAnimator.getHSLA();
 					meshComp.meshAnimator.setHSLA(new Vector4(hsla.x, hsla.y, hsla.z, alpha));
 				}
