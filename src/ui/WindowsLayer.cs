@@ -109,7 +109,7 @@ namespace ni.ui
                 var win = myWindows[index];
                 if (win == obj)
                 {
-                    return true;
+                    return !(myIsModal && activeWindowsCount != 0);
                 }
                 else if (win != null && win.isActiveDeeply())
                 {

@@ -154,6 +154,17 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void aButtonOfThePauseWindowUnderItsConfirmationTakesNoHover()
+		{
+			Game.toMainMenu();
+			Game.run("click PlayButton", "wait 2", "click Level1Button", "wait 3", "click PauseButton", "wait 1", "click RestartButton", "wait 1");
+			NIButtonBaseMesh continueButton = GameObject.Find("ContinueButton").GetComponent<NIButtonBaseMesh>();
+			Game.run("move 640 440", "wait 1");
+			Assert.NotEqual(NIButtonStates.hover, continueButton.getCurrentState());
+			Game.run("click CancelButton", "wait 1", "click ContinueButton", "wait 1");
+		}
+
+		[Fact]
 		public void anAchievementWonInALevelPopsUpUntilOk()
 		{
 			// A new player has won nothing yet.
