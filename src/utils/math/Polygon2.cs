@@ -70,10 +70,15 @@ namespace ni.utils.math {
 		}
 		
 		/// <summary>
-		/// The list is stored as is, not copied. Only points passed through add update the bounding
-		/// box.
+		/// The list is stored as is, not copied. The bounding box covers the given points and any
+		/// later passed through add.
 		/// </summary>
 		public Polygon2 ( List <Vector2 > points ) {
+			// The bounding box is seeded on an empty list, so the points pass through a scratch one.
+			myPoints = new List<Vector2> ( );
+			foreach ( Vector2 point in points ) {
+				add ( point );
+			}
 			myPoints = points;
 		}
 		#endregion
@@ -116,7 +121,7 @@ namespace ni.utils.math {
 
 		private static int wrap ( int a, int b ) {
 			// C# % keeps the dividend's sign, so -1 % 5 is -1, and adding b gives 4.
-			return a < 0 ? a % b + b : a % b;
+			return a < 0 ? ( a % b + b ) % b : a % b;
 		}
 		#endregion
 		#region distance and contains
