@@ -94,7 +94,7 @@ namespace ni.utils.math {
 			float vlength_in_square = vx * vx + vy * vy;
 			// t is the projection measured in segment lengths: 0 at p1, 1 at p2. Example: p1
 			// (0,0), p2 (2,0), point (1,5) gives t 0.5, closest point (1,0) and d 5.
-			float t = ( ( point.x - p1.x ) * vx + ( point.y - p1.y ) * vy ) / vlength_in_square;
+			float t = vlength_in_square > 0f ? ( ( point.x - p1.x ) * vx + ( point.y - p1.y ) * vy ) / vlength_in_square : 0f;
 
 			//Clamp t: if t<0 then t=0; if t>1 then t=1
 			if ( t > 1f ) {
