@@ -94,7 +94,7 @@ namespace ni.utils.mesh {
 			
 			targetObject.addComponent < MeshRenderer > ( );
 			MeshFilter meshFilter = targetObject.addComponent < MeshFilter > ( );
-			targetObject.addComponent < MeshCollider > ( );
+			MeshCollider meshCollider = targetObject.addComponent < MeshCollider > ( );
 
 			Mesh mesh = getMesh ( );
 			mesh.name = "Scripted_Plane_New_Mesh";
@@ -124,6 +124,7 @@ namespace ni.utils.mesh {
 			
 			mesh.RecalculateNormals ( );
 			meshFilter.mesh = mesh;
+			meshCollider.sharedMesh = mesh;
 
 			// Returns the mesh to the pool when the object is destroyed.
 			targetObject.addDestroyHandler ( new HookHandler ( ( ) => {
