@@ -48,10 +48,6 @@ namespace ni.manuscript.expressions
 		protected static readonly Str str_destroy = Str.create("destroy");
 		protected static readonly Str str_destroyMA = Str.create("destroyMA");
 		protected static readonly Str str_darkenAllObjects = Str.create("darkenAllObjects");
-		/// <summary>
-		/// CheckObjectDeleted names this key with a Cyrillic "с" (U+0441) after "str_", so it is declared
-		/// under that spelling; the command it holds is the Latin "checkObjectDeleted".
-		/// </summary>
-		protected static readonly Str str_сheckObjectDeleted = Str.create("checkObjectDeleted");
+		protected static readonly Str str_checkObjectDeleted = Str.create("checkObjectDeleted");
 	}
 }

@@ -18,7 +18,7 @@ namespace ni.manuscript.expressions.functions
     /// </summary>
     public class CheckObjectDeleted : BinaryFunctionExpression
     {
-        public CheckObjectDeleted() : base(str_сheckObjectDeleted) { }
+        public CheckObjectDeleted() : base(str_checkObjectDeleted) { }
 
         public override IManuscriptExpression create()
         {
