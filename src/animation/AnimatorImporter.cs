@@ -435,10 +435,10 @@ namespace ni.animation {
 					image.add( "oy", offsetY / 100.0f );
 
 					if ( node.Attributes["name"] != null && !string.IsNullOrEmpty( node.Attributes["name"].Value ) )
-						image.add( "name", (string)node.Attributes["name"].Value );
+						image.add( "name", node.Attributes["name"].Value );
 
 					if ( node.Attributes["moving_type"] != null && !string.IsNullOrEmpty( node.Attributes["moving_type"].Value ) )
-						image.add( "type", (string)node.Attributes["moving_type"].Value );
+						image.add( "type", node.Attributes["moving_type"].Value );
 
 					if ( node.Attributes["order"] != null && !string.IsNullOrEmpty( node.Attributes["order"].Value ) )
 						image.add( "order", node.Attributes["order"].Value.ParseToInt() );

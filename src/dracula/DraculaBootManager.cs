@@ -719,7 +719,7 @@ namespace dracula {
 							return (Single)(DraculaSourcesConstants.CharacterSpeed * DraculaLevel.myCharacterRunSpeedCoeff);
 						};
 						unitWorkComponent.myJobSpeedCoeff = delegate {
-							return (Single)(DraculaLevel.myCharacterJobSpeedCoeff);
+							return DraculaLevel.myCharacterJobSpeedCoeff;
 						};
 					}
 				});

@@ -507,7 +507,7 @@ namespace dracula
                             // Deferred by one job, so the grid layer's position is final. The part
                             // is pushed 69 units below the grid layer in z so it draws in front of
                             // the host.
-                            Core.jobProcessor.queueJob(0, (JobDelegate)delegate
+                            Core.jobProcessor.queueJob(0, delegate
                             {
                                 Vector3 pos = up.getBaseObject().transform.position;
                                 up.getBaseObject().transform.position = new Vector3(pos.x, pos.y, getGridLayer().transform.position.z - 69);
@@ -584,7 +584,7 @@ namespace dracula
                 // If a click tween is already running, it is jumped to its end with
                 // update(int.MaxValue), then rewound and restarted. Repeated clicks restart the
                 // bounce and never stack.
-                Core.gameplayProcessor.queueJob(0, (JobDelegate)delegate
+                Core.gameplayProcessor.queueJob(0, delegate
                 {
                     TweenComponent tc = evt.myEntity.getComponent<TweenComponent>(TweenComponent.index);
                     if (tc != null)
@@ -880,7 +880,7 @@ namespace dracula
                                     // The collider is removed at once, so the item cannot be
                                     // clicked before the deferred gather runs.
                                     ma.removeCollider();
-                                    Core.jobProcessor.queueJob(0, (JobDelegate)delegate
+                                    Core.jobProcessor.queueJob(0, delegate
                                     {
                                         gatherItem(evn.entity);
                                     }, "GatherItemJob");
@@ -922,7 +922,7 @@ namespace dracula
                 int boosterTimeInMills = getBoosterTimeInMilliseconds(boosterName);
                 if (boosterTimeInMills > 0)
                 {
-                    myBoosterEndJobs[amuletNum] = Core.gameplayProcessor.queueJob(boosterTimeInMills, (JobDelegate)delegate
+                    myBoosterEndJobs[amuletNum] = Core.gameplayProcessor.queueJob(boosterTimeInMills, delegate
                     {
                         // The slot is cleared before the end event fires, so isBoosterInProgress
                         // already reads false when the handlers run.

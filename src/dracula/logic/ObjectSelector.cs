@@ -148,7 +148,7 @@ namespace dracula.logic
             if (dot != null)
             {
                 // With a dot, the marker sits on the dot position minus the entity pivot.
-                Vector2 objPosition = (Vector2)DotsComponent.getDotAbsolutePositionForEntity(entity, dot, (TransformDataComponent)null, false);
+                Vector2 objPosition = (Vector2)DotsComponent.getDotAbsolutePositionForEntity(entity, dot, null, false);
                 selectorTransformDataComponent.x = objPosition.x - transformDataComponent.pivot.x;
                 selectorTransformDataComponent.y = objPosition.y - transformDataComponent.pivot.y;
             }
@@ -283,7 +283,7 @@ namespace dracula.logic
                         // Compares by reference, so it relies on interned Str instances; a big,
                         // unreachable object without levelUpBoost shows idle1 unless it is
                         // currently playing idle0.
-                        if ((object)objMA.meshAnimator.getCurrentSequenceName() != (object)str_idle0)
+                        if (objMA.meshAnimator.getCurrentSequenceName() != str_idle0)
                         {
                             sequence = str_idle1;
                         }

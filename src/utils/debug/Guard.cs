@@ -14,7 +14,7 @@ namespace ni.utils.debug
         /// </summary>
         public static void LocalVariableEquals<T>(T variable, T expected) where T : IComparable
         {
-            IComparable comparable = (IComparable)variable;
+            IComparable comparable = variable;
             if (comparable.CompareTo(expected) != 0)
                 throw new NullReferenceException("Variable must be: " + expected + " but there was: " + variable);
         }

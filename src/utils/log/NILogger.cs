@@ -61,7 +61,7 @@ namespace ni.utils.log
 		/// </summary>
 		public static void log(string channel, Object context, LogSeverity severity, string richMessage, string plainMessage, params object[] par)
 		{
-			log(channel, context, severity, (object)richMessage, par);
+			log(channel, context, severity, richMessage, par);
 		}
 	}
 }

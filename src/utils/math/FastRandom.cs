@@ -14,7 +14,7 @@ namespace ni.utils.math {
 		/// Equals 1/2^31, so getNextFloat scales a 31-bit result from getNextInt into the unit
 		/// range.
 		/// </summary>
-		private const float REAL_UNIT_INT = 1.0f/((float)int.MaxValue+1.0f);
+		private const float REAL_UNIT_INT = 1.0f/(int.MaxValue+1.0f);
 		
 		/// <summary>
 		/// Initializes a new instance of the FastRandom class.
@@ -30,19 +30,19 @@ namespace ni.utils.math {
 		/// </summary>
 		public int getNextInt() {
 			uint t;
-			t = (uint)(x ^ (x << 11));
+			t = x ^ (x << 11);
 			x = y;
 			y = z;
 			z = w;
 			
 			//Parameterized XORShift using triple (19,11,8)
-			w = (uint)(w ^ (w >> 19) ^ (t ^ (t >> 8)));
+			w = w ^ (w >> 19) ^ (t ^ (t >> 8));
 			// Masking off the sign bit keeps the result within 0..int.MaxValue.
-			return ((int)int.MaxValue & (int)w);
+			return (int.MaxValue & (int)w);
 		}
 		
 		public float getNextFloat() {
-			return REAL_UNIT_INT * (float)getNextInt();
+			return REAL_UNIT_INT * getNextInt();
 		}
 		
 		/// <summary>

@@ -21,7 +21,7 @@ namespace ni.utils.paginate {
 			myItemsOnPage = itemsOnPage;
 			// 10 items at 3 per page give ceil(3.33) = 4 pages. An empty list gives 0 pages, and
 			// the current page stays 1.
-			myTotalPages = ( int )Math.Ceiling ( ( float )myTotalItems / ( float )itemsOnPage );
+			myTotalPages = ( int )Math.Ceiling ( ( float )myTotalItems / itemsOnPage );
 
 			myCurrentPage = 1;
 		}

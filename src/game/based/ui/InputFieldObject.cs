@@ -260,7 +260,7 @@ namespace ni.game.based.ui
             myTMPInputField.textComponent.font = myFontAsset;
             
             myTMPInputField.textComponent.color = myFontStyle.myColor;
-            myTMPInputField.pointSize = (float)myFontStyle.mySize;
+            myTMPInputField.pointSize = myFontStyle.mySize;
             
             transform.localScale = new Vector3(1f, 1f, 1f);
 

@@ -154,7 +154,7 @@ namespace ni.game.logic.features
 			for (var i = 0; i < myActions.size(); ++i) {
 				// Reference comparison: relies on Str.create returning the same instance for equal
 				// text.
-				if ((object)myActions[i].getType() == (object)actionType) {
+				if (myActions[i].getType() == actionType) {
 					return myActions[i];
 				}
 			}

@@ -66,7 +66,7 @@ namespace ni.game.logic.features
 			FunctionJob job = Core.gameplayProcessor.randomQueueJob(animation.rMin, animation.rMax, () => {
 				// Only interrupts the base animation; if another sequence plays, this turn is
 				// skipped but the next one is still queued.
-				if ((object)mac.meshAnimator.getCurrentSequenceName() == (object)myBaseAnimation) {
+				if (mac.meshAnimator.getCurrentSequenceName() == myBaseAnimation) {
 					mac.meshAnimator.setSequence(animation.name, false);
 					mac.meshAnimator.setEndAnimationHook(() => {
 						mac.meshAnimator.setSequence(myBaseAnimation, false);

@@ -516,7 +516,7 @@ namespace ni.game.logic.workqueue
                     unitWorkComponent.myIsCancelled = true;
                 }
                 work.myWorkers.Clear();
-                getQueue(role).RB_Delete((IComparable)work);
+                getQueue(role).RB_Delete(work);
                 mapJobs.Remove(entity);
                 GameObjectDescriptorComponent descriptorComp = entity.getComponent<GameObjectDescriptorComponent>(GameObjectDescriptorComponent.index);
                 FeatureBase queueForWork = descriptorComp.myGameObjectDescriptor.getFeature(str_queueForWork);
