@@ -24,7 +24,6 @@ namespace ni.game.based {
         private bool myCompleted = false;
 
         private Trigger[] myTriggers;
-        private bool myTriggersStopHandlerAdded = false;
         private VariablesList myStartValues;
         private JsonSerializer mySerializer;
 
@@ -128,6 +127,12 @@ namespace ni.game.based {
             }
         }
 
+        private void stopTriggers() {
+            for (int i = 0; i < myTriggers.Length; i++) {
+                myTriggers[i].stopListen();
+            }
+        }
+
         protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate)
         {
             mySerializer = serializer;
@@ -166,10 +171,14 @@ namespace ni.game.based {
             // timings are ready.
             base._unSerializeImpl(serializer, false);
 
+            // Triggers start listening at once. A level loaded again stops its earlier ones; on the
+            // first load, a handler is added that stops them when the level is destroyed.
             if (myTriggers != null) {
-                for (int i = 0; i < myTriggers.Length; i++) {
-                    myTriggers[i].stopListen();
-                }
+                stopTriggers();
+            } else {
+                addDestroyHandler(delegate() {
+                    stopTriggers();
+                });
             }
 
             JsonSerializer.Array triggersArray = serializer.getArray("triggers");
@@ -180,17 +189,6 @@ namespace ni.game.based {
                     trigger.unSerialize(triggersArray.getItem(i));
                     myTriggers[i] = trigger;
                     trigger.startListen();
-                }
-
-                // Triggers start listening at once; this handler stops them when the level is
-                // destroyed.
-                if (!myTriggersStopHandlerAdded) {
-                    myTriggersStopHandlerAdded = true;
-                    addDestroyHandler(delegate() {
-                        for(int i = 0; i < myTriggers.Length; i++) {
-                            myTriggers[i].stopListen();
-                        }
-                    });
                 }
 
             } else {
