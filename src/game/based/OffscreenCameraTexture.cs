@@ -68,7 +68,6 @@ namespace ni.game.based {
         private Mesh myMesh;
         private Material myMaterial;
         private RenderTexture myTex;
-        private bool destroyHandlerAdded;
 
         private void releaseResources() {
             if (myMesh != null) { MeshUtils.freeMesh(myMesh); myMesh = null; }
@@ -116,14 +115,19 @@ namespace ni.game.based {
 
                 Camera cam = gameObject.AddComponent<Camera>();
                 cam.orthographic = true;
-                // Half height matches mySizeY so the camera view fills the quad vertically.
-                cam.orthographicSize = mySizeY;
                 // The culling mask starts empty so the camera renders only the layer added next.
                 cam.cullingMask = 0;
                 myCamera = cam;
 
                 CameraUtils.includeLayer(myCamera, layerName);
+
+                // The destroy handler releases the mesh and material, and detaches the texture from
+                // the camera before destroying it.
+                addDestroyHandler(delegate() {
+                    releaseResources();
+                }, null);
             }
+            // Half height matches mySizeY so the camera view fills the quad vertically.
             myCamera.orthographicSize = mySizeY;
             // Pixel size is the half extent times texels per unit; for example 12.8*100 by 5.4*100
             // gives 1280x540 with a 16-bit depth buffer.
@@ -136,14 +140,6 @@ namespace ni.game.based {
             meshRender.sharedMaterial = MaterialUtils.allocMaterialComplexTint("offscreen");
             myMaterial = meshRender.sharedMaterial;
             meshRender.sharedMaterial.mainTexture = tex;
-            // The destroy handler releases the mesh and material, and detaches the texture from
-            // the camera before destroying it.
-            if (!destroyHandlerAdded) {
-                destroyHandlerAdded = true;
-                addDestroyHandler(delegate() {
-                    releaseResources();
-                }, null);
-            }
         }
 
         protected override void onApplyModifications() {
