@@ -79,7 +79,7 @@ namespace ni.manuscript.expressions.functions
                 // animator never matches.
                 if (meshAnimatorComponent != null && meshAnimatorComponent.meshAnimator.getCurrentSequenceName() == mySequence)
                 {
-                    myCurrentTimeout = 0;
+                    clear();
                     return true;
                 }
             }
