@@ -64,8 +64,9 @@ namespace ni.leveleditor
 			{
 				if (currentLevelNum.isValidString())
 				{
-					// Layers start frozen when nothing has been saved yet, and visible by default.
-					bool freezeLayer = LevelEditorConfig.getBool("Level" + currentLevelNum + "_FreezeLayer" + i, true);
+					// Layers start unfrozen and visible when nothing has been saved yet, as the editor
+					// starts them.
+					bool freezeLayer = LevelEditorConfig.getBool("Level" + currentLevelNum + "_FreezeLayer" + i, false);
 					CheatManager.getEditor().setLayerFreezing(i, freezeLayer);
 
 					bool hideLayer = LevelEditorConfig.getBool("Level" + currentLevelNum + "_HideLayer" + i, false);

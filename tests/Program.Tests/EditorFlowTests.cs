@@ -50,6 +50,7 @@ namespace Program.Tests
 			Game.toMainMenu();
 			File.WriteAllBytes(LEVEL, myLevel);
 			File.WriteAllBytes(CONFIG, myConfig);
+			LevelEditorConfig.load();
 			File.WriteAllBytes(DOTS, myDots);
 		}
 
@@ -147,6 +148,16 @@ namespace Program.Tests
 			Assert.Null(CheatManager.getEditor());
 			Assert.Contains("TasksBack", played);
 			Assert.Equal(-3f, x(workerbase()), 2);
+		}
+
+		[Fact]
+		public void aLevelWithNoSavedLayerSettingsOpensWithItsObjectsSelectable()
+		{
+			File.WriteAllText(CONFIG, "{}", System.Text.Encoding.Unicode);
+			LevelEditorConfig.load();
+			enterEditor();
+			Game.run("click " + BASE, "wait 1");
+			Assert.Same(workerbase(), CheatManager.getEditor().getSelectedEntity());
 		}
 
 		[Fact]
