@@ -593,18 +593,27 @@ namespace ni.leveleditor
                 }
                 case KeyCode.Home: // flip x
                 {
-                    TransformDataComponent tdc =
-                        selectedEntity.getComponent<TransformDataComponent>(TransformDataComponent.index);
-                    // Flipping negates the stored x and y values in TransformDataComponent.
-                    tdc.x = -tdc.x;
+                    // Flipping toggles the animator's flip, as the transform panel's flip buttons
+                    // do, and rebuilds the dot markers, which follow the flip. A spot has no flip.
+                    MeshAnimatorComponent mac =
+                        selectedEntity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
+                    if (mac != null)
+                    {
+                        mac.meshAnimator.setFlipped(!mac.meshAnimator.isFlippedX(), mac.meshAnimator.isFlippedY());
+                        selectedEntity.getComponent<SerializerComponent>(SerializerComponent.index).mySerializer._editor_recreate_dots(this);
+                    }
                     saveSnapshot();
                     break;
                 }
                 case KeyCode.End: // flip y
                 {
-                    TransformDataComponent tdc =
-                        selectedEntity.getComponent<TransformDataComponent>(TransformDataComponent.index);
-                    tdc.y = -tdc.y;
+                    MeshAnimatorComponent mac =
+                        selectedEntity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
+                    if (mac != null)
+                    {
+                        mac.meshAnimator.setFlipped(mac.meshAnimator.isFlippedX(), !mac.meshAnimator.isFlippedY());
+                        selectedEntity.getComponent<SerializerComponent>(SerializerComponent.index).mySerializer._editor_recreate_dots(this);
+                    }
                     saveSnapshot();
                     break;
                 }

@@ -287,6 +287,20 @@ namespace Program.Tests
 			Assert.DoesNotContain("\"Global dot\"", deleted);
 		}
 
+		[Fact]
+		public void homeFlipsTheSelectedObjectWhereItStandsAndItsDotsWithIt()
+		{
+			enterEditor();
+			Game.run("click " + HOUSE, "wait 1");
+			Entity house = CheatManager.getEditor().getSelectedEntity();
+			float before = x(house);
+			string flipped = Game.run("key Home", "wait 1", "screen");
+			Assert.Equal(before, x(house), 3);
+			Assert.True(house.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator.isFlippedX());
+			// Dot 3 sits right of the house's pivot, at 833 before the flip.
+			Assert.Contains("3 [Spot] 767,440", flipped);
+		}
+
 		/// <summary>F5 on level 1 reloads it in the editor; returns the screen.</summary>
 		private static string enterEditor()
 		{
