@@ -102,6 +102,32 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void checkDistanceFromThePivotMeasuresFromWhereTheBoundEntityIsNow()
+		{
+			CalcVarBase near = intVar("logicTest.near", 0);
+			Entity from = new MeshAnimatorSerializer(Str.create("logicTestBox")).createEntity();
+			// What bindEntity gives a bound entity; unbind goes through it.
+			from.addComponentAndReturn<GameObjectDescriptorComponent>(Core.entityEngine.createComponent<GameObjectDescriptorComponent>());
+			Entity to = new MeshAnimatorSerializer(Str.create("logicTestBox")).createEntity();
+			to.getComponent<TransformDataComponent>(TransformDataComponent.index).x = 5f;
+			List<Entity> targets = Core.gameObjectDescriptorManager.getEntitiesWithRole(Str.create("logicTestTarget"));
+			targets.Add(to);
+			FeatureBase feature = FeatureFabric.loadFromJson(json("{'name':'checkDistance','comparePoints':'fromPivot','to':'logicTestTarget',"
+				+ "'label':'logicTestNear','distanceInPixels':100,'actionsLess':[{'action':'changeVariables','variables':'logicTest.near+1'}]}"));
+			feature.bind(from);
+
+			runFrames(1);
+			int farAway = (int)near.getValue();
+			from.getComponent<TransformDataComponent>(TransformDataComponent.index).x = 4.5f;
+			runFrames(1);
+			feature.unbind(from);
+			targets.Remove(to);
+
+			Assert.Equal(0, farAway);
+			Assert.Equal(1, (int)near.getValue());
+		}
+
+		[Fact]
 		public void levelTriggerFiresCompletedOnceItsConditionHoldsAtSync()
 		{
 			CalcVarBase meat = intVar("logicTest.meat", 0);

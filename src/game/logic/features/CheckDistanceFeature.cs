@@ -68,15 +68,14 @@ namespace ni.game.logic.features
             
             TransformDataComponent tdcFrom = from.getComponent<TransformDataComponent>(TransformDataComponent.index);
             
-            // The from pivot is computed once at creation, so in pivot-based modes later movement
-            // of the bound entity is ignored.
-            Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity(from, Dot.strPivot) - tdcFrom.pivot;
-            
             switch (myComparePoints)
             {
                 case "pivots":
                     return (float elapsed) =>
                     {
+                        // The from pivot is read every frame, so it follows the bound entity when
+                        // it moves.
+                        Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity(from, Dot.strPivot) - tdcFrom.pivot;
                         // The target list is fetched every frame, so role members added or removed
                         // later are picked up.
                         var toEntities = Core.gameObjectDescriptorManager.getEntitiesWithRole(myToRole);
@@ -112,6 +111,7 @@ namespace ni.game.logic.features
                 case "fromPivot":
                     return (float elapsed) =>
                     {
+                        Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity(from, Dot.strPivot) - tdcFrom.pivot;
                         var toEntities = Core.gameObjectDescriptorManager.getEntitiesWithRole(myToRole);
 
                         if (toEntities.Count == 0)
@@ -123,8 +123,7 @@ namespace ni.game.logic.features
                         {
                             var to = toEntities[i];
                             TransformDataComponent tdcTo = to.getComponent<TransformDataComponent>(TransformDataComponent.index);
-                            // "fromPivot" compares the fixed from pivot against the target's
-                            // position.
+                            // "fromPivot" compares the from pivot against the target's position.
                             Vector2 distanceVector = fromPivot - tdcTo.positionAsVector2();
 
                             if (distanceVector.magnitude < myDistance && bMore)
@@ -221,8 +220,7 @@ namespace ni.game.logic.features
                 Core.jobProcessor.removeFramesListener(fl);
             }
 
-            // A rebind creates a fresh closure, which resets bMore to true and recomputes the from
-            // pivot.
+            // A rebind creates a fresh closure, which resets bMore to true.
             fl = createLambda(entity);
             bbcomp.myBlackboard[myLabel] = fl;
             Core.jobProcessor.addFramesListener(fl);
