@@ -61,5 +61,21 @@ namespace Program.Tests
 			animator.tiling(150, 180);
 			animator.resetTiling();
 		}
+
+		[Fact]
+		public void splinePieceHeldAtOneAlphaAndScaleShowsThem()
+		{
+			Game.run();
+			JsonSerializer json = new JsonSerializer();
+			json.unSerialize("{\"format\": \"splineAnimator\", \"name\": \"bird\", \"atlas\": \"Animation/objects/objects\", \"t\": 1, \"images\": [{\"w\": 1, \"h\": 1, \"cu\": 1, \"cv\": 1, "
+				+ "\"points\": [{\"t\": 0, \"x\": 0, \"a\": 0.5, \"sX\": 2}, {\"t\": 1, \"x\": 1, \"a\": 0.5, \"sX\": 2}]}]}");
+			SplineAnimator animator = (SplineAnimator)MeshAnimator.createFromJson(json, false);
+			animator.setHSLA(new UnityEngine.Vector4(0, 0, 0, 0.8f));
+			animator.update(0.25f, 0.25f);
+
+			// The key alpha times the animator's: 0.5 * 0.8.
+			Assert.Equal(0.4f, animator.getHSLA().w, 3);
+			Assert.Equal(2f, animator.getBaseObject().transform.GetChild(0).localScale.x, 3);
+		}
 	}
 }

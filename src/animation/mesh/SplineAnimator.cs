@@ -57,7 +57,7 @@ namespace ni.animation.mesh
 
             /// <summary>
             /// Reads keyframes from "points" and builds one quad; at least one point is required,
-            /// since the first point sets the starting position.
+            /// since the first point sets the starting position, scale and angle.
             /// </summary>
             public void createFrame(JsonSerializer frameData, Material material, SplineAnimator splineAnimator)
             {
@@ -140,6 +140,10 @@ namespace ni.animation.mesh
 
                 transform.localPosition = new Vector3(localX, localY, 0);
                 transform.SetZ(z);
+                // The first point also sets the starting scale and angle, which update leaves
+                // alone while they hold constant.
+                transform.localScale = new Vector3(myKeyPoints[0].scaleX, myKeyPoints[0].scaleY, 1f);
+                transform.localEulerAngles = new Vector3(0f, 0f, myKeyPoints[0].angle);
             }
 
             /// <summary>
@@ -220,8 +224,8 @@ namespace ni.animation.mesh
                     isYChanged = true;
                 }
 
-                // Each property is written only when its two keys differ, so values set elsewhere
-                // are left alone while a property holds constant.
+                // Each property is written only when its two keys differ (alpha also while it holds
+                // below one), so values set elsewhere are left alone while a property holds constant.
                 if (isXChanged || isYChanged)
                 {
                     transform.localPosition = new Vector3(lerpedX, lerpedY, transform.localPosition.z);
@@ -229,7 +233,9 @@ namespace ni.animation.mesh
 
                 //alpha
 
-                if (firstKeyPoint.alpha != secondKeyPoint.alpha)
+                // Alpha is also written while it holds below one, since setHSLA gives every piece
+                // the animator-wide alpha alone.
+                if (firstKeyPoint.alpha != secondKeyPoint.alpha || firstKeyPoint.alpha != 1f)
                 {
                     float lerpedAlpha = Mathf.Lerp(firstKeyPoint.alpha, secondKeyPoint.alpha, lerpFactor);
 
